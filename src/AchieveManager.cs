@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DATA_DB;
-using Def;
 
 public class AchieveManager
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DATA_DB;
-using Def;
 
 public class BattleCard : Card
 {

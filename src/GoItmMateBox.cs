@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Test;
 
 /// <summary>
 /// Row in the friend request list whose reject button removes the row and recounts the parent list.

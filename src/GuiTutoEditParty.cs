@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ValraLix;
 
 /// <summary>
 /// Tutorial version of the party edit screen. Every step follows a fixed path: ButtonActive, then

@@ -1,5 +1,4 @@
 using UnityEngine;
-using nud;
 
 public abstract class NScrollItem : MonoBehaviour {
 	// [fn] (is_loaded)
