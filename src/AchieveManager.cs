@@ -114,7 +114,7 @@ public class AchieveManager
 
 	private bool IsNeedValueType(Def.ACHIEVE_CLEAR_TYPE type)
 	{
-		return type == Def.ACHIEVE_CLEAR_TYPE.EVENT_CLEAR || type == Def.ACHIEVE_CLEAR_TYPE.CARD_GET || type == Def.ACHIEVE_CLEAR_TYPE.DUGEON_ENTER;
+		return type == Def.ACHIEVE_CLEAR_TYPE.DUNGEON_CLEAR || type == Def.ACHIEVE_CLEAR_TYPE.CARD_GET || type == Def.ACHIEVE_CLEAR_TYPE.DUGEON_ENTER;
 	}
 
 	/// <summary>

@@ -68,6 +68,12 @@ public static class App
 
 	public static NAndroid android;
 
+	public static readonly AtlasLoader loader;
+
+	public static readonly DlgManager dm;
+
+	public static readonly DailyEvent dem;
+
 	public static GoAtlasManager am
 	{
 		get
@@ -116,6 +122,9 @@ public static class App
 		App.crypto = new Crypto();
 		App.kakao = new Kakao();
 		App.android = new NAndroid();
+		App.loader = new AtlasLoader();
+		App.dm = new DlgManager();
+		App.dem = new DailyEvent();
 		// Logging is set up after the services are built, so their constructors log before this
 		// Init has run.
 		DebugEmptyLogger.Init("log.txt", true);

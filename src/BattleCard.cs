@@ -260,7 +260,7 @@ public class BattleCard : Card
 				int item_opt_id = App.db.Get<int>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_opt_id, current.id);
 				// The level column is reached by offset from the level 1 column, so an upgrade of
 				// 1 reads level 1. An upgrade of 0 or below reads a different column.
-				List<float> value_list = App.db.Get<List<object>>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_ply_level_1 + (current.upgrade - 1), current.id).ConvertAll<float>((object o) => Convert.ToSingle(o));
+				List<float> value_list = App.db.Get<List<object>>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.amount_1 + (current.upgrade - 1), current.id).ConvertAll<float>((object o) => Convert.ToSingle(o));
 				this.itmamounts.Add(new Card.ItemAmount(item_opt_id, value_list));
 			}
 		}

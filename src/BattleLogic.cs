@@ -154,7 +154,7 @@ public class BattleLogic {
 		}
 
 		bool b_win = winner == BATTLE_WINNER.PLAYER;
-		battle_seq.AddSound( b_win ? Def.SOUND.finish_win : Def.SOUND.finish_lose );
+		battle_seq.AddSound( b_win ? Def.SOUND.se_win : Def.SOUND.se_lose );
 		battle_seq.AddBattleEnd ();
 
 		// 보조 카드들은 지운다.
@@ -1644,7 +1644,7 @@ public class BattleLogic {
 		// 조건이 맞는지만 검사
 		var opt_trigger_type = (Def.OPT_TRIGGER_TYPE)App.db.Get<int> (DATA_DB.DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_trigger_type, action_id);
 
-		return opt_trigger_type == Def.OPT_TRIGGER_TYPE.NORMAL
+		return opt_trigger_type == Def.OPT_TRIGGER_TYPE.ACTIVE
 				|| opt_trigger_type == Def.OPT_TRIGGER_TYPE.ITM_ACTIVE
 				|| opt_trigger_type == Def.OPT_TRIGGER_TYPE.COP_ACTIVE
 				|| opt_trigger_type == Def.OPT_TRIGGER_TYPE.SET_ACTIVE;

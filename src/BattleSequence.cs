@@ -19,7 +19,11 @@ public class BattleSequence : ListOfObjectList {
 		/// groups.
 		/// </summary>
 		B_1=12, B_2, B_3, B_4, B_5,
-		M_1=17, M_2
+		M_1=17, M_2,
+		/// <summary>
+		/// Enemy base of a non-boss battle: the player draws enemies only on E_1..E_6.
+		/// </summary>
+		E_1_N=E_1
 	};
 
 	public enum ZonePos : byte { PlayerZone=0, WholeZone, EnemyZone };

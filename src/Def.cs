@@ -177,6 +177,7 @@ public class Def {
 	#endregion
 
 	public const int ONE_PAGE_CNT = 30;									// 페이지 1개당 카드 수
+	public const int USER_INFO_REQ_UNIT_DATA_SIZE = 30;					// rankers per page request (ReqDarknessRanker(1, 30))
 
 	public const int EVENT_GACHA_BTN_LOCALE		= 100000;				// 이벤트 뽑기 버튼의 로컬
 	public const int EVENT_LOOTING_LOCALE		= 100001;				// 이벤트 상품 획득의 로컬
@@ -933,6 +934,27 @@ public class Def {
 
 
 	#endregion
+
+	/// <summary>
+	/// Day of the server's wday, in System.DayOfWeek order (SUN = 0).
+	/// </summary>
+	public enum WEEK_INFO {
+		SUN = 0,
+		MON,
+		TUE,
+		WED,
+		THU,
+		FRI,
+		SAT,
+	}
+
+	/// <summary>
+	/// Detail level of a user info request (ReqUserInfo); ALL opens the profile screen.
+	/// </summary>
+	public enum USER_VERBOSITY {
+		SIMPLE	= 1,
+		ALL		= 2,
+	}
 
 	#region 장비 아이템 강화재계약
 	public enum DEVIL_WORK_STATE {

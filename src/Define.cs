@@ -715,3 +715,13 @@ public class ResolutionFixForGal2:MonoBehaviour
 	}
 
 }
+
+/// <summary>
+/// App.def. App loads it once at start-up; nothing in the game reads a value from it.
+/// </summary>
+public class Define
+{
+	public void Load()
+	{
+	}
+}

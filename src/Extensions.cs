@@ -164,16 +164,16 @@ public static class Extensions
         return target_trans.gameObject;
     }
 
-    public static void SetActiveR(this MonoBehaviour mo, bool is_active)
+    public static void SetActiveR(this MonoBehaviour mo, bool IS_ACTIVE)
     {
-        mo.gameObject.SetActive(is_active);
+        mo.gameObject.SetActive(IS_ACTIVE);
     }
     #endregion
 
     #region Component Extensions
-    public static void SetActiveR<T>(this T com, bool is_active) where T : UnityEngine.Component
+    public static void SetActiveR<T>(this T com, bool IS_ACTIVE) where T : UnityEngine.Component
     {
-        com.gameObject.SetActive(is_active);
+        com.gameObject.SetActive(IS_ACTIVE);
     }
     #endregion
 
@@ -283,9 +283,9 @@ public static class Extensions
     /// <summary>
     /// 게임 오브젝트의 가시성 설정
     /// </summary>
-    public static void SetActiveR(this UnityEngine.GameObject go, bool is_active)
+    public static void SetActiveR(this UnityEngine.GameObject go, bool IS_ACTIVE)
     {
-        go.SetActive(is_active);
+        go.SetActive(IS_ACTIVE);
     }
 
     /// <summary>

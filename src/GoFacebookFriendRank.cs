@@ -156,14 +156,14 @@ public class GoFacebookFriendRank : MonoBehaviour
 		int rank = 1;
 		if (s_idx != 0)
 		{
-			scroll_list.Add().FGetComp<ItmFacebookRankCover>().SetMoreBtn(page-1);
+			scroll_list.Add().FGetComp<ItmFacebookRankCover>().SetMoreBtn(page-1, this);
 		}
 
 		foreach (UserInfo u in showing_list)
 		{
 			ItmFacebookRankCover it = scroll_list.Add().FGetComp<ItmFacebookRankCover>();
 			// The shown rank is absolute: the page offset plus the position on the page.
-			it.SetItem(u, rank+s_idx);
+			it.SetItem(u, rank+s_idx, this);
 
 			if (u._useruid.Equals(App.my.user_info._useruid))
 			{
@@ -175,7 +175,7 @@ public class GoFacebookFriendRank : MonoBehaviour
 
 		if (e_idx < friend_Rank_list.Count)
 		{
-			scroll_list.Add().FGetComp<ItmFacebookRankCover>().SetMoreBtn(page+1);
+			scroll_list.Add().FGetComp<ItmFacebookRankCover>().SetMoreBtn(page+1, this);
 		}
 		scroll_list.MoveFront();
 

@@ -370,9 +370,9 @@ public class GoPlayBattleSequence : MonoBehaviour
             this.btn_result_check = Extensions.AddEvent( this.btn_result_check, this, "pnl_bottom/btn_result_check", "OnBtnResult");
         }
 
-        btn_quickly = GetGobj("pnl_bottom/btn_quickly");
+        btn_quickly = this.GetGobj("pnl_bottom/btn_quickly");
 
-        spr_quickly_down = GetGobj("pnl_bottom/spr_quickly_down");
+        spr_quickly_down = this.GetGobj("pnl_bottom/spr_quickly_down");
 
         
         // In REQUEST mode the result button is hidden and both speed controls move to the spot it
@@ -388,7 +388,7 @@ public class GoPlayBattleSequence : MonoBehaviour
         {
             for (int i = 0; i < HIT_NUM_COUNT; ++i)
             {
-                hit_dspr[i] = FGetComp<UISprite>("pnl_mid/dspr_num_" + (i+1));
+                hit_dspr[i] = this.FGetComp<UISprite>("pnl_mid/dspr_num_" + (i+1));
     		    hit_dspr[i].SetActiveR(false);
             }
 		    // The hit counter starts from the context's "hit" value, which must be present and
@@ -396,14 +396,14 @@ public class GoPlayBattleSequence : MonoBehaviour
 		    hit = (int)App.sm.PeekCTX()["hit"];
 		    SetHitSprite(hit);
 
-            lbl_seasondmg_num = GetComp<UILabel>("pnl_mid/lbl_raid_info_seasondamage_num");
+            lbl_seasondmg_num = this.GetComp<UILabel>("pnl_mid/lbl_raid_info_seasondamage_num");
             lbl_seasondmg_num.SetText(App.my.raid_info.Get_season_dmg());
             // The season total shown before the battle becomes the base for every BOSS_RAID_DAMAGE
             // row. For example, a base of 1200 plus a row damage of 300 shows 1500. This assumes
             // the label holds a plain integer; int.Parse throws on anything else.
             ori_s_dmg = int.Parse(lbl_seasondmg_num.text);
 
-		    lbl_damage_num = GetComp<UILabel>("pnl_mid/lbl_raid_info_damage_num");
+		    lbl_damage_num = this.GetComp<UILabel>("pnl_mid/lbl_raid_info_damage_num");
 		    lbl_damage_num.SetText(0);
 
         }
@@ -421,7 +421,7 @@ public class GoPlayBattleSequence : MonoBehaviour
 
 
 
-        UIButtonMessage skipBattle = FGetComp<UIButtonMessage>("pnl_bottom/btn_skip");
+        UIButtonMessage skipBattle = this.FGetComp<UIButtonMessage>("pnl_bottom/btn_skip");
 
         skipBattle.trigger = UIButtonMessage.Trigger.OnClick;
 
@@ -1581,7 +1581,7 @@ public class GoPlayBattleSequence : MonoBehaviour
 
                 // 何もしない
 
-                if ( e == BattleSequence.Effect.Nop )
+                if ( e == BattleSequence.Effect.None )
 
                 {
 

@@ -297,7 +297,7 @@ public class GuiMainExplore : MonoBehaviour {
 				obj = App.prefab.InstantiatePrefab("Particle_fx/gacha_full");
 			}
 
-			this.AddChild(gameObject,obj);
+			gameObject.AddChild(obj);
 			obj.transform.position = btn_gacha.gameObject.transform.position;
 			// This fixed local position, relative to this screen object, is what finally places
 			// the effect.

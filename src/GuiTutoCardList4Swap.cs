@@ -20,9 +20,9 @@ public class GuiTutoCardList4Swap : MonoBehaviour
 
 	void Awake () {
 		// イベント登録
-		this.AddEvent(btn_decision, this, "pnl_bottom/grp_button/btn_decision", "TutorialConfirm");
-		this.AddEvent(btn_back, this, "pnl_bottom/grp_button/btn_back", "TutorialConfirm");
-		this.AddEvent(btn_card_sort, this, "pnl_mid/btn_card_sort", "TutorialConfirm");
+		btn_decision.AddEvent(this, "pnl_bottom/grp_button/btn_decision", "TutorialConfirm");
+		btn_back.AddEvent(this, "pnl_bottom/grp_button/btn_back", "TutorialConfirm");
+		btn_card_sort.AddEvent(this, "pnl_mid/btn_card_sort", "TutorialConfirm");
 	}
 	
 	/// <summary>
@@ -127,7 +127,7 @@ public class GuiTutoCardList4Swap : MonoBehaviour
 		// The highlight effect is a child of this screen, so it is destroyed along with the
 		// screen. Its world position is fixed to line up with the card to pick.
 		eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
-		this.AddChild(this.gameObject, eff);
+		this.gameObject.AddChild(eff);
 		eff.transform.position = new Vector3(-220.0f, -265.0f, -20.0f);
 	}
 	
@@ -137,8 +137,8 @@ public class GuiTutoCardList4Swap : MonoBehaviour
 	/// </summary>
 	private void OnBtnBaseSelect(){
 		Destroy(eff);
-		this.FGetComp<UIPanelAlpha>(this.gameObject);
-		Animan anim = this.FGetComp<Animan>(this.gameObject);
+		this.FGetComp<UIPanelAlpha>();
+		Animan anim = this.FGetComp<Animan>();
 	 	anim.PlayAnimation("dial_out");
 		anim.AddCallBack(CallBack_Destroy);
 	}
@@ -195,8 +195,8 @@ public class GuiTutoCardList4Swap : MonoBehaviour
 		EUIImageButton btn_decision = null;
 		EUIImageButton btn_back = null;
 		
-		this.AddEvent(btn_card_sort, this, "pnl_mid/btn_card_sort", "TutorialConfirm");
-		this.AddEvent(btn_decision, this, "pnl_bottom/grp_button/btn_decision", "TutorialConfirm");
-		this.AddEvent(btn_back, this, "pnl_bottom/grp_button/btn_back", "TutorialConfirm");
+		btn_card_sort.AddEvent(this, "pnl_mid/btn_card_sort", "TutorialConfirm");
+		btn_decision.AddEvent(this, "pnl_bottom/grp_button/btn_decision", "TutorialConfirm");
+		btn_back.AddEvent(this, "pnl_bottom/grp_button/btn_back", "TutorialConfirm");
 	}
 }

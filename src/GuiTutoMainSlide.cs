@@ -192,10 +192,10 @@ public class GuiTutoMainSlide : MonoBehaviour
                     eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
                     gameObject.AddChild(eff);
                     eff.transform.position = btn_explore.transform.position;
-                    Extensions.AddEvent(null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnOnExplore2");
-                    Extensions.AddEvent(null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
-                    Extensions.AddEvent(null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
-                    Extensions.AddEvent(null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
+                    Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnOnExplore2");
+                    Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
+                    Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+                    Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore(Clone)/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
 
                 break;
             case Tutostat.TUTO2MOVEMANAGE:
@@ -424,10 +424,10 @@ public class GuiTutoMainSlide : MonoBehaviour
             eff.transform.position = btn_explore.transform.position;
             // These paths have no "(Clone)" because this explore panel is still the one from the
             // scene.
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnOnExplore");
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnOnExplore");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
         }
     }
 
@@ -488,8 +488,8 @@ public class GuiTutoMainSlide : MonoBehaviour
 
             gameObject.AddChild(eff);
             eff.transform.position = btn_gacha.transform.position;
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnOnGacha");
-            Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnOnGacha");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
         }
     }
 
@@ -540,11 +540,11 @@ public class GuiTutoMainSlide : MonoBehaviour
 
         ts = Tutostat.MOVEMANAGE2;
 
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
         // The rebuilt panel is a prefab instance, so these paths need "(Clone)".
-        Extensions.AddEvent(null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_merge_devil/btn_merge_devil", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_sale_devil/btn_sale_devil", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_devil_contest/btn_devil_contest", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_merge_devil/btn_merge_devil", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_sale_devil/btn_sale_devil", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_devil_contest/btn_devil_contest", "BtnTutorialConfirm");
 
         this.FGetComp<UILabel>("grid/pnl_main_management(Clone)/pnl_mid/dlg_secratary/lbl_message").SetText(App.db.GetLocale(LOCALE_DB.LT.UI_LOCALE,23));
 
@@ -582,7 +582,7 @@ public class GuiTutoMainSlide : MonoBehaviour
             eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
             gameObject.AddChild(eff);
             eff.transform.position = btn_edit_party.transform.position;
-            Extensions.AddEvent(null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnOnEdit");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnOnEdit");
         }
     }
 
@@ -643,7 +643,7 @@ public class GuiTutoMainSlide : MonoBehaviour
         ts = Tutostat.MOVEMAIN3;
 
         // The rebuilt management is still a "(Clone)" instance, so its path keeps that suffix.
-        Extensions.AddEvent(null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management(Clone)/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnTutorialConfirm");
     }
 
     void BtnOnExplore2()
@@ -690,10 +690,10 @@ public class GuiTutoMainSlide : MonoBehaviour
 
         ts = Tutostat.TUTO2MOVEMANAGE;
 
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
 
         // Six party slots are numbered 1 to 6. The party's battle cards fill them in order, so the
         // party must hold at most six cards. Slots past the last card are left as they were.
@@ -718,15 +718,15 @@ public class GuiTutoMainSlide : MonoBehaviour
             eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
             gameObject.AddChild(eff);
             eff.transform.position = btn_merge_devil.transform.position;
-            Extensions.AddEvent(null, this,
+            Extensions.AddEvent((EUIImageButton)null, this,
                 "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_merge_devil/btn_merge_devil",
                 "BtnOnMerge");
-            Extensions.AddEvent(null, this,
+            Extensions.AddEvent((EUIImageButton)null, this,
                 "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this,
+            Extensions.AddEvent((EUIImageButton)null, this,
                 "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_sale_devil/btn_sale_devil",
                 "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this,
+            Extensions.AddEvent((EUIImageButton)null, this,
                 "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_devil_contest/btn_devil_contest",
                 "BtnTutorialConfirm");
         }
@@ -763,10 +763,10 @@ public class GuiTutoMainSlide : MonoBehaviour
         management.FGetComp<UILabel>("pnl_mid/btn_pp_point/lbl_pp_total").SetText("/" + App.my.user_info.GetMaxPP());
         ts = Tutostat.TUTOSSMOVEMANAGE;
 
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
 
         var party_view = new List<GoGrpCardParty>();
         for(int i=1; i <= 6; i++){
@@ -789,10 +789,10 @@ public class GuiTutoMainSlide : MonoBehaviour
             eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
             gameObject.AddChild(eff);
             eff.transform.position = btn_merge_devil.transform.position;
-            Extensions.AddEvent(null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_merge_devil/btn_merge_devil", "BtnOnSkillSwap");
-            Extensions.AddEvent(null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_sale_devil/btn_sale_devil", "BtnTutorialConfirm");
-            Extensions.AddEvent(null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_devil_contest/btn_devil_contest", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_merge_devil/btn_merge_devil", "BtnOnSkillSwap");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_edit_party/btn_edit_party", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_sale_devil/btn_sale_devil", "BtnTutorialConfirm");
+            Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_management/pnl_bottom/grp_button/grp_z_devil_contest/btn_devil_contest", "BtnTutorialConfirm");
         }
     }
 
@@ -830,10 +830,10 @@ public class GuiTutoMainSlide : MonoBehaviour
         ts = Tutostat.TUTOARENAMOVECOM;
 
 
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_explore/btn_explore", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_request/btn_request", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_gacha/btn_gacha", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_explore/pnl_bottom/grp_button/grp_z_menu/btn_menu", "BtnTutorialConfirm");
     }
 
     /// <summary>
@@ -842,16 +842,16 @@ public class GuiTutoMainSlide : MonoBehaviour
     /// </summary>
     public void ArenaBtnActive()
     {
-        Extensions.AddEvent(null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_my_info/btn_myinfo", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_friend/btn_firend", "BtnTutorialConfirm");
-        Extensions.AddEvent(null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_mail_box/btn_mail_box", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_my_info/btn_myinfo", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_friend/btn_firend", "BtnTutorialConfirm");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_mail_box/btn_mail_box", "BtnTutorialConfirm");
 
         cm_modal.SetActiveR(false);
 
         eff = App.prefab.InstantiatePrefab("Motion/ani_tutorial_effect");
         gameObject.AddChild(eff);
         eff.transform.position = btn_user_pvp.transform.position;
-        Extensions.AddEvent(null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_user_pvp/btn_user_pvp", "BtnOnArena");
+        Extensions.AddEvent((EUIImageButton)null, this, "grid/pnl_main_community/pnl_bottom/grp_button/grp_z_user_pvp/btn_user_pvp", "BtnOnArena");
     }
 
     void BtnOnArena()

@@ -207,7 +207,7 @@ public partial class LemansProtocol : HttpCaller
 
 			// When the raid is off or has no special boss, or max hp is 0, the boss decides the
 			// state; otherwise the raid counts as in progress.
-			if(App.my.GetBossRaidState()== Def.BOSS_RAID_STATE.OFF || App.my.GetBossRaidState()== Def.BOSS_RAID_STATE.SPECIAL_NONE || boss_max_hp == 0){
+			if(App.my.GetBossRaidState()== Def.BOSS_RAID_STATE.NONE || App.my.GetBossRaidState()== Def.BOSS_RAID_STATE.SPECIAL_NONE || boss_max_hp == 0){
 				flow_state = boss_info.CheckState(boss_max_hp);
 			}else{
 				flow_state = ScBRaidMain.RAID_STATE.ING;
@@ -386,7 +386,8 @@ public partial class LemansProtocol : HttpCaller
 			gbr.Get<int>(0) , boss_id , 0 , 
 			gbr.Get<int>(3) , gbr.Get<int>(4) , gbr.Get<long>(5),
 			new int[]{ gbr.Get<int>(7)  , gbr.Get<int>(8)  , gbr.Get<int>(9)  }, 
-			new int[]{ gbr.Get<int>(10) , gbr.Get<int>(11) , gbr.Get<int>(12) , gbr.Get<int>(13)}
+			new int[]{ gbr.Get<int>(10) , gbr.Get<int>(11) , gbr.Get<int>(12) , gbr.Get<int>(13)},
+			Def.CARD_STATE.NORMAL, Def.POWER.S
 		));
 		// The hp is set after construction so the fight starts from the boss's current hp
 		// (grb[6]), not its max hp (grb[5]).

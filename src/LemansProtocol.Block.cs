@@ -500,7 +500,7 @@ public partial class LemansProtocol
 		string echo = dic.Get<string>( "echo" );
 
 		// Any echo other than "cash" counts as the non-cash option re-contract.
-		Def.ACHIEVE_CLEAR_TYPE clearType = echo.Equals("cash") ? Def.ACHIEVE_CLEAR_TYPE.RECONTRACT_OPTION_CASH : Def.ACHIEVE_CLEAR_TYPE.RECONTRACT_OPTION_COD;
+		Def.ACHIEVE_CLEAR_TYPE clearType = echo.Equals("cash") ? Def.ACHIEVE_CLEAR_TYPE.OPTION_RECONTRACT_CASH : Def.ACHIEVE_CLEAR_TYPE.OPTION_RECONTRACT_POINT;
 		
 		App.acm.CheckAchieve(clearType, -1, 1);
 

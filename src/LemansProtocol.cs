@@ -698,6 +698,14 @@ public partial class LemansProtocol : HttpCaller
 		SecureSend(GS.PACKET_TYPE.LOGIN, "/loginPalmple", jstr);
 	}
 
+	/// <summary>
+	/// The platform container's login: the same request as ReqLoginPalmple.
+	/// </summary>
+	public void ReqLoginNortator(string ticket, string nickname, long member_num)
+	{
+		ReqLoginPalmple(ticket, nickname, member_num);
+	}
+
 	public void ReqEmpty()
 	{
 		var body = new Dictionary<string, object>();

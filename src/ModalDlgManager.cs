@@ -105,10 +105,10 @@ public class ModalDlgManager
     return dlg_comp;
   }
 
-  public DlgConfirm Confirm(string content, float z_addition = -40.0f) {
+  public DlgConfirm Confirm(string content, float offset_y = -40.0f) {
     // The "as" cast yields null if the dialog object's component is not a DlgConfirm, and the next
     // line would then throw.
-    DlgConfirm dlg = PushTouchScreen("dlg_confirm", null, z_addition) as DlgConfirm;
+    DlgConfirm dlg = PushTouchScreen("dlg_confirm", null, offset_y) as DlgConfirm;
     dlg.UpdateContent(content);
     dlg.FGetComp<GoModalDlgTouchScreen>();
     return dlg;
@@ -132,8 +132,8 @@ public class ModalDlgManager
     return dlg;
   }
 
-  public DlgSelect SelectDlg(string content, DlgSelect.VoidFn ok_fn, DlgSelect.CancelFn cancel_fn = null, float z_addition = -40.0f){
-    DlgSelect dlg = PushComp<DlgSelect>("dlg_select", null, z_addition);
+  public DlgSelect SelectDlg(string content, DlgSelect.VoidFn ok_fn, DlgSelect.CancelFn cancel_fn = null, float offset_y = -40.0f){
+    DlgSelect dlg = PushComp<DlgSelect>("dlg_select", null, offset_y);
     dlg.Init(content, ok_fn, cancel_fn);
 
     return dlg;

@@ -146,7 +146,7 @@ public class NCRWalkEffect : MonoBehaviour {
         ObjectBG new_bg_effect = new ObjectBG(grp_bg, name_spr);
         bg_list.Add(new_bg_effect);
 
-        grp_bg = this.GetGobj(grp_bg_parent, "dspr_bg_dungeon_2");
+        grp_bg = grp_bg_parent.GetGobj("dspr_bg_dungeon_2");
         if (!IsRequesting())
         {
             if (App.em.Is_Dun_Event() && App.my.dungeon.dungeon_id >= 100000)

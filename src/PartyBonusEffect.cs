@@ -156,7 +156,7 @@ public class PartyBonusEffect
             return party.FindAll(p => p.kind == Def.KIND.devildom);
 
         case TARGET.enemy_special:
-            DATA_DB.PARTY_BONUS bet_special_type = (is_bet) ? DATA_DB.PARTY_BONUS.special_cond : DATA_DB.PARTY_BONUS.special_cond2;
+            DATA_DB.PARTY_BONUS bet_special_type = (is_bet) ? DATA_DB.PARTY_BONUS.special_ids1 : DATA_DB.PARTY_BONUS.special_ids2;
             List<int> enemy_special_ids = App.db.Get< List<object> >(DATA_DB.DT.PARTY_BONUS, bet_special_type, bonus_id).ConvertAll(o=>(int)o);
             return enemys.FindAll(p => enemy_special_ids.Contains(p.id));
 
@@ -178,7 +178,7 @@ public class PartyBonusEffect
             return party.FindAll(p => (party_without_cond.Contains(p.id) == false));
     
         case TARGET.party_special:
-            DATA_DB.PARTY_BONUS try_change_satte_type = (is_bet) ? DATA_DB.PARTY_BONUS.special_cond : DATA_DB.PARTY_BONUS.special_cond2;
+            DATA_DB.PARTY_BONUS try_change_satte_type = (is_bet) ? DATA_DB.PARTY_BONUS.special_ids1 : DATA_DB.PARTY_BONUS.special_ids2;
             List<int> party_special_ids = App.db.Get< List<object> >(DATA_DB.DT.PARTY_BONUS, try_change_satte_type, bonus_id).ConvertAll(o=>(int)o);
             return party.FindAll(p => party_special_ids.Contains(p.id));
             

@@ -315,7 +315,7 @@ public class Patch
 
     }
 
-    public void RefreshPatchInfo(bool is_error)
+    public void RefreshPatchInfo(bool is_error = false)
     {
         if ( !is_error )
             Save(PATCH_MD5_FNAME, s_patch_bytes);

@@ -555,7 +555,7 @@ public class ScBRaidMain : MonoBehaviour
     void OnBtnTabKakaoRank()
     {
         StartSubTab(Def.BOSS_RAID_RANK_STATE.KAKAORANK);
-        friend_rank.UpdateScrollListPage();
+        friend_rank.UpdateScrollListPage(0);
     }
 
 

@@ -69,7 +69,7 @@ public class ScBRaidPieceCollection : MonoBehaviour
 		{
 			// Required counts come from nine consecutive reward columns starting at
 			// wr_reward_type_0 for the current season.
-			PIECE_MAX[i] = App.db.Get<int>(DATA_DB.DT.WR_BOSS_SEASON_REWARD, DATA_DB.WR_BOSS_SEASON_REWARD.wr_reward_type_0 + i, App.my.raid_season_id);
+			PIECE_MAX[i] = App.db.Get<int>(DATA_DB.DT.WR_BOSS_SEASON_REWARD, DATA_DB.WR_BOSS_SEASON_REWARD.p1_arg + i, App.my.raid_season_id);
 		}
 
         Dictionary<string, object> card_info = App.db.Get<Dictionary<string, object>>(DATA_DB.DT.WR_BOSS_SEASON_REWARD, DATA_DB.WR_BOSS_SEASON_REWARD.wr_reward_card, App.my.raid_season_id);        

@@ -60,9 +60,9 @@ public class ScGiftList : MonoBehaviour
 	void InitComponent()
 	{
 		string path = "pnl_bottom/grp_button";
-		this.AddEvent(btn_back, path, "btn_back", "OnBtnBack");
-		btn_accept = this.AddEvent(btn_accept,path, "btn_accept", "OnBtnAccept");
-		btn_accept_all = this.AddEvent(btn_accept_all, path, "btn_accept_all", "OnBtnAcceptALL");
+		btn_back.AddEvent(this, path, "btn_back", "OnBtnBack");
+		btn_accept = btn_accept.AddEvent(this, path, "btn_accept", "OnBtnAccept");
+		btn_accept_all = btn_accept_all.AddEvent(this, path, "btn_accept_all", "OnBtnAcceptALL");
 
 		lbl_count = transform.FindChild("pnl_mid/grp_gift/lbl_now").GetComponent<UILabel>();
 		lbl_max = transform.FindChild("pnl_mid/grp_gift/lbl_max").GetComponent<UILabel>();
@@ -71,9 +71,9 @@ public class ScGiftList : MonoBehaviour
         lbl_cacao_count = this.GetComp<UILabel>("pnl_mid/grp_icon_cacao/lbl_cacao_int");
 
         path = "pnl_mid";
-		btn_gift = this.AddEvent(btn_gift, path,"btn_gift_box", "OnBtnGift");
-		btn_fp = this.AddEvent(btn_fp,path,"btn_fp_box", "OnBtnFP");
-		btn_cacao = this.AddEvent(btn_cacao,path, "btn_cacao_box", "OnBtnKakao");
+		btn_gift = btn_gift.AddEvent(this, path, "btn_gift_box", "OnBtnGift");
+		btn_fp = btn_fp.AddEvent(this, path, "btn_fp_box", "OnBtnFP");
+		btn_cacao = btn_cacao.AddEvent(this, path, "btn_cacao_box", "OnBtnKakao");
 
         grp_gift_box_select = this.GetGobj(path + "/grp_gift_box_select");
 		grp_fp_box_select = this.GetGobj(path + "/grp_fp_box_select");

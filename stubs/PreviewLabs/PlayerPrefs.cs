@@ -1,6 +1,7 @@
 // Stand-in for PreviewLabs.PlayerPrefs (a file-backed PlayerPrefs); written for this project.
 // The values live in memory and are kept as one JSON object in playerprefs.txt under
-// Application.persistentDataPath: Init reads the file, Flush writes it.
+// Application.persistentDataPath: Init reads the file (as does the first use before it), Flush
+// writes it.
 using System.Collections.Generic;
 using System.IO;
 
@@ -8,7 +9,16 @@ namespace PreviewLabs
 {
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, object> values = new Dictionary<string, object>();
+		static Dictionary<string, object> loaded;
+
+		static Dictionary<string, object> values
+		{
+			get
+			{
+				if (loaded == null) Init();
+				return loaded;
+			}
+		}
 
 		static string FilePath
 		{
@@ -18,11 +28,11 @@ namespace PreviewLabs
 		// Loads the saved values; a missing or unreadable file gives no values.
 		public static void Init()
 		{
-			values = new Dictionary<string, object>();
+			loaded = new Dictionary<string, object>();
 			if (!File.Exists(FilePath)) return;
 
 			var dic = MiniJSON.Json.Deserialize(File.ReadAllText(FilePath)) as Dictionary<string, object>;
-			if (dic != null) values = dic;
+			if (dic != null) loaded = dic;
 		}
 
 		public static void Flush()
@@ -45,6 +55,19 @@ namespace PreviewLabs
 		}
 
 		public static void SetInt(string key, int value)
+		{
+			values[key] = value;
+		}
+
+		// def when the key is missing; a whole number read back from the file counts too.
+		public static float GetFloat(string key, float def)
+		{
+			object value;
+			if (values.TryGetValue(key, out value) && (value is float || value is int)) return System.Convert.ToSingle(value);
+			return def;
+		}
+
+		public static void SetFloat(string key, float value)
 		{
 			values[key] = value;
 		}

@@ -31,13 +31,31 @@ namespace UnityEngine
 		{
 			string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
 			string file = Directory.Exists(dir)
-				? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+				? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault(f => !f.EndsWith(".prefab")) : null;
 			if (file != null && (type == null || type == typeof(TextAsset) || type == typeof(Object)))
 				return new TextAsset(File.ReadAllBytes(file));
 			if (type == null || type == typeof(Object) || type == typeof(GameObject))
-				return Engine.NewPlaceholder(Path.GetFileName(path), true);
+				return LoadPrefab(Path.Combine(root, path + ".prefab"), Path.GetFileName(path));
 			if (type == typeof(TextAsset)) return null;
 			return (Object)Activator.CreateInstance(type, true);
+		}
+
+		/// <summary>
+		/// A blank placeholder prefab. A prefab file, where there is one, lists the components the prefab
+		/// carries, a line each: "Component" for the root or "child/path: Component".
+		/// </summary>
+		static GameObject LoadPrefab(string file, string name)
+		{
+			var go = Engine.NewPlaceholder(name, true);
+			if (!File.Exists(file)) return go;
+			foreach (var line in File.ReadAllLines(file))
+			{
+				if (line.Trim().Length == 0) continue;
+				int colon = line.LastIndexOf(':');
+				var target = colon < 0 ? go.transform : go.transform.FindChild(line.Substring(0, colon).Trim());
+				target.gameObject.AddComponent(Engine.FindType(line.Substring(colon + 1).Trim()));
+			}
+			return go;
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
@@ -113,6 +131,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return false; } }
 		public void Play() { }
 		public void Stop() { }
+		public void Pause() { }
 		public void PlayOneShot(AudioClip c) { }
 	}
 

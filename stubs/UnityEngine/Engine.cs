@@ -13,6 +13,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public const float FRAME_TIME = 1f / 30f;
+		public const int PLACEHOLDER_DEPTH = 12;
 
 		internal static List<GameObject> roots = new List<GameObject>();
 		static List<Coroutine> coroutines = new List<Coroutine>();

@@ -62,6 +62,7 @@ namespace UnityEngine
 		public AudioSource audio { get { return go.audio; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
@@ -323,7 +324,9 @@ namespace UnityEngine
 				var next = cur.children.FirstOrDefault(c => c.go.name == part && !c.destroyed && !c.go.destroyed);
 				if (next == null)
 				{
-					if (!cur.go.placeholder) return null;
+					// Blank children come into being up to PLACEHOLDER_DEPTH levels below the root, so a
+					// lookup that repeats itself down the tree ends.
+					if (!cur.go.placeholder || cur.Depth() >= Engine.PLACEHOLDER_DEPTH) return null;
 					next = Engine.NewPlaceholder(part, cur.go.is_asset).transform;
 					next.parent = cur;
 					if (cur.go.activeInHierarchy) Engine.Activate(next.go);
@@ -332,6 +335,7 @@ namespace UnityEngine
 			}
 			return cur;
 		}
+		int Depth() { return parent_trans == null ? 0 : parent_trans.Depth() + 1; }
 		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_trans) if (t == p) return true; return false; }
 		public void Translate(Vector3 v) { localPosition += v; }
 		public void Rotate(Vector3 v) { localEulerAngles += v; }

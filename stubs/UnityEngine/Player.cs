@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, written for this project: time, screen, device, application,
-// coroutine yields, the debug GUI and the Android bridge (no Java here: it finds no class).
+// coroutine yields, the debug GUI and the Android bridge (no Java here: no class answers).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +80,20 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
+	public enum KeyCode { Escape = 27 }
+
+	/// <summary>No keys here: the back key is never down.</summary>
+	public static class Input
+	{
+		public static bool GetKeyDown(KeyCode key) { return false; }
+	}
+
+	/// <summary>No device here: vibrating does nothing.</summary>
+	public static class Handheld
+	{
+		public static void Vibrate() { }
+	}
+
 	public static class TouchScreenKeyboard
 	{
 		public static bool visible { get { return false; } }
@@ -112,32 +126,30 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 	}
 
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
-	}
-
-	/// <summary>No Java runtime here: every class is not found, as on a device that lacks the plug-in.</summary>
+	/// <summary>
+	/// No Java runtime here: there is no class behind these objects, so a call does nothing and a value
+	/// read is the type's default (an object read is another such inert object).
+	/// </summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string class_name, params object[] args) { throw NotFound(class_name); }
+		public AndroidJavaObject(string class_name, params object[] args) { }
 		internal AndroidJavaObject() { }
-		internal static AndroidJavaException NotFound(string class_name)
+		internal static T Nothing<T>()
 		{
-			return new AndroidJavaException("java.lang.ClassNotFoundException: " + class_name);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
 		}
 		public void Call(string method, params object[] args) { }
-		public T Call<T>(string method, params object[] args) { return default(T); }
-		public T Get<T>(string field) { return default(T); }
+		public T Call<T>(string method, params object[] args) { return Nothing<T>(); }
+		public T Get<T>(string field) { return Nothing<T>(); }
 		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string class_name) { throw NotFound(class_name); }
+		public AndroidJavaClass(string class_name) { }
 		public void CallStatic(string method, params object[] args) { }
-		public T CallStatic<T>(string method, params object[] args) { return default(T); }
-		public T GetStatic<T>(string field) { return default(T); }
+		public T CallStatic<T>(string method, params object[] args) { return Nothing<T>(); }
+		public T GetStatic<T>(string field) { return Nothing<T>(); }
 		public void SetStatic<T>(string field, T value) { }
 	}
 }

@@ -34,12 +34,13 @@ namespace UnityEngine
 
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+		static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(20) };
 		static readonly List<Task> pending = new List<Task>();
 
 		Task task;
 		byte[] data;
 		string err;
+		Dictionary<string, string> response_headers = new Dictionary<string, string>();
 
 		public string url { get; private set; }
 
@@ -82,6 +83,8 @@ namespace UnityEngine
 					var body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if (!res.IsSuccessStatusCode) err = (int)res.StatusCode + " " + res.ReasonPhrase;
 					data = body;
+					foreach (var h in res.Headers.Concat(res.Content.Headers))
+						response_headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 				}
 			}
 			catch (Exception e) { err = e is TaskCanceledException ? "timed out" : e.Message; }
@@ -100,6 +103,7 @@ namespace UnityEngine
 		public string error { get { return isDone ? err : null; } }
 		public byte[] bytes { get { return isDone && data != null ? data : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		public Dictionary<string, string> responseHeaders { get { return isDone ? response_headers : new Dictionary<string, string>(); } }
 		public Texture2D texture { get { return new Texture2D(); } }
 		public AssetBundle assetBundle { get { return new AssetBundle(); } }
 		public void Dispose() { }
