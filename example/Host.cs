@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The host's part of the game: builds the start scene's root objects with their components, as the
 /// engine would from the start scene, runs the engine stand-in's frame loop and carries out the typed
-/// commands (tap, type, wait, show, quit). "show" stands in for the renderer.
+/// commands (tap, drag, type, wait, show, quit). "show" stands in for the renderer.
 /// </summary>
 public static class Host
 {
@@ -43,6 +43,17 @@ public static class Host
 				Engine.Step();
 				return "";
 			}
+		case "drag":
+			{
+				var go = Find(parts.Length > 1 ? parts[1] : "");
+				if (go == null) return "nothing at " + (parts.Length > 1 ? parts[1] : "") + "\n";
+				float dx = parts.Length > 2 ? float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				go.SendMessage("OnDrag", new Vector2(dx, 0f), SendMessageOptions.DontRequireReceiver);
+				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				Engine.Step();
+				return "";
+			}
 		case "type":
 			{
 				var go = Find(parts.Length > 1 ? parts[1] : "");
@@ -53,7 +64,7 @@ public static class Host
 				return "";
 			}
 		}
-		return "commands: tap PATH, type PATH TEXT, wait SECONDS, show, quit\n";
+		return "commands: tap PATH, drag PATH DX, type PATH TEXT, wait SECONDS, show, quit\n";
 	}
 
 	/// <summary>
@@ -73,7 +84,7 @@ public static class Host
 	}
 
 	/// <summary>
-	/// The open screens and dialogs, top last, each with the text of its active labels.
+	/// The open screens and dialogs, top last, each with the text of its active labels on the screen.
 	/// </summary>
 	public static string Show()
 	{
@@ -84,10 +95,16 @@ public static class Host
 			string kind = root.name.StartsWith("pnl_") ? "screen" : "dialog";
 			sb.AppendLine(kind + " " + root.name);
 			foreach (var label in root.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text))
+				if (!string.IsNullOrEmpty(label.text) && OnScreen(label.transform.position))
 					sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
 		}
 		return sb.ToString();
+	}
+
+	/// <summary>What lies beside the screen (a page slid away, a screen put aside) is not drawn.</summary>
+	static bool OnScreen(Vector3 p)
+	{
+		return System.Math.Abs(p.x) < Screen.width / 2 && System.Math.Abs(p.y) < Screen.height / 2;
 	}
 
 	static string PathOf(Transform t, Transform root)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -7,34 +6,19 @@ using System.Collections.Generic;
 /// much. It ends after the given time or on a tap, and then sends the end event; the dungeon's
 /// next step closes the dialog.
 /// </summary>
-public class DlgItemGetEvt : MonoBehaviour {
-	private GameObject	receiver;
-	private string		receive_func;
-	private bool		is_end;
-
+public class DlgItemGetEvt : DlgCellEvt {
 	/// <summary>
 	/// Shows the reward of sr for show_time seconds; is_discovery tells a discovery cell from a
 	/// looting cell.
 	/// </summary>
 	public void PlayMeetEvent(StepReward sr, int show_time, bool is_discovery) {
-		this.is_end = false;
-
 		if (is_discovery) {
 			this.ShowDiscovery (sr);
 		} else {
 			this.ShowLooting (sr);
 		}
 
-		this.StopAllCoroutines ();
-		this.StartCoroutine (this.CoEnd (show_time));
-	}
-
-	/// <summary>
-	/// receiver gets fn when the event ends.
-	/// </summary>
-	public void AddEndEvent(GameObject receiver, string fn) {
-		this.receiver = receiver;
-		this.receive_func = fn;
+		this.StartShow (show_time);
 	}
 
 	#region show
@@ -150,32 +134,6 @@ public class DlgItemGetEvt : MonoBehaviour {
 
 		int amount = sr.kind_amount[(int)kind];
 		return (amount >= 0 ? "+" : string.Empty) + amount + "%";
-	}
-	#endregion
-
-	#region end
-	private IEnumerator CoEnd(int show_time) {
-		yield return new WaitForSeconds (show_time);
-
-		this.End ();
-	}
-
-	private void OnClick() {
-		this.End ();
-	}
-
-	/// <summary>
-	/// Sends the end event once, whether the time ran out or the player tapped first.
-	/// </summary>
-	private void End() {
-		if (this.is_end) return;
-		this.is_end = true;
-
-		this.StopAllCoroutines ();
-
-		if (this.receiver != null) {
-			this.receiver.SendMessage (this.receive_func, SendMessageOptions.DontRequireReceiver);
-		}
 	}
 	#endregion
 }

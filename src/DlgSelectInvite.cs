@@ -17,18 +17,29 @@ public class DlgSelectInvite : DlgComp {
 		this.btn_deny = this.btn_deny.AddEvent (this, "btn_deny", "OnBtnDeny");
 		this.btn_cancel = this.btn_cancel.AddEvent (this, "btn_cancel", "OnBtnCancel");
 
-		// Read here, while this dialog is the top of the stack.
-		Dictionary<string, object> ctx = App.mdm.PeekCTX ();
-		if (ctx != null && ctx.ContainsKey ("kakao_info")) {
-			this.kkfriend = ctx["kakao_info"] as KakaoFriend;
-		}
-
-		if (this.kkfriend != null) {
-			this.FGetComp<UILabel> ("lbl_kakao_nick").SetText (this.kkfriend.kknick ?? string.Empty);
-		} else {
+		this.kkfriend = ShowKakaoFriend (this);
+		if (this.kkfriend == null) {
 			// The Facebook invite has no one to refuse.
 			this.btn_deny.SetActiveR (false);
 		}
+	}
+
+	/// <summary>
+	/// The Kakao friend in the context of the top dialog ("kakao_info"), its nickname shown on
+	/// dlg's lbl_kakao_nick; null when there is none. Call it from Awake, while dlg is the top of
+	/// the stack.
+	/// </summary>
+	public static KakaoFriend ShowKakaoFriend(DlgComp dlg) {
+		Dictionary<string, object> ctx = App.mdm.PeekCTX ();
+		KakaoFriend kkfriend = null;
+		if (ctx != null && ctx.ContainsKey ("kakao_info")) {
+			kkfriend = ctx["kakao_info"] as KakaoFriend;
+		}
+
+		if (kkfriend != null) {
+			dlg.FGetComp<UILabel> ("lbl_kakao_nick").SetText (kkfriend.kknick ?? string.Empty);
+		}
+		return kkfriend;
 	}
 
 	private void OnBtnOk() {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Asks whether to send a heart (friend points) to the Kakao friend in the context
@@ -14,15 +13,7 @@ public class DlgSelectkakaofpsend : DlgComp {
 		this.btn_ok = this.btn_ok.AddEvent (this, "btn_ok", "OnBtnOk");
 		this.btn_cancel = this.btn_cancel.AddEvent (this, "btn_cancel", "OnBtnCancel");
 
-		// Read here, while this dialog is the top of the stack.
-		Dictionary<string, object> ctx = App.mdm.PeekCTX ();
-		if (ctx != null && ctx.ContainsKey ("kakao_info")) {
-			this.kkfriend = ctx["kakao_info"] as KakaoFriend;
-		}
-
-		if (this.kkfriend != null) {
-			this.FGetComp<UILabel> ("lbl_kakao_nick").SetText (this.kkfriend.kknick ?? string.Empty);
-		}
+		this.kkfriend = DlgSelectInvite.ShowKakaoFriend (this);
 
 		int fp = App.db.Get<int> (DATA_DB.DT.FP_COST, DATA_DB.FP_COST.cost, (int)Def.FP_COST_TYPE.SEND_HEART);
 		this.FGetComp<UILabel> ("lbl_fp").SetText (fp);

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// "Battle start" presentation shown over the dungeon before a normal or rare battle. When its clip
-/// ends it sends the event given to AddEvent (with its own object as the argument) and removes
-/// itself.
+/// "Battle start" presentation shown over the dungeon before a battle. When its clip ends it sends
+/// the event given to AddEvent (with its own object as the argument) and removes itself.
 /// </summary>
 public class GoBattleStart : MonoBehaviour
 {
@@ -11,7 +10,8 @@ public class GoBattleStart : MonoBehaviour
 	private string receiver_fn;
 
 	/// <summary>
-	/// A rare battle plays the encounter version, which also shows the encounter group.
+	/// Normal or rare battle: a rare one plays the encounter version, which also shows the
+	/// encounter group.
 	/// </summary>
 	public void ShowEncounterDirecting(bool is_encounter)
 	{
@@ -20,8 +20,13 @@ public class GoBattleStart : MonoBehaviour
 			grp_encounter.SetActiveR(is_encounter);
 		}
 
+		Play(is_encounter ? "battle_start_encounter" : "battle_start");
+	}
+
+	protected void Play(string clip)
+	{
 		Animan animan = this.FGetComp<Animan>();
-		animan.PlayAnimation(is_encounter ? "battle_start_encounter" : "battle_start", false, false);
+		animan.PlayAnimation(clip, false, false);
 		animan.AddCallBack(this.OnEnd);
 	}
 

@@ -1,103 +1,13 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Arena class reward tab: one row per ARENA_CLASS_REWARD entry with the class count it needs and
-/// what it pays (coins, card, item, friend points, event coins).
+/// what it pays. GoPnlArenaReward does the work.
 /// </summary>
-public class GoPnlClassReward : MonoBehaviour
+public class GoPnlClassReward : GoPnlArenaReward
 {
-	private NScrollList scroll_lst;
-
 	private void Awake()
 	{
-		scroll_lst = this.FGetComp<NScrollList>("pnl_scroll_list");
-		scroll_lst.Init(App.prefab.LoadPrefab("ScrollList/itm_arena_class_reward"), 1, false);
-	}
-
-	private void Start()
-	{
-		UpdateScrollList();
-	}
-
-	private void UpdateScrollList()
-	{
-		scroll_lst.Clear();
-
-		foreach (Pair<int, List<object>> pair in App.fn.GetArenaClassRewardTable()) {
-			List<object> row = pair.v;
-			GameObject itm = scroll_lst.Add();
-
-			SetText(itm, "lbl_class", FormatRange(row.Get<object>(DATA_DB.ARENA_CLASS_REWARD.arene_cnt)));
-			SetAmount(itm, "grp_coin", row.Get<int>(DATA_DB.ARENA_CLASS_REWARD.arena_class_reward_coin));
-			SetAmount(itm, "grp_fp", row.Get<int>(DATA_DB.ARENA_CLASS_REWARD.arena_class_reward_fp));
-			SetAmount(itm, "grp_eventcoin", row.Get<int>(DATA_DB.ARENA_CLASS_REWARD.arena_class_reward_eventcoin));
-			SetCard(itm, row.Get<int>(DATA_DB.ARENA_CLASS_REWARD.arena_class_reward_card));
-			SetItem(itm, row.Get<object>(DATA_DB.ARENA_CLASS_REWARD.arena_class_reward_item) as Dictionary<string, object>);
-		}
-
-		scroll_lst.MoveFront();
-	}
-
-	/// <summary>
-	/// A [from, to] pair reads "from~to" (one number when both ends agree); any other cell is shown
-	/// as it is.
-	/// </summary>
-	private string FormatRange(object range)
-	{
-		List<object> pair = range as List<object>;
-		if (pair != null) {
-			if (pair.Count == 0) return string.Empty;
-			string from = System.Convert.ToString(pair[0]);
-			string to = System.Convert.ToString(pair[pair.Count - 1]);
-			return (from == to) ? from : from + "~" + to;
-		}
-		return (range == null) ? string.Empty : range.ToString();
-	}
-
-	private void SetText(GameObject itm, string path, string text)
-	{
-		UILabel lbl = itm.FGetComp<UILabel>(path);
-		if (lbl != null) lbl.SetText(text);
-	}
-
-	/// <summary>
-	/// A reward group is shown only when it pays something.
-	/// </summary>
-	private void SetAmount(GameObject itm, string grp_path, int amount)
-	{
-		GameObject grp = itm.GetGobj(grp_path);
-		if (grp == null) return;
-
-		grp.SetActiveR(amount != 0);
-		SetText(itm, grp_path + "/lbl_amount", "x" + amount);
-	}
-
-	private void SetCard(GameObject itm, int card_id)
-	{
-		GameObject grp = itm.GetGobj("grp_card");
-		if (grp == null) return;
-
-		grp.SetActiveR(card_id != 0);
-		if (card_id == 0) return;
-
-		SetText(itm, "grp_card/lbl_card_name", App.fn.GetCardName(card_id));
-		UISprite dspr = itm.FGetComp<UISprite>("grp_card/dspr_card_thumbnail");
-		if (dspr != null) AppTools.ChangeCardSpriteAtlas(dspr, card_id, Def.SPRITE_SUBSET._thumbnail_image, true);
-	}
-
-	private void SetItem(GameObject itm, Dictionary<string, object> reward_item)
-	{
-		GameObject grp = itm.GetGobj("grp_item");
-		if (grp == null) return;
-
-		bool has_item = reward_item != null && reward_item.Count > 0;
-		grp.SetActiveR(has_item);
-		if (!has_item) return;
-
-		App.fn.UpdateItemInfo(reward_item,
-			itm.FGetComp<UISprite>("grp_item/dspr_item_thumbnail"),
-			itm.FGetComp<UILabel>("grp_item/lbl_item_name"),
-			itm.FGetComp<UILabel>("grp_item/lbl_item_cnt"));
+		Init("ScrollList/itm_arena_class_reward", () => App.fn.GetArenaClassRewardTable(), "lbl_class");
 	}
 }

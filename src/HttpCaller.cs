@@ -178,11 +178,14 @@ public class HttpCaller
 	}
 
 	/// <summary>
-	/// Closes every dialog and screen and opens the title again.
+	/// Signs the player out, closes every dialog and screen and opens the title again.
 	/// </summary>
 	public void GotoTitle()
 	{
+		App.my.ResetUserID();
+		GoRollingNoticeManager.Inst.Set_Start(false);
+		send_login_count = 0;
 		App.mdm.PopAll();
-		App.sm.Replace("pnl_title");
+		App.sm.ReplaceAll("pnl_title");
 	}
 }

@@ -544,15 +544,14 @@ public partial class LemansProtocol : HttpCaller
 	void Rlogin(Dictionary<string, object> dic)
 	{
 		int res = dic.Get<int> ("res");
+		// Any login reply ends the login request, so a refused player can sign in again.
+		is_sended_login = false;
 		// The res read above is the same value CheckError returns, so the switch below is only
 		// reached with 0. AfterRLoginError reaches the title screen only for error cases that
 		// assign dlg.
 		if (CheckError(dic, AfterRLoginError) != 0) {
 			return;
 		}
-		// Cleared only after a successful reply; on error the flag stays as it was.
-		is_sended_login = false;
-
 		// The session key is replaced only when the reply carries "enckey"; otherwise the earlier
 		// S_KEY stays in use. ASCII encoding turns any non-ASCII character into '?'.
 		if (dic.ContainsKey ("enckey")) {

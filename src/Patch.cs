@@ -174,7 +174,11 @@ public class Patch
             DebugEmptyLogger.Log("nothing down patch list ==> patch Type is gameImage!!");
 
             App.patch.is_check_complete = true;
-            App.sm.Replace("pnl_title");
+            // A player who signed in before the check goes on into the game, not back to the title.
+            if (App.patch.IsPassLogin)
+                App.lp.ReqMyInfo();
+            else
+                App.sm.Replace("pnl_title");
             break;
         case Def.PATCHTYPE.SOUND:
             break;

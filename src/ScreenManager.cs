@@ -82,6 +82,23 @@ public class ScreenManager
 
 	#region pop
 	/// <summary>
+	/// Every screen leaves the stack and pnl_name is opened alone.
+	/// </summary>
+	public void ReplaceAll(string pnl_name)
+	{
+		ScreenItem cur_si = PopItem();
+		while (m_screen_stack.Count > 0)
+		{
+			PopItem().RemoveWithEffect(true);
+		}
+		ScreenItem new_si = PushItem(pnl_name, null);
+
+		new_si.Load();
+
+		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+	}
+
+	/// <summary>
 	/// Goes back to the screen under the top one. A ctx given here becomes that screen's context
 	/// (a list screen returning its choice). The bottom screen is never popped.
 	/// </summary>

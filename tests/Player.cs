@@ -15,9 +15,9 @@ public sealed class Player : IDisposable
 	public readonly int port = FreePort();
 	GameServer.Server server;
 
-	public Player(string server_data = null)
+	public Player(string server_data = null, GameServer.Settings settings = null)
 	{
-		server = GameServer.Server.Start(port, server_data ?? RepoData());
+		server = GameServer.Server.Start(port, server_data ?? RepoData(), settings ?? GameServer.Settings.Load(GameServer.Settings.DefaultPath));
 	}
 
 	public static string RepoData()

@@ -2,6 +2,12 @@
 // client's `Q…` commands (JSON body with a "cmd") with a JSON array of `R…` packets, and serves the patch
 // files under <data>/patch with their encrypted list. Requests are handled one at a time on one thread,
 // so the handlers can share the player's state without locks.
+//
+// Paths: POST /dispatch (Qdispatch), POST /loginPalmple and /login (the login: no "cmd", the path says
+// it), POST /user/{useruid}/action (the commands), /rolling (Qrollingnotice), /retry (Qlast_packet_seq),
+// /lastpacket (Qlast_packet). The /user/ requests need the session of the last login: its cookie
+// (HTTP 995 without one, 994 for another one) and, signed with the session's enckey, the header
+// X-Sign = base64(HMAC-SHA256(ASCII enckey, body)) (HTTP 994 when it is missing or wrong).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,45 +20,26 @@ using System.Threading;
 
 namespace GameServer
 {
-	/// <summary>settings.json beside the program: {"port":18080,"crypto_key":"…","patch_dir":"v1"}.</summary>
-	public class Settings
-	{
-		public int port = 18080;
-		public string crypto_key = "devil-local-key";
-		public string patch_dir = "v1";
-
-		public static string DefaultPath
-		{
-			get { return Path.Combine(Path.GetDirectoryName(typeof(Settings).Assembly.Location), "settings.json"); }
-		}
-
-		/// <summary>Reads the file; a missing file or key keeps the default.</summary>
-		public static Settings Load(string path)
-		{
-			var settings = new Settings();
-			if (!File.Exists(path))
-				return settings;
-			var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
-			using (var doc = JsonDocument.Parse(File.ReadAllText(path), options))
-			{
-				JsonElement value;
-				if (doc.RootElement.TryGetProperty("port", out value)) settings.port = value.GetInt32();
-				if (doc.RootElement.TryGetProperty("crypto_key", out value)) settings.crypto_key = value.GetString();
-				if (doc.RootElement.TryGetProperty("patch_dir", out value)) settings.patch_dir = value.GetString();
-			}
-			return settings;
-		}
-	}
-
-	public class Server
+	public partial class Server
 	{
 		/// <summary>A command handler: reads the request packet and adds its reply packets.</summary>
 		public delegate void Handler(JsonElement req, List<Dictionary<string, object>> reply);
+
+		// HTTP status codes the client knows (GS.HTTPERROR_*).
+		const int HTTPERROR_LAST_PACKET_IS_NONE = 996;
+		const int HTTPERROR_NO_SESSIONID_IN_COOKIE = 995;
+		const int HTTPERROR_SESSION_IS_NOT_MATCH = 994;
+
+		const string SESSION_COOKIE = "sid";
 
 		public int port { get; private set; }
 		public string url { get { return "http://127.0.0.1:" + port; } }
 		public string data_dir { get; private set; }
 		public Settings settings { get; private set; }
+		/// <summary>The one player's state, in memory from data/server/player.json.</summary>
+		public PlayerState player { get; private set; }
+		/// <summary>Seconds added to the real clock (lets a test move the server's time on).</summary>
+		public long clock_offset;
 
 		HttpListener listener;
 		Thread thread;
@@ -61,6 +48,14 @@ namespace GameServer
 		/// <summary>fname (relative to <data>/patch, '/' separators) → full path; null when there is no patch folder.</summary>
 		Dictionary<string, string> patch_files;
 		byte[] patch_list;
+
+		#region session
+		string session_id;
+		string enckey;
+		/// <summary>The seq of the last login or action handled, and its reply (replayed by Qlast_packet).</summary>
+		int last_seq;
+		string last_reply;
+		#endregion
 
 		/// <summary>Starts serving on http://127.0.0.1:port/ (port 0: a free one) with settings.json beside the program.</summary>
 		public static Server Start(int port, string data_dir)
@@ -76,6 +71,9 @@ namespace GameServer
 			server.settings = settings;
 			server.InitHandlers();
 			server.LoadPatch();
+			server.LoadGameData();
+			server.player = PlayerState.Load(Path.Combine(server.data_dir, "server", "player.json"), server.Now());
+			server.player.member_num = settings.member_num;
 			server.listener = new HttpListener();
 			server.listener.Prefixes.Add(server.url + "/");
 			server.listener.Start();
@@ -103,6 +101,12 @@ namespace GameServer
 			return free_port;
 		}
 
+		/// <summary>Unix time now, in seconds.</summary>
+		public long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + clock_offset;
+		}
+
 		void Run()
 		{
 			var current = listener;
@@ -125,10 +129,13 @@ namespace GameServer
 			string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath); // the query (?p=…) is ignored
 			if (ctx.Request.HttpMethod == "POST")
 			{
-				string body;
-				using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-					body = reader.ReadToEnd();
-				Reply(ctx, 200, "application/json", Encoding.UTF8.GetBytes(Command(body)));
+				byte[] body;
+				using (var stream = new MemoryStream())
+				{
+					ctx.Request.InputStream.CopyTo(stream);
+					body = stream.ToArray();
+				}
+				Post(ctx, path, body);
 				return;
 			}
 			if (path == "/patch/info.txt")
@@ -152,40 +159,142 @@ namespace GameServer
 			ctx.Response.Close();
 		}
 
-		#region Commands
-		void InitHandlers()
+		static void ReplyJson(HttpListenerContext ctx, string json)
 		{
-			handlers["Qdispatch"] = Qdispatch;
+			Reply(ctx, 200, "application/json", Encoding.UTF8.GetBytes(json));
 		}
 
-		/// <summary>Runs the handler of the body's "cmd" and gives the reply array (empty for an unknown cmd).</summary>
-		string Command(string body)
+		static void ReplyError(HttpListenerContext ctx, int status, string description)
+		{
+			ctx.Response.StatusDescription = description;
+			Reply(ctx, status, "text/plain", Encoding.UTF8.GetBytes(description));
+		}
+
+		#region routing
+		/// <summary>Routes a POST by its path (see the top of the file).</summary>
+		void Post(HttpListenerContext ctx, string path, byte[] body)
+		{
+			string[] parts = path.Trim('/').Split('/');
+			if (path == "/dispatch")
+			{
+				ReplyJson(ctx, Command(body, Qdispatch));
+				return;
+			}
+			if (path == "/loginPalmple" || path == "/login")
+			{
+				using (var doc = JsonDocument.Parse(body))
+					ReplyJson(ctx, Login(ctx, doc.RootElement, path == "/login" ? "loginid" : "memberNo"));
+				return;
+			}
+			if (parts.Length != 3 || parts[0] != "user")
+			{
+				Reply(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found: " + path));
+				return;
+			}
+
+			int status = CheckSession(ctx, parts[1], body);
+			if (status != 200)
+			{
+				ReplyError(ctx, status, status == HTTPERROR_NO_SESSIONID_IN_COOKIE ? "No Session" : "Session Mismatch");
+				return;
+			}
+
+			switch (parts[2])
+			{
+			case "action":
+				ReplyJson(ctx, Action(body));
+				break;
+			case "rolling":
+				ReplyJson(ctx, Command(body, Qrollingnotice));
+				break;
+			case "retry":
+				ReplyJson(ctx, Command(body, Qlast_packet_seq));
+				break;
+			case "lastpacket":
+				// Qlast_packet: the kept reply once more (whatever seq it names; 996 when none is kept).
+				if (last_reply == null)
+					ReplyError(ctx, HTTPERROR_LAST_PACKET_IS_NONE, "Last Packet Is None");
+				else
+					ReplyJson(ctx, last_reply);
+				break;
+			default:
+				Reply(ctx, 404, "text/plain", Encoding.UTF8.GetBytes("not found: " + path));
+				break;
+			}
+		}
+
+		/// <summary>
+		/// 200 when the request carries the session of the last login, for its user, signed with its
+		/// key; else the HTTP error the client takes for a lost session.
+		/// </summary>
+		int CheckSession(HttpListenerContext ctx, string useruid, byte[] body)
+		{
+			Cookie cookie = ctx.Request.Cookies[SESSION_COOKIE];
+			if (cookie == null || string.IsNullOrEmpty(cookie.Value))
+				return HTTPERROR_NO_SESSIONID_IN_COOKIE;
+			if (session_id == null || cookie.Value != session_id || useruid != player.useruid)
+				return HTTPERROR_SESSION_IS_NOT_MATCH;
+			if (ctx.Request.Headers["X-Sign"] != Sign(enckey, body))
+				return HTTPERROR_SESSION_IS_NOT_MATCH;
+			return 200;
+		}
+
+		static string Sign(string key, byte[] body)
+		{
+			using (var hmac = new HMACSHA256(Encoding.ASCII.GetBytes(key)))
+				return Convert.ToBase64String(hmac.ComputeHash(body));
+		}
+
+		/// <summary>Runs one handler on the body and gives the reply array.</summary>
+		static string Command(byte[] body, Handler handler)
+		{
+			var reply = new List<Dictionary<string, object>>();
+			using (var doc = JsonDocument.Parse(body))
+				handler(doc.RootElement, reply);
+			return JsonSerializer.Serialize(reply);
+		}
+
+		/// <summary>
+		/// Runs the handler of the body's "cmd" (an empty reply for an unknown one) and keeps the reply
+		/// with the request's seq. The same seq again (the client sending its last request once more)
+		/// gets the kept reply instead of being handled twice.
+		/// </summary>
+		string Action(byte[] body)
 		{
 			var reply = new List<Dictionary<string, object>>();
 			using (var doc = JsonDocument.Parse(body))
 			{
+				JsonElement root = doc.RootElement;
+				int seq = Int(root, "seq", 0);
+				if (seq != 0 && seq == last_seq && last_reply != null)
+					return last_reply;
+
 				JsonElement cmd;
 				Handler handler = null;
-				if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("cmd", out cmd)
+				if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("cmd", out cmd)
 					&& cmd.ValueKind == JsonValueKind.String && handlers.TryGetValue(cmd.GetString(), out handler))
-					handler(doc.RootElement, reply);
+					handler(root, reply);
 				else
-					Console.Error.WriteLine("GameServer: no handler for " + body);
+					Console.Error.WriteLine("GameServer: no handler for " + Encoding.UTF8.GetString(body));
+
+				string json = JsonSerializer.Serialize(reply);
+				if (seq != 0)
+				{
+					last_seq = seq;
+					last_reply = json;
+				}
+				return json;
 			}
-			return JsonSerializer.Serialize(reply);
 		}
 
-		void Qdispatch(JsonElement req, List<Dictionary<string, object>> reply)
+		static int Int(JsonElement obj, string key, int def)
 		{
-			reply.Add(new Dictionary<string, object> {
-				{ "cmd", "Rdispatch" },
-				{ "res", 0 },
-				{ "patch", url + "/patch" },
-				{ "http", url },
-				{ "https", url },
-				{ "log_flag", 0 },
-				{ "log", "" },
-			});
+			JsonElement value;
+			int i;
+			if (obj.ValueKind == JsonValueKind.Object && obj.TryGetProperty(key, out value)
+				&& value.ValueKind == JsonValueKind.Number && value.TryGetInt32(out i))
+				return i;
+			return def;
 		}
 		#endregion
 

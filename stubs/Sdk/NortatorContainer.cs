@@ -36,7 +36,7 @@ public class NortatorContainer : MonoBehaviour
 	{
 	}
 
-	public new void SendMessage(string member_id, string message)
+	public void SendMessage(string member_id, string message)
 	{
 		Console.WriteLine("SDK message to " + member_id + ": " + message);
 	}

@@ -42,7 +42,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A blank placeholder prefab. A prefab file, where there is one, lists the components the prefab
-		/// carries, a line each: "Component" for the root or "child/path: Component".
+		/// carries and where its children lie, a line each: "Component" for the root,
+		/// "child/path: Component", or "child/path (x, y)" for a child's local position.
 		/// </summary>
 		static GameObject LoadPrefab(string file, string name)
 		{
@@ -51,6 +52,15 @@ namespace UnityEngine
 			foreach (var line in File.ReadAllLines(file))
 			{
 				if (line.Trim().Length == 0) continue;
+				int open = line.IndexOf('(');
+				if (open > 0)
+				{
+					var xy = line.Substring(open + 1).TrimEnd(')', ' ').Split(',');
+					go.transform.FindChild(line.Substring(0, open).Trim()).localPosition = new Vector3(
+						float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
+						float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+					continue;
+				}
 				int colon = line.LastIndexOf(':');
 				var target = colon < 0 ? go.transform : go.transform.FindChild(line.Substring(0, colon).Trim());
 				target.gameObject.AddComponent(Engine.FindType(line.Substring(colon + 1).Trim()));
