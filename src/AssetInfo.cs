@@ -34,11 +34,8 @@ public class AssetInfo
 
 	public int Get_fp() { return fp; }
 	public void Set_fp(int fp) { this.fp = fp; }
-	public int Get_numfriend() { return numfriend; }
-	public int Get_numcard() { return numcard; }
 	public int Get_pp() { return pp; }
 	public void Set_pp(int pp) { this.pp = pp; }
-	public int Get_tradebox() { return tradebox; }
 	public void Set_tradebox(int tradebox) { this.tradebox = tradebox; }
 	public void Add_tradebox(int cnt) { tradebox = Mathf.Max(tradebox + cnt, 0); }
 	public int Get_mileage() { return mileage; }

@@ -44,19 +44,6 @@ public class DeckInfo
 	}
 
 	/// <summary>
-	/// Another deck slot becomes the party in use.
-	/// </summary>
-	public void SelectSlot(int slot)
-	{
-		if (slot < 0) return;
-		while (slots.Count <= slot) {
-			slots.Add(new int[Def.MAX_PARTY_MEMBER]);
-		}
-		sel_slot = slot;
-		members = (int[])slots[slot].Clone();
-	}
-
-	/// <summary>
 	/// Puts a card into a position of the party in use (and of its deck slot).
 	/// </summary>
 	public void SetMember(int pos, int carduid)

@@ -37,11 +37,6 @@ public class EnergyInfo
 		return Mathf.Min(energy + refill, max_energy);
 	}
 
-	public int GetMaxEnergy()
-	{
-		return max_energy;
-	}
-
 	/// <summary>
 	/// Energy as the server counts it now (wallet "en"). A refill already under way keeps its
 	/// progress; at or over the cap the count starts now.

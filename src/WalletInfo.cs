@@ -31,7 +31,6 @@ public class WalletInfo
 	public int Get_event_coin_max() { return event_coin_max; }
 	public int Get_op() { return op; }
 	public int Get_upgradepoint() { return upgradepoint; }
-	public int Get_sticker() { return sticker; }
 
 	public void Set_coin(int coin) { this.coin = coin; }
 	public void Set_cash(int cash) { this.cash = cash; }

@@ -63,7 +63,6 @@ public class PlayerStateTests
 		Assert.Equal(10 + 2 * Def.ENERGY_REFILL_VAL, energy.GetCurrEnerge());
 
 		energy.Init(3, 10, now - 1000000);
-		Assert.Equal(energy.GetMaxEnergy(), energy.GetCurrEnerge());
-		Assert.Equal(Def.DEFAULT_ENERGY_VAL + 2 * Def.LVL_UP_ENERGY_CNT, energy.GetMaxEnergy());
+		Assert.Equal(Def.DEFAULT_ENERGY_VAL + 2 * Def.LVL_UP_ENERGY_CNT, energy.GetCurrEnerge());
 	}
 }
