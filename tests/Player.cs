@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 
 /// <summary>
 /// Plays the game as a player would: the server stand-in on a free loopback port, and the host
@@ -12,12 +10,12 @@ using System.Net.Sockets;
 public sealed class Player : IDisposable
 {
 	public readonly string data_path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	public readonly int port = FreePort();
 	GameServer.Server server;
 
 	public Player(string server_data = null, GameServer.Settings settings = null)
 	{
-		server = GameServer.Server.Start(port, server_data ?? RepoData(), settings ?? GameServer.Settings.Load(GameServer.Settings.DefaultPath));
+		// Port 0: the server takes a free loopback port.
+		server = GameServer.Server.Start(0, server_data ?? RepoData(), settings ?? GameServer.Settings.Load(GameServer.Settings.DefaultPath));
 	}
 
 	public static string RepoData()
@@ -27,20 +25,11 @@ public sealed class Player : IDisposable
 		throw new DirectoryNotFoundException("data");
 	}
 
-	static int FreePort()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int p = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return p;
-	}
-
 	/// <summary>Runs the game once with these commands (one a line) and returns its output.</summary>
 	public string Play(params string[] commands)
 	{
 		var psi = new ProcessStartInfo("dotnet", string.Join(" ", new[] {
-			Path.Combine(AppContext.BaseDirectory, "Example.dll"), data_path, "http://127.0.0.1:" + port }))
+			Path.Combine(AppContext.BaseDirectory, "Example.dll"), data_path, server.url }))
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
