@@ -61,9 +61,9 @@ public class GoCardBack : MonoBehaviour
         // A nonzero luck_potion shows every skill, locked ones included; otherwise only opened
         // skills are shown.
         if (luck_potion != 0) {
-            UpdateSkills(c.skills);
+            UpdateSkills(this, c.skills);
         } else {
-            UpdateSkills(c.GetOpenedSkills());
+            UpdateSkills(this, c.GetOpenedSkills());
         }
 
         UpdateOptions(c.options);
@@ -159,11 +159,14 @@ public class GoCardBack : MonoBehaviour
 
     }
 
-    void UpdateSkills(int[] skill_ids)
+    /// <summary>
+    /// Fills the skill box under mb (also the card list's detail panel, which has the same box).
+    /// </summary>
+    public static void UpdateSkills(MonoBehaviour mb, int[] skill_ids)
     {
-        UILabel lbl_skill_1 = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_1");
-        UILabel lbl_skill_2 = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_2");
-        UILabel lbl_skill_3 = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_3");
+        UILabel lbl_skill_1 = mb.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_1");
+        UILabel lbl_skill_2 = mb.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_2");
+        UILabel lbl_skill_3 = mb.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_3");
 
         // Defaults for slots that get no id: slot 1 empty, slots 2 and 3 show their unlock levels.
         lbl_skill_1.SetText(string.Empty);
@@ -175,12 +178,12 @@ public class GoCardBack : MonoBehaviour
         foreach (int skill_id in skill_ids)
         {
             i++;
-            UISprite dspr_skill_icon = this.FGetComp<UISprite>("grp_card_skill_box/dspr_skill_icon_" + i);
+            UISprite dspr_skill_icon = mb.FGetComp<UISprite>("grp_card_skill_box/dspr_skill_icon_" + i);
             AppTools.ChangeSkillIconAtlas(dspr_skill_icon, skill_id, true);
 
 
-            UILabel lbl_skill = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_" + i);
-            UILabel lbl_skill_name = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_name_" + i);
+            UILabel lbl_skill = mb.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_" + i);
+            UILabel lbl_skill_name = mb.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_name_" + i);
 
             // 스킬 기본값은 스킬 잠김 표시
             lbl_skill_name.SetText(App.db.GetLocale(LOCALE_DB.UI_LOCALE.LOCK_SKILL));

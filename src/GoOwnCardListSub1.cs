@@ -32,37 +32,7 @@ public class GoOwnCardListSub1 : MonoBehaviour
 		this.card = card;
 
 		this.FGetComp<GoCard>().SetCard(card, subset, dot_width);
-		UpdateSkills(card.GetOpenedSkills());
-	}
-
-	private void UpdateSkills(int[] skill_ids)
-	{
-		// Slots without an opened skill keep their unlock hint.
-		this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_1").SetText(string.Empty);
-		this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_2").SetText(App.db.GetLocale(LOCALE_DB.UI_LOCALE.LEVEL_10_OPEN_SKILL));
-		this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_3").SetText(App.db.GetLocale(LOCALE_DB.UI_LOCALE.LEVEL_20_OPEN_SKILL));
-
-		int i = 0;
-		foreach (int skill_id in skill_ids)
-		{
-			i++;
-			UISprite dspr_skill_icon = this.FGetComp<UISprite>("grp_card_skill_box/dspr_skill_icon_" + i);
-			AppTools.ChangeSkillIconAtlas(dspr_skill_icon, skill_id, true);
-
-			UILabel lbl_skill = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_" + i);
-			UILabel lbl_skill_name = this.FGetComp<UILabel>("grp_card_skill_box/lbl_skill_name_" + i);
-
-			lbl_skill_name.SetText(App.db.GetLocale(LOCALE_DB.UI_LOCALE.LOCK_SKILL));
-			lbl_skill_name.color = Color.red;
-
-			if (skill_id == 0) continue;
-
-			lbl_skill.SetText(App.db.GetLocale(LOCALE_DB.LT.SKILL_DESC_LOCALE, skill_id));
-			lbl_skill_name.SetText(App.db.GetLocale(LOCALE_DB.LT.SKILL_NAME_LOCALE, skill_id));
-
-			int rarity = App.db.Get<int>(DATA_DB.DT.CARD_SKILL, DATA_DB.CARD_SKILL.rarity, skill_id);
-			lbl_skill_name.color = App.fn.GetRarityColor((Def.RARITY)rarity);
-		}
+		GoCardBack.UpdateSkills(this, card.GetOpenedSkills());
 	}
 
 	void OnBtnSkill2()
