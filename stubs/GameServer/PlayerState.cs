@@ -12,7 +12,7 @@ namespace GameServer
 	/// default here. Counts the client sees (cards, friends, party points, energy now...) are worked
 	/// out from this state when a reply is built, never stored twice.
 	/// </summary>
-	public class PlayerState
+	public partial class PlayerState
 	{
 		public const int ENERGY_DEFAULT = 42;		// cap at level 1 (Def.DEFAULT_ENERGY_VAL)
 		public const int ENERGY_PER_LEVEL = 2;		// cap rise a level (Def.LVL_UP_ENERGY_CNT)

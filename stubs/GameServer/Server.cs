@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -38,6 +39,8 @@ namespace GameServer
 		public Settings settings { get; private set; }
 		/// <summary>The one player's state, in memory from data/server/player.json.</summary>
 		public PlayerState player { get; private set; }
+		/// <summary>The other players (friends, rivals, senders), one file each under data/server/others/.</summary>
+		public List<PlayerState> others { get; private set; }
 		/// <summary>Seconds added to the real clock (lets a test move the server's time on).</summary>
 		public long clock_offset;
 
@@ -74,6 +77,11 @@ namespace GameServer
 			server.LoadGameData();
 			server.player = PlayerState.Load(Path.Combine(server.data_dir, "server", "player.json"), server.Now());
 			server.player.member_num = settings.member_num;
+			string others_dir = Path.Combine(server.data_dir, "server", "others");
+			server.others = new List<PlayerState>();
+			if (Directory.Exists(others_dir))
+				foreach (string file in Directory.GetFiles(others_dir, "*.json").OrderBy(f => f, StringComparer.Ordinal))
+					server.others.Add(PlayerState.Load(file, server.Now()));
 			server.listener = new HttpListener();
 			server.listener.Prefixes.Add(server.url + "/");
 			server.listener.Start();
