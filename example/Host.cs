@@ -60,6 +60,7 @@ public static class Host
 				var input = go == null ? null : go.GetComponent<UIInput>();
 				if (input == null) return "no input at " + (parts.Length > 1 ? parts[1] : "") + "\n";
 				input.text = parts.Length > 2 ? parts[2] : "";
+				input.Submit();
 				Engine.Step();
 				return "";
 			}
@@ -84,7 +85,8 @@ public static class Host
 	}
 
 	/// <summary>
-	/// The open screens and dialogs, top last, each with the text of its active labels on the screen.
+	/// The open screens and dialogs, top last, each with the text of its active labels on the screen,
+	/// the values of its scroll bars and its disabled buttons.
 	/// </summary>
 	public static string Show()
 	{
@@ -97,6 +99,13 @@ public static class Host
 			foreach (var label in root.GetComponentsInChildren<UILabel>())
 				if (!string.IsNullOrEmpty(label.text) && OnScreen(label.transform.position))
 					sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
+			// Where a slider stands and which buttons are greyed out are drawn too.
+			foreach (var bar in root.GetComponentsInChildren<UIScrollBar>())
+				if (OnScreen(bar.transform.position))
+					sb.AppendLine("  " + PathOf(bar.transform, root.transform) + ": " + bar.scrollValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+			foreach (var btn in root.GetComponentsInChildren<EUIImageButton>())
+				if (!btn.isEnabled && OnScreen(btn.transform.position))
+					sb.AppendLine("  " + PathOf(btn.transform, root.transform) + ": disabled");
 		}
 		return sb.ToString();
 	}

@@ -84,6 +84,7 @@ public class ScMyInfo : MonoBehaviour
 
 		// 挨拶
 		lbl_msg = this.GetComp<UILabel>("pnl_msg/ipt_msg/lbl_msg");
+		this.FGetComp<UIInput>("pnl_msg/ipt_msg").eventReceiver = gameObject;
 
 		path = "pnl_mid/grp_myinfo/grp_asset_info";
 		lbl_fp_info_now					= this.GetComp<UILabel>(path, "lbl_fp_info_now");

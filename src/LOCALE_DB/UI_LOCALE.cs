@@ -298,5 +298,9 @@ public enum UI_LOCALE
 	WHEN_ARENA_OPEN = 1279,
 	WHO_RANK = 1280,
 	WRITE_TO_MYSELF = 1281,
+
+	#region the menu (pnl_menu): rows its script asks for, numbered from 1701
+	CONFIRM_WITHDRAW = 1701,
+	#endregion
 }
 }

@@ -38,6 +38,7 @@ namespace GameServer
 			handlers["Qservertime"] = Qservertime;
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
+			InitMyInfoHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -68,7 +69,7 @@ namespace GameServer
 		/// <summary>
 		/// /loginPalmple (member number in "memberNo") and /login (in "loginid", as text): the one
 		/// member of the settings gets a new session (cookie and enckey) and its user uid; any other
-		/// member USERDB_WRONG_MEMBERNO.
+		/// member, or that one once withdrawn, USERDB_WRONG_MEMBERNO.
 		/// </summary>
 		string Login(HttpListenerContext ctx, JsonElement req, string member_key)
 		{
@@ -76,7 +77,7 @@ namespace GameServer
 			Dictionary<string, object> packet = new Dictionary<string, object> { { "cmd", "login" } };
 			reply.Add(packet);
 
-			if (MemberNum(req, member_key) != settings.member_num)
+			if (MemberNum(req, member_key) != settings.member_num || player.withdrawn)
 			{
 				packet["res"] = USERDB_WRONG_MEMBERNO;
 				return JsonSerializer.Serialize(reply);

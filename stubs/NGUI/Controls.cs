@@ -66,11 +66,20 @@ public class UICheckbox : MonoBehaviour
 
 /// <summary>
 /// A text field. Its text is shown by the first label under it; until the text is set it is that
-/// label's text.
+/// label's text. Submit (the keyboard's return) sends functionName with the text to eventReceiver
+/// (its own object when none is set).
 /// </summary>
 public class UIInput : MonoBehaviour
 {
 	string m_text = null;
+
+	public GameObject eventReceiver;
+	public string functionName = "OnSubmit";
+
+	public void Submit()
+	{
+		(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, text, SendMessageOptions.DontRequireReceiver);
+	}
 
 	public string text
 	{
