@@ -172,7 +172,7 @@ public class ScAchievement : MonoBehaviour {
 
 	/// <summary>
 	/// Tells what the claim gave: items and cards for NORMAL ({item key: amount}), the title for
-	/// TITLE ({title: id}); the wallet has already been updated by the reply.
+	/// TITLE ({title: id}).
 	/// </summary>
 	public void ReceiptConfirmMsg(Dictionary<string, object> param, Def.ACHIEVEMENT_REWARD_TYPE type) {
 		App.my.InvalidateInfoPanel();
