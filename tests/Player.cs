@@ -10,7 +10,7 @@ using System.Linq;
 public sealed class Player : IDisposable
 {
 	public readonly string data_path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	GameServer.Server server;
+	public readonly GameServer.Server server;
 
 	public Player(string server_data = null, GameServer.Settings settings = null)
 	{
@@ -28,6 +28,15 @@ public sealed class Player : IDisposable
 	/// <summary>Runs the game once with these commands (one a line) and returns its output.</summary>
 	public string Play(params string[] commands)
 	{
+		return Play(commands, null);
+	}
+
+	/// <summary>
+	/// Runs the game once: the commands, then (when given) `between` once the game has carried them
+	/// out, then the rest.
+	/// </summary>
+	public string Play(string[] commands, Action between, params string[] rest)
+	{
 		var psi = new ProcessStartInfo("dotnet", string.Join(" ", new[] {
 			Path.Combine(AppContext.BaseDirectory, "Example.dll"), data_path, server.url }))
 		{
@@ -36,9 +45,20 @@ public sealed class Player : IDisposable
 		using (var p = Process.Start(psi))
 		{
 			var err = p.StandardError.ReadToEndAsync();
-			p.StandardInput.Write(string.Join("\n", commands.Concat(new[] { "quit" })) + "\n");
+			string output = "";
+			p.StandardInput.Write(string.Join("\n", commands) + "\n");
+			if (between != null)
+			{
+				// The host answers a command it doesn't know with its list of commands.
+				p.StandardInput.Write("sync\n");
+				p.StandardInput.Flush();
+				for (string line; (line = p.StandardOutput.ReadLine()) != null && !line.StartsWith("commands:");)
+					output += line + "\n";
+				between();
+			}
+			p.StandardInput.Write(string.Join("\n", rest.Concat(new[] { "quit" })) + "\n");
 			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
+			output += p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
 			return output + err.Result;
 		}
