@@ -102,11 +102,10 @@ namespace GameServer
 				int card_id = int.Parse(pool[gacha_random.Next(pool.Count)]);
 				cards.Add(CardRecord(p.AddNewCard(card_id, Stat(card_id, CARD_BIRTH_ap_min), Stat(card_id, CARD_BIRTH_dp_min), Stat(card_id, CARD_BIRTH_hp_min), now)));
 			}
-			if (gachaid == "premium" || gachaid == "ticket")
-			{
+			if (gachaid == "premium")
 				p.firstgacha = 0;
+			if (gachaid == "premium" || gachaid == "ticket")
 				AddMileage(MILEAGE_PER_CARD * cnt, now);
-			}
 
 			packet["reward"] = new Dictionary<string, object> { { "card", cards } };
 			packet["gachaid"] = gachaid;
