@@ -39,6 +39,7 @@ namespace GameServer
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
 			InitMyInfoHandlers();
+			InitGachaHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
