@@ -203,7 +203,8 @@ namespace UnityEngine
 			return s;
 		}
 
-		public void AddClip(AnimationClip c, string name) { State(name, null).clip = c; if (clip == null) clip = c; }
+		/// <summary>A null clip (a missing asset loaded without its type comes as a placeholder object, not a clip) is a blank one.</summary>
+		public void AddClip(AnimationClip c, string name) { c = c ?? new AnimationClip { name = name }; State(name, null).clip = c; if (clip == null) clip = c; }
 		public AnimationClip GetClip(string name) { var s = states.FirstOrDefault(x => x.name == name); return s == null ? null : s.clip; }
 		public bool Play() { return Play(clip != null ? clip.name : states.Select(s => s.name).FirstOrDefault()); }
 		public bool Play(string name)
