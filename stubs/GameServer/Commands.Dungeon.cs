@@ -629,8 +629,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Ranks start to end (from 1) of the darkness records of the player and the others: [record,
-		/// uid, level, nickname, leader card, greeting, 0]; next 1 when more follow.
+		/// Ranks start to end (from 1) of the darkness records (metres) of the player and the others:
+		/// [rank, uid, record, nickname, leader card, greeting, heart cooldown 0]; next 1 when more follow.
 		/// </summary>
 		void QdarknessRanker(JsonElement req, List<Dictionary<string, object>> reply)
 		{
@@ -640,7 +640,7 @@ namespace GameServer
 			packet["next"] = end < all.Count ? 1 : 0;
 			packet["mydarknessrank"] = all.IndexOf(player) + 1;
 			packet["ranker"] = all.Skip(start - 1).Take(Math.Max(0, end - start + 1)).Select(o => (object)new List<object> {
-				o.root_of_darkness, int.Parse(o.useruid), o.level, o.nickname, o.FindCard(o.party[0])?.card_id ?? 0, o.greeting, 0,
+				all.IndexOf(o) + 1, int.Parse(o.useruid), o.root_of_darkness, o.nickname, o.FindCard(o.party[0])?.card_id ?? 0, o.greeting, 0,
 			}).ToList();
 			reply.Add(packet);
 		}
