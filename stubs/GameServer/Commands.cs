@@ -40,6 +40,7 @@ namespace GameServer
 			handlers["Qreturnenergy"] = Qreturnenergy;
 			InitMyInfoHandlers();
 			InitGachaHandlers();
+			InitDungeonHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
