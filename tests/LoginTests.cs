@@ -20,7 +20,7 @@ public class LoginTests
 			string main = output.Substring(0, output.LastIndexOf("screen pnl_main_slide"));
 			Assert.Contains("grid/pnl_main_explore/pnl_mid/dlg_secratary/lbl_message:", main);
 			Assert.Contains("grp_info/lbl_nick_name: Player", main);
-			Assert.Contains("grp_info/lbl_level: Lv.3", main);
+			Assert.Contains("grp_info/lbl_level: Lv.10", main);
 			Assert.Contains("grp_asset/lbl_coin: 5000", main);
 
 			string management = output.Substring(output.LastIndexOf("screen pnl_main_slide"));

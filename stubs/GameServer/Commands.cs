@@ -38,6 +38,7 @@ namespace GameServer
 			handlers["Qservertime"] = Qservertime;
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
+			InitArenaHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -217,20 +218,35 @@ namespace GameServer
 
 		int PartyLeader()
 		{
-			PlayerState.PlayerCard leader = player.FindCard(player.party[0]);
+			return PartyLeader(player);
+		}
+
+		int PartyLeader(PlayerState p)
+		{
+			PlayerState.PlayerCard leader = p.FindCard(p.party[0]);
 			return leader == null ? 0 : leader.card_id;
 		}
 
 		/// <summary>Party points in use: the CARD_BIRTH cost of each party card.</summary>
 		int PartyPoints()
 		{
-			return player.PartyCards().Sum(c => Json.Cell(card_birth, c.card_id, CARD_BIRTH_card_cost));
+			return PartyPoints(player);
+		}
+
+		int PartyPoints(PlayerState p)
+		{
+			return p.PartyCards().Sum(c => Json.Cell(card_birth, c.card_id, CARD_BIRTH_card_cost));
 		}
 
 		/// <summary>The party's rank from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
 		string PartyRank()
 		{
-			long strength = player.PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
+			return PartyRank(player);
+		}
+
+		string PartyRank(PlayerState p)
+		{
+			long strength = p.PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
 			int rank = 0;
 			while (rank < PARTY_RANK_LIMITS.Length && strength >= PARTY_RANK_LIMITS[rank])
 				rank++;

@@ -41,8 +41,10 @@ namespace GameServer
 		public PlayerState player { get; private set; }
 		/// <summary>The other players (friends, rivals, senders), one file each under data/server/others/.</summary>
 		public List<PlayerState> others { get; private set; }
-		/// <summary>Seconds added to the real clock (lets a test move the server's time on).</summary>
+		/// <summary>Seconds added to the real clock (lets a test move the server's time on; see FollowClientClock).</summary>
 		public long clock_offset;
+		/// <summary>The client's last X-Clock-Ahead.</summary>
+		long client_ahead = long.MaxValue;
 
 		HttpListener listener;
 		Thread thread;
@@ -115,6 +117,24 @@ namespace GameServer
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + clock_offset;
 		}
 
+		/// <summary>
+		/// The client's frames run on virtual time; its requests say how many seconds they are ahead
+		/// of the wall clock (X-Clock-Ahead). What that lead grew since the last request is added to
+		/// clock_offset, so between two requests the clock moves on by the wall clock or by the
+		/// client's frames, whichever ran more. The client's Clock, the wall clock set to the server's
+		/// time, takes the new time when a reply sets it (login, the main screen). A new client
+		/// (its /dispatch) starts its count anew.
+		/// </summary>
+		void FollowClientClock(string path, string header)
+		{
+			long ahead;
+			if (!long.TryParse(header, out ahead))
+				return;
+			if (path != "/dispatch" && ahead > client_ahead)
+				clock_offset += ahead - client_ahead;
+			client_ahead = ahead;
+		}
+
 		void Run()
 		{
 			var current = listener;
@@ -183,6 +203,7 @@ namespace GameServer
 		void Post(HttpListenerContext ctx, string path, byte[] body)
 		{
 			string[] parts = path.Trim('/').Split('/');
+			FollowClientClock(path, ctx.Request.Headers["X-Clock-Ahead"]);
 			if (path == "/dispatch")
 			{
 				ReplyJson(ctx, Command(body, Qdispatch));

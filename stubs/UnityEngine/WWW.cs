@@ -36,6 +36,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(20) };
 		static readonly List<Task> pending = new List<Task>();
+		static readonly System.Diagnostics.Stopwatch wall_clock = System.Diagnostics.Stopwatch.StartNew();
 
 		Task task;
 		byte[] data;
@@ -72,6 +73,9 @@ namespace UnityEngine
 					req.Content = new ByteArrayContent(post_data);
 					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				}
+				// The frames run on virtual time, ahead of the wall clock the game's Clock reads: each
+				// request says by how many seconds, so the server stand-in can keep its clock with them.
+				req.Headers.TryAddWithoutValidation("X-Clock-Ahead", ((long)(Time.time - wall_clock.Elapsed.TotalSeconds)).ToString());
 				if (headers != null)
 					foreach (var h in headers)
 					{
