@@ -17,7 +17,7 @@ namespace GameServer
 		const int RESULT_ARENA_ERROR_NOT_A_ARENA_TIME = -2503;
 		const int RESULT_ARENA_ERROR_ARENA_IS_NONE = -2521;
 
-		const int ARENA_SEASON = 1;
+		const int ARENA_SEASON = 5;
 		/// <summary>Per duel type (0 fifteen minutes, 1 sixty): its length, its COIN_COST row (Def.COIN_COST_TYPE ARENA_1, ARENA_2), the enemies fought.</summary>
 		static readonly int[] DUEL_SECONDS = { 15 * 60, 60 * 60 };
 		static readonly int[] DUEL_COST_ID = { 3, 8 };

@@ -89,7 +89,7 @@ namespace GameServer
 			public int rating = 1000;
 			public int win = 0;
 			public int lose = 0;
-			/// <summary>Unix time the running arena season's result comes out (0 = none).</summary>
+			/// <summary>Unix time the running duel's result comes out (0 = none).</summary>
 			public long result_time = 0;
 		}
 
