@@ -36,10 +36,10 @@ public class MyInfoTests
 			Assert.Contains("lbl_msg: You received a reward.\nCoins x300", shows[0]);
 			Assert.Contains("Rookie Adventurer", shows[1]);
 			Assert.Contains("itm_achievement_list_0/lbl_desc: Growing summoner II", shows[1]);
-			Assert.Contains("itm_achievement_list_0/lbl_count: 3/5", shows[1]);
+			Assert.Contains("itm_achievement_list_0/lbl_count: 10/15", shows[1]);
 			// The main achievement is not cleared: it has no receive button.
 			Assert.Contains("nothing at " + ACHIEVEMENTS + "/btn_receive", output);
-			Assert.Contains("itm_title_list_1/lbl_title_desc: Reached level 3.", LastShow(output, "pnl_title_list"));
+			Assert.Contains("itm_title_list_1/lbl_title_desc: Reached level 10.", LastShow(output, "pnl_title_list"));
 		}
 	}
 
