@@ -24,7 +24,7 @@ public class LoginTests
 			Assert.Contains("grp_asset/lbl_coin: 5000", main);
 
 			string management = output.Substring(output.LastIndexOf("screen pnl_main_slide"));
-			Assert.Contains("grid/pnl_main_management/pnl_mid/btn_card_total/lbl_card_now: 3", management);
+			Assert.Contains("grid/pnl_main_management/pnl_mid/btn_card_total/lbl_card_now: 10", management);
 			Assert.DoesNotContain("grid/pnl_main_explore/", management);
 		}
 	}

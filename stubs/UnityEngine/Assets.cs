@@ -43,7 +43,8 @@ namespace UnityEngine
 		/// <summary>
 		/// A blank placeholder prefab. A prefab file, where there is one, lists the components the prefab
 		/// carries and where its children lie, a line each: "Component" for the root,
-		/// "child/path: Component", or "child/path (x, y)" for a child's local position.
+		/// "child/path: Component", "child/path (x, y)" for a child's local position, or "child/path -"
+		/// for a child the prefab lacks (a lookup of it finds nothing, where a blank one would come).
 		/// </summary>
 		static GameObject LoadPrefab(string file, string name)
 		{
@@ -59,6 +60,14 @@ namespace UnityEngine
 					go.transform.FindChild(line.Substring(0, open).Trim()).localPosition = new Vector3(
 						float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
 						float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+					continue;
+				}
+				if (line.TrimEnd().EndsWith(" -"))
+				{
+					string path = line.TrimEnd().TrimEnd('-').Trim();
+					int slash = path.LastIndexOf('/');
+					var parent = slash < 0 ? go : go.transform.FindChild(path.Substring(0, slash)).gameObject;
+					(parent.absent = parent.absent ?? new HashSet<string>()).Add(path.Substring(slash + 1));
 					continue;
 				}
 				int colon = line.LastIndexOf(':');

@@ -146,6 +146,8 @@ namespace UnityEngine
 	{
 		internal List<Component> components = new List<Component>();
 		internal bool placeholder;
+		/// <summary>Children a prefab file says this placeholder lacks: a lookup of them finds nothing.</summary>
+		internal HashSet<string> absent;
 		internal bool is_asset;
 		bool active_self = true;
 		Transform trans;
@@ -326,7 +328,7 @@ namespace UnityEngine
 				{
 					// Blank children come into being up to PLACEHOLDER_DEPTH levels below the root, so a
 					// lookup that repeats itself down the tree ends.
-					if (!cur.go.placeholder || cur.Depth() >= Engine.PLACEHOLDER_DEPTH) return null;
+					if (!cur.go.placeholder || cur.Depth() >= Engine.PLACEHOLDER_DEPTH || (cur.go.absent != null && cur.go.absent.Contains(part))) return null;
 					next = Engine.NewPlaceholder(part, cur.go.is_asset).transform;
 					next.parent = cur;
 					if (cur.go.activeInHierarchy) Engine.Activate(next.go);
