@@ -112,7 +112,7 @@ public class ScPnlOwnCardList : MonoBehaviour {
 		if(ctx != null) {
 			if(ctx.ContainsKey("layout")) {
 				// A boxed null layout falls back to 0, which is SINGLE.
-				layout = (LAYOUT)((int?)ctx["layout"] ?? 0);
+				layout = (LAYOUT)((LAYOUT?)ctx["layout"] ?? 0);
 			}
 			if(ctx.ContainsKey("enable_equip_item")) {
 				enable_equip_item = (bool)ctx["enable_equip_item"];

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The screen stack (App.sm). Each change puts the new screen on the stack and builds its panel
-/// before anything else, so the new panel's Awake and Start already find it with Peek, PeekCTX and
-/// PeekComp; GoScreenManager then runs the swap (atlas preloading, removing the old panel, showing
-/// the new one).
+/// The screen stack (App.sm). Each change puts the new screen on the stack, so the new panel's Awake
+/// and Start already find it with Peek, PeekCTX and PeekComp; GoScreenManager then runs the swap
+/// (atlas preloading, removing the old panel, showing the new one), and the panel is built once the
+/// swap has begun (it has cleared App.hom, so what the panel's Awake hides stays recorded).
 /// </summary>
 public class ScreenManager
 {
@@ -28,9 +28,8 @@ public class ScreenManager
 		ScreenItem cur_si = Peek();
 		ScreenItem new_si = PushItem(pnl_name, ctx);
 
-		new_si.Load();
-
 		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+		new_si.Load();
 	}
 
 	public void PushCom<T>(string pnl_name, Dictionary<string, object> ctx = null) where T : Component
@@ -38,9 +37,9 @@ public class ScreenManager
 		ScreenItem cur_si = Peek();
 		ScreenItem new_si = PushItem(pnl_name, ctx);
 
-		LoadCom<T>(new_si);
-
+		new_si.comp_name = typeof(T).Name;
 		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+		new_si.Load();
 	}
 
 	/// <summary>
@@ -51,9 +50,8 @@ public class ScreenManager
 		ScreenItem cur_si = PopItem();
 		ScreenItem new_si = PushItem(pnl_name, ctx);
 
-		new_si.Load();
-
 		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+		new_si.Load();
 	}
 
 	public void ReplaceCom<T>(string pnl_name, Dictionary<string, object> ctx = null) where T : Component
@@ -61,9 +59,9 @@ public class ScreenManager
 		ScreenItem cur_si = PopItem();
 		ScreenItem new_si = PushItem(pnl_name, ctx);
 
-		LoadCom<T>(new_si);
-
+		new_si.comp_name = typeof(T).Name;
 		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+		new_si.Load();
 	}
 
 	/// <summary>
@@ -93,9 +91,8 @@ public class ScreenManager
 		}
 		ScreenItem new_si = PushItem(pnl_name, null);
 
-		new_si.Load();
-
 		GoScreenManager.Inst.StartCoSwap(cur_si, new_si);
+		new_si.Load();
 	}
 
 	/// <summary>
@@ -121,9 +118,8 @@ public class ScreenManager
 			return;
 		}
 
-		new_si.Load();
-
 		GoScreenManager.Inst.StartCoSwap(old_si, new_si);
+		new_si.Load();
 	}
 
 	/// <summary>
@@ -160,9 +156,8 @@ public class ScreenManager
 			mid_si.RemoveWithEffect(true);
 		}
 
-		target_si.Load();
-
 		GoScreenManager.Inst.StartCoSwap(old_si, target_si);
+		target_si.Load();
 
 		return target_si;
 	}
@@ -247,13 +242,6 @@ public class ScreenManager
 		}
 
 		return si;
-	}
-
-	static void LoadCom<T>(ScreenItem si) where T : Component
-	{
-		si.Load();
-		si.pnl_main.FGetComp<T>();
-		si.comp_name = typeof(T).Name;
 	}
 
 	static bool IsSameScreen(string a, string b)

@@ -38,6 +38,7 @@ namespace GameServer
 			handlers["Qservertime"] = Qservertime;
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
+			InitCardsHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -221,10 +222,10 @@ namespace GameServer
 			return leader == null ? 0 : leader.card_id;
 		}
 
-		/// <summary>Party points in use: the CARD_BIRTH cost of each party card.</summary>
+		/// <summary>Party points in use: the cost of each party card with its items.</summary>
 		int PartyPoints()
 		{
-			return player.PartyCards().Sum(c => Json.Cell(card_birth, c.card_id, CARD_BIRTH_card_cost));
+			return player.PartyCards().Sum(CardCost);
 		}
 
 		/// <summary>The party's rank from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
