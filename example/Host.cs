@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -94,8 +95,9 @@ public static class Host
 			if (!root.name.StartsWith("pnl_") && !root.name.StartsWith("dlg_")) continue;
 			string kind = root.name.StartsWith("pnl_") ? "screen" : "dialog";
 			sb.AppendLine(kind + " " + root.name);
+			var panels = root.GetComponentsInChildren<UIPanel>(true).GroupBy(p => p.gameObject).ToDictionary(g => g.Key, g => g.First());
 			foreach (var label in root.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text) && OnScreen(label.transform.position))
+				if (!string.IsNullOrEmpty(label.text) && OnScreen(label.transform.position) && Drawn(label, panels))
 					sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
 		}
 		return sb.ToString();
@@ -105,6 +107,16 @@ public static class Host
 	static bool OnScreen(Vector3 p)
 	{
 		return System.Math.Abs(p.x) < Screen.width / 2 && System.Math.Abs(p.y) < Screen.height / 2;
+	}
+
+	/// <summary>A widget is drawn while it and the panel that holds it (the nearest UIPanel above) are enabled.</summary>
+	static bool Drawn(UIWidget widget, Dictionary<GameObject, UIPanel> panels)
+	{
+		if (!widget.enabled) return false;
+		UIPanel panel;
+		for (var t = widget.transform; t != null; t = t.parent)
+			if (panels.TryGetValue(t.gameObject, out panel)) return panel.enabled;
+		return true;
 	}
 
 	static string PathOf(Transform t, Transform root)

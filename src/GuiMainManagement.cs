@@ -38,6 +38,13 @@ public class GuiMainManagement : MonoBehaviour {
 
 	void Start() {
 		ChangeMsg();
+	}
+
+	/// <summary>
+	/// The counts and the party change on other screens: they are drawn again each time the main
+	/// screen comes back.
+	/// </summary>
+	void OnEnable() {
 		UpdateCardCnt();
 		UpdatePPCnt();
 		UpdatePartyStatus();

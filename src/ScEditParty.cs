@@ -59,6 +59,7 @@ public class ScEditParty : MonoBehaviour {
 			: new List<Card>(party);
 		while (edit_cards.Count < PARTY_SIZE) edit_cards.Add(null);
 
+		cur_slot = App.my.deck_info.sel_slot;
 		if (ctx != null) {
 			if (ctx.ContainsKey("party_slot")) cur_slot = (int)ctx["party_slot"];
 
@@ -71,7 +72,7 @@ public class ScEditParty : MonoBehaviour {
 			}
 		}
 
-		open_slot_cnt = Mathf.Max(Mathf.Max(PreviewLabs.PlayerPrefs.GetInt("PARTY_SLOT_OPEN_CNT"), 1), cur_slot + 1);
+		open_slot_cnt = Mathf.Max(App.my.deck_info.slots.Count, cur_slot + 1);
 
 		ShowSelectAction(false);
 		UpdateDeckSlots();
@@ -289,10 +290,7 @@ public class ScEditParty : MonoBehaviour {
 	}
 
 	void OnBtnDecision() {
-		App.mdm.SelectDlg(App.db.GetLocale(LOCALE_DB.UI_LOCALE.SAVE_PARTY), () => {
-			App.mdm.Pop();
-			SaveParty();
-		});
+		SaveParty();
 	}
 
 	void OnBtnBack() {
@@ -382,14 +380,7 @@ public class ScEditParty : MonoBehaviour {
 	/// </summary>
 	public void SetPartyReq(Dictionary<string, object> dic) {
 		List<int> uids = ToUids(edit_cards);
-
-		foreach (Card c in App.my.cardlist) {
-			if (uids.Contains(c.carduid)) {
-				c.status = Def.CARD_STATE.IN_PARTY;
-			} else if (c.status == Def.CARD_STATE.IN_PARTY) {
-				c.status = Def.CARD_STATE.NORMAL;
-			}
-		}
+		MarkPartyCards(uids);
 
 		string partyrank = dic.Get<string>("partyrank");
 		App.my.user_info.Set_party_rank(string.IsNullOrEmpty(partyrank) ? GetPartyRank().ToString().ToLower() : partyrank);
@@ -424,7 +415,21 @@ public class ScEditParty : MonoBehaviour {
 		if (ctx != null) ctx["party_slot"] = slot;
 		UpdateDeckSlots();
 
-		if (!is_leaving) return;
+		if (!is_leaving) {
+			// The slot's deck is now the party in use, and the edit starts from it.
+			DeckInfo deck = App.my.deck_info;
+			deck.sel_slot = slot;
+			deck.members = (int[])deck.slots[slot].Clone();
+			edit_cards = new List<Card>(deck.members.Select(uid => App.my.cardlist.Find(c => c.carduid == uid)));
+			org_uids = ToUids(edit_cards);
+			MarkPartyCards(org_uids);
+			App.my.user_info.Set_party_rank(GetPartyRank().ToString().ToLower());
+			App.my.asset_info.Set_pp(GetTotalCost());
+			App.my.InvalidateInfoPanel();
+			ShowSelectAction(false);
+			UpdateParty();
+			return;
+		}
 		is_leaving = false;
 
 		if (is_top) {
@@ -435,12 +440,12 @@ public class ScEditParty : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reply to ReqBuyShopItemPartySlot: the bought deck slot is unlocked.
+	/// Reply to ReqBuyShopItemPartySlot: the deck slots up to the bought one are unlocked, empty.
 	/// </summary>
 	public void OpenSlot(int itemid) {
-		open_slot_cnt = Mathf.Clamp(Mathf.Max(open_slot_cnt, itemid + 1), 1, DECK_SLOT_CNT);
-		PreviewLabs.PlayerPrefs.SetInt("PARTY_SLOT_OPEN_CNT", open_slot_cnt);
-		PreviewLabs.PlayerPrefs.Flush();
+		List<int[]> slots = App.my.deck_info.slots;
+		while (slots.Count <= itemid && slots.Count < DECK_SLOT_CNT) slots.Add(new int[PARTY_SIZE]);
+		open_slot_cnt = Mathf.Max(open_slot_cnt, slots.Count);
 		UpdateDeckSlots();
 	}
 
@@ -462,6 +467,19 @@ public class ScEditParty : MonoBehaviour {
 	Def.PARTY_RANK GetPartyRank() {
 		int total_strength = GetCards().Sum(c => App.fm.GetPartyStrength(c));
 		return App.fn.GetPartyRank(total_strength);
+	}
+
+	/// <summary>
+	/// Cards of the party (uids) are IN_PARTY; those that left it are NORMAL again.
+	/// </summary>
+	static void MarkPartyCards(List<int> uids) {
+		foreach (Card c in App.my.cardlist) {
+			if (uids.Contains(c.carduid)) {
+				c.status = Def.CARD_STATE.IN_PARTY;
+			} else if (c.status == Def.CARD_STATE.IN_PARTY) {
+				c.status = Def.CARD_STATE.NORMAL;
+			}
+		}
 	}
 
 	static List<int> ToUids(List<Card> cards) {
