@@ -71,12 +71,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Takes the price from the wallet when the request offers exactly it and the wallet holds it;
-		/// else the error result to answer with.
+		/// Takes the price from the wallet when the wallet holds it and the request offers exactly it
+		/// (where its "cost" names an amount); else the error result to answer with.
 		/// </summary>
 		int Pay(JsonElement req, string key, int price)
 		{
-			if (Cost(req, key) != price)
+			int offered = Cost(req, key);
+			if (offered != -1 && offered != price)
 				return RESULT_SHOP_PRICE_ERROR;
 			if (player.Wallet(key) < price)
 				return key == "coin" ? RESULT_RSTONE_NO_MONEY : RESULT_SHOP_PRICE_ERROR;
