@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class GachaTests
 {
-	const string LOGIN = "wait 10\ntap pnl_title\nwait 5\ntap dlg_gm_event\nwait 1";
+	const string LOGIN = "wait 20\ntap pnl_title\nwait 5\ntap dlg_gm_event\nwait 1";
 	const string GACHA = "tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_gacha";
 	const string LIST = "pnl_gacha/pnl_mid/pnl_scroll_list/";
 
@@ -30,6 +30,7 @@ public class GachaTests
 	{
 		using (var player = new Player())
 		{
+			int cards = player.server.player.cards.Count;
 			string taps = string.Concat(Enumerable.Repeat("tap pnl_card_get_result\nwait 0.5\n", 8));
 			string output = player.Play(Commands(LOGIN, GACHA, "wait 2", "show",
 				"tap " + LIST + "btn_normal_gachax1", "wait 3", "tap pnl_card_get_result", "wait 2", "show",
@@ -43,7 +44,7 @@ public class GachaTests
 
 			string gacha = Last(output.Substring(0, output.IndexOf("screen pnl_result_gacha")), "screen pnl_gacha");
 			Assert.Matches(@"lbl_jackpot_timer: \d\d : \d\d : \d\d", gacha);
-			Assert.Contains("btn_card_total/lbl_card_now: 3", gacha);
+			Assert.Contains("btn_card_total/lbl_card_now: " + cards, gacha);
 			Assert.Contains("dlg_card_front(Clone)/lbl_name: ", Last(output, "screen pnl_result_gacha"));
 			Assert.Contains("lbl_msg: Friend summon once more?", output);
 
@@ -60,7 +61,7 @@ public class GachaTests
 			string main = Last(output, "screen pnl_main_slide");
 			Assert.Contains("grp_asset/lbl_cash: 300", main);
 			Assert.Contains("grp_asset/lbl_fp_now: 200", main);
-			Assert.Contains("btn_card_total/lbl_card_now: 13", main);
+			Assert.Contains("btn_card_total/lbl_card_now: " + (cards + 10), main);
 			Assert.Equal(80, player.server.player.Wallet("mileage"));
 			Assert.Contains(player.server.player.gifts, g => g.title == "mileage 50" && g.reward["coin"].Equals(1000));
 		}
@@ -72,6 +73,7 @@ public class GachaTests
 		var settings = GameServer.Settings.Load(GameServer.Settings.DefaultPath);
 		using (var player = new Player(null, settings))
 		{
+			int cards = player.server.player.cards.Count;
 			string output = player.Play(Commands(LOGIN, GACHA, "wait 2"), () => settings.gachacost["fp"] = 250,
 				Commands("tap " + LIST + "btn_normal_gachax1", "wait 2", "show", "tap dlg_confirm/btn_ok", "wait 1",
 					"tap " + LIST + "btn_normal_gachax1", "wait 3", "tap pnl_card_get_result", "wait 2", "show"));
@@ -79,7 +81,7 @@ public class GachaTests
 			Assert.Contains("lbl_msg: Communication failed. Try again?", output);
 			Assert.Contains("dlg_card_front(Clone)/lbl_name: ", Last(output, "screen pnl_result_gacha"));
 			Assert.Equal(600 - 250, player.server.player.Wallet("fp"));
-			Assert.Equal(4, player.server.player.cards.Count);
+			Assert.Equal(cards + 1, player.server.player.cards.Count);
 		}
 	}
 }

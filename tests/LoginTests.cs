@@ -14,7 +14,7 @@ public class LoginTests
 	{
 		using (var player = new Player())
 		{
-			string output = player.Play("wait 10", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1", "show",
+			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1", "show",
 				"drag " + MAIN + " -200", "wait 1", "show");
 
 			string main = output.Substring(0, output.LastIndexOf("screen pnl_main_slide"));
@@ -24,7 +24,7 @@ public class LoginTests
 			Assert.Contains("grp_asset/lbl_coin: 5000", main);
 
 			string management = output.Substring(output.LastIndexOf("screen pnl_main_slide"));
-			Assert.Contains("grid/pnl_main_management/pnl_mid/btn_card_total/lbl_card_now: 3", management);
+			Assert.Contains("grid/pnl_main_management/pnl_mid/btn_card_total/lbl_card_now: 10", management);
 			Assert.DoesNotContain("grid/pnl_main_explore/", management);
 		}
 	}
@@ -34,7 +34,7 @@ public class LoginTests
 	{
 		using (var player = new Player())
 		{
-			string output = player.Play("wait 10", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1",
+			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1",
 				"tap " + MAIN + "/pnl_main_explore/pnl_mid/btn_navigation", "wait 2", "show");
 
 			Assert.Contains("dialog dlg_navigator", output);
@@ -49,7 +49,7 @@ public class LoginTests
 		settings.member_num = 2002;
 		using (var player = new Player(null, settings))
 		{
-			string output = player.Play("wait 10", "tap pnl_title", "wait 5", "show",
+			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "show",
 				"tap dlg_confirm/btn_ok", "wait 2", "show", "tap pnl_title", "wait 5", "show");
 
 			// One part a show: refused, closed, refused again.

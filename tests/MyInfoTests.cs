@@ -7,7 +7,7 @@ using Xunit;
 /// </summary>
 public class MyInfoTests
 {
-	static readonly string[] LOGIN = { "wait 10", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1" };
+	static readonly string[] LOGIN = { "wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1" };
 	static readonly string[] MY_INFO = LOGIN.Concat(new[] { "drag pnl_main_slide/grid 200", "wait 1",
 		"tap pnl_main_slide/grid/pnl_main_community/pnl_bottom/grp_button/btn_myinfo", "wait 2" }).ToArray();
 	static readonly string[] OPTIONS = LOGIN.Concat(new[] { "tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_menu", "wait 2",

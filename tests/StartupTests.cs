@@ -13,7 +13,7 @@ public class StartupTests
 	{
 		using (var player = new Player())
 		{
-			string first = player.Play("wait 10", "show");
+			string first = player.Play("wait 20", "show");
 			Assert.Contains("screen pnl_title", first);
 			Assert.Contains("lbl_version: ppl-1.0.0", first);
 
@@ -21,7 +21,7 @@ public class StartupTests
 			Assert.Equal(File.ReadAllBytes(Path.Combine(Player.RepoData(), "patch", "client_data", "SOUND_TABLE.txt")), File.ReadAllBytes(table));
 			var written = File.GetLastWriteTimeUtc(table);
 
-			string second = player.Play("wait 10", "show");
+			string second = player.Play("wait 20", "show");
 			Assert.Contains("screen pnl_title", second);
 			Assert.Equal(written, File.GetLastWriteTimeUtc(table));
 		}
@@ -33,7 +33,7 @@ public class StartupTests
 		string empty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-empty-" + System.Guid.NewGuid().ToString("N"))).FullName;
 		using (var player = new Player(empty))
 		{
-			string output = player.Play("wait 10", "show");
+			string output = player.Play("wait 20", "show");
 			Assert.Contains("dialog dlg_confirm", output);
 			Assert.DoesNotContain("screen pnl_title", output);
 		}

@@ -32,7 +32,7 @@ namespace GameServer
 		const int DUNGEON_DATA_area_id = 1, DUNGEON_DATA_length = 4, DUNGEON_DATA_energy = 5, DUNGEON_DATA_min_user_level = 6, DUNGEON_DATA_m_group = 7;
 		const int DUNGEON_MISSION_args0 = 1, DUNGEON_MISSION_reward_coin = 4, DUNGEON_MISSION_reward_getcard = 5, DUNGEON_MISSION_reward_item = 6, DUNGEON_MISSION_reward_eventcoin = 7;
 		const int CLEAR_CNT_REWARD_dungeon_id = 0, CLEAR_CNT_REWARD_reward_coin_1 = 1;
-		const int CASH_COST_cost = 1, CASH_COST_CARD_PREVIEW = 45;
+		const int CASH_COST_CARD_PREVIEW = 45;
 
 		const int DARKNESS_DUNGEON = 10000, TIME_AREA = 30000, EVENT_AREA = 100000;
 		const int METERS_PER_CELL = 10;
@@ -41,7 +41,7 @@ namespace GameServer
 		static readonly int[] REWARD_CLEAR_CNTS = { 1, 5, 10 };
 		static readonly string[] ITEM_KEYS = { "hpo", "phpo", "rpo", "epo", "wppo", "lpo", "gti", "rti" };
 
-		Dictionary<string, List<object>> dungeon_data, user_exp, clear_cnt_reward, cash_cost;
+		Dictionary<string, List<object>> dungeon_data, user_exp, clear_cnt_reward;
 		Dictionary<string, object> dungeons;
 
 		void InitDungeonHandlers()
@@ -50,7 +50,6 @@ namespace GameServer
 			dungeon_data = Json.LoadTable(Path.Combine(dir, "DUNGEON_DATA.txt"));
 			user_exp = Json.LoadTable(Path.Combine(dir, "USER_EXP.txt"));
 			clear_cnt_reward = Json.LoadTable(Path.Combine(dir, "CLEAR_CNT_REWARD.txt"));
-			cash_cost = Json.LoadTable(Path.Combine(dir, "CASH_COST.txt"));
 			string path = Path.Combine(data_dir, "server", "dungeons.json");
 			var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 			using (var doc = JsonDocument.Parse(File.Exists(path) ? File.ReadAllText(path) : "{}", options))

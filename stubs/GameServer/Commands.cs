@@ -17,7 +17,8 @@ namespace GameServer
 		const int USERDB_WRONG_MEMBERNO = -10106;
 
 		// Columns of the game data tables read here (the client's DATA_DB column enums).
-		const int CARD_BIRTH_card_cost = 4;
+		const int CARD_BIRTH_card_rank = 1, CARD_BIRTH_card_cost = 4;
+		const int CASH_COST_cost = 1;
 		const int DAILY_REWARD_coin = 0, DAILY_REWARD_card = 1, DAILY_REWARD_item = 2, DAILY_REWARD_fp = 3, DAILY_REWARD_eventcoin = 4;
 
 		/// <summary>Party strength limits of the ranks D, C, B, A, S, SS, SSS, X; XD above (the client's Fn.GetPartyRank).</summary>
@@ -26,6 +27,7 @@ namespace GameServer
 
 		Dictionary<string, List<object>> card_birth;
 		Dictionary<string, List<object>> daily_reward;
+		Dictionary<string, List<object>> cash_cost;
 
 		void InitHandlers()
 		{
@@ -42,6 +44,7 @@ namespace GameServer
 			InitGachaHandlers();
 			InitDungeonHandlers();
 			InitArenaHandlers();
+			InitCardsHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -50,6 +53,7 @@ namespace GameServer
 			string dir = Path.Combine(data_dir, "patch", "client_data");
 			card_birth = Json.LoadTable(Path.Combine(dir, "CARD_BIRTH.txt"));
 			daily_reward = Json.LoadTable(Path.Combine(dir, "DAILY_REWARD.txt"));
+			cash_cost = Json.LoadTable(Path.Combine(dir, "CASH_COST.txt"));
 		}
 
 		static Dictionary<string, object> Packet(string cmd)
@@ -230,7 +234,7 @@ namespace GameServer
 			return leader == null ? 0 : leader.card_id;
 		}
 
-		/// <summary>Party points in use: the CARD_BIRTH cost of each party card.</summary>
+		/// <summary>Party points in use: the cost of each party card with its items.</summary>
 		int PartyPoints()
 		{
 			return PartyPoints(player);
@@ -238,7 +242,7 @@ namespace GameServer
 
 		int PartyPoints(PlayerState p)
 		{
-			return p.PartyCards().Sum(c => Json.Cell(card_birth, c.card_id, CARD_BIRTH_card_cost));
+			return p.PartyCards().Sum(CardCost);
 		}
 
 		/// <summary>The party's rank from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
