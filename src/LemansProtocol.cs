@@ -470,6 +470,7 @@ public partial class LemansProtocol : HttpCaller
 
 	void OnCashShop()
 	{
+		App.fn.CashCharge();
 	}
 
 	/// <summary>

@@ -38,6 +38,7 @@ namespace GameServer
 			handlers["Qservertime"] = Qservertime;
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
+			InitShopHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -293,7 +294,7 @@ namespace GameServer
 		/// <summary>
 		/// The first call of a server-local day counts one more day attended this month (the count
 		/// starts again in a new month), resets today's counts and puts that day's DAILY_REWARD row
-		/// into the gift box; later calls of the same day only report.
+		/// into the gift box (and today's energy potion on sale); later calls of the same day only report.
 		/// </summary>
 		void Qcheckattendance(JsonElement req, List<Dictionary<string, object>> reply)
 		{
@@ -310,6 +311,7 @@ namespace GameServer
 				p.attendance++;
 				p.attendance_day = day;
 				p.dailycount = new Dictionary<string, int> { { "point", 0 }, { "cash", 0 } };
+				p.today_energy_potion = 1;
 
 				Dictionary<string, object> reward = DailyReward(p.attendance);
 				if (reward.Count > 0)
