@@ -25,7 +25,7 @@ namespace GameServer
 		const int CASH_CHARGE_gold = 0, CASH_CHARGE_cash_ios = 1, CASH_CHARGE_cash_aos = 2;
 
 		/// <summary>The most of one item a player holds (the client's ScShop checks the same).</summary>
-		const int ITEM_STACK_MAX = 99;
+		const int SHOP_STACK_MAX = 99;
 		/// <summary>The shop item of today's energy potion: once a day, it gives an energy potion.</summary>
 		const string TODAY_ENERGY_POTION = "depo";
 		const int LOTTERY_SEED = 1;
@@ -62,13 +62,13 @@ namespace GameServer
 			return wallet;
 		}
 
-		static int Cost(JsonElement req, string key)
+		static int ShopCost(JsonElement req, string key)
 		{
 			JsonElement cost;
 			return req.TryGetProperty("cost", out cost) ? Int(cost, key, -1) : -1;
 		}
 
-		static string Text(JsonElement req, string key)
+		static string ShopText(JsonElement req, string key)
 		{
 			JsonElement value;
 			return req.TryGetProperty(key, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
@@ -93,7 +93,7 @@ namespace GameServer
 			reply.Add(packet);
 
 			List<object> row;
-			int price = Cost(req, "cash");
+			int price = ShopCost(req, "cash");
 			if (!shop_item.TryGetValue(Int(req, "shopitemid", 0).ToString(), out row) || price != (int)row[SHOP_ITEM_amount_cash])
 			{
 				packet["res"] = RESULT_SHOP_ERROR_BAD_PARAMETER;
@@ -108,7 +108,7 @@ namespace GameServer
 				packet["res"] = RESULT_SHOP_ERROR_DAY_LIMIT;
 			else if (p.Wallet("cash") < price)
 				packet["res"] = RESULT_SHOP_PRICE_ERROR;
-			else if (p.Item(item) + amount > ITEM_STACK_MAX)
+			else if (p.Item(item) + amount > SHOP_STACK_MAX)
 				packet["res"] = RESULT_SHOP_ERROR_FULL_ITEM;
 			if ((int)packet["res"] != 0)
 				return;
@@ -133,7 +133,7 @@ namespace GameServer
 
 			List<object> prizes;
 			int price = settings.gachacost["coin"];
-			if (!silver_gacha.TryGetValue(Text(req, "gachaid") ?? "", out prizes) || Cost(req, "coin") != price)
+			if (!silver_gacha.TryGetValue(ShopText(req, "gachaid") ?? "", out prizes) || ShopCost(req, "coin") != price)
 			{
 				packet["res"] = RESULT_SHOP_ERROR_BAD_PARAMETER;
 				return;
@@ -151,7 +151,7 @@ namespace GameServer
 			int amount = (int)prize[1];
 
 			p.AddWallet("coin", -price);
-			p.items[item] = Math.Min(p.Item(item) + amount, ITEM_STACK_MAX);
+			p.items[item] = Math.Min(p.Item(item) + amount, SHOP_STACK_MAX);
 			packet["wallet"] = ShopWallet(item);
 			packet["reward"] = new Dictionary<string, object> { { item, amount } };
 		}
@@ -173,10 +173,10 @@ namespace GameServer
 			reply.Add(packet);
 
 			List<object> row;
-			string order_id = Text(req, "orderID");
-			string price = Text(req, "price");
+			string order_id = ShopText(req, "orderID");
+			string price = ShopText(req, "price");
 			if (string.IsNullOrEmpty(order_id) || cash_orders.Contains(order_id)
-				|| !cash_charge.TryGetValue(Text(req, "ItemID") ?? "", out row)
+				|| !cash_charge.TryGetValue(ShopText(req, "ItemID") ?? "", out row)
 				|| (price != row[CASH_CHARGE_cash_ios].ToString() && price != row[CASH_CHARGE_cash_aos].ToString()))
 			{
 				packet["res"] = BUY_CASH_FAILED;
