@@ -13,7 +13,6 @@ namespace GameServer
 		// The client's GameDefine codes of these replies (CheckError shows their message).
 		const int RESULT_ATT_CARD_CHK_ERROR = -10011;	// a card that isn't the player's or can't be used so
 		const int RESULT_RSTONE_NO_MONEY = -10095;		// too few coins
-		const int RESULT_SHOP_PRICE_ERROR = -10099;		// too little cash, or not the table's price
 
 		// Columns and rows of the tables read here (the client's DATA_DB enums and Def.CASH_COST_TYPE).
 		const int CARD_ITEM_LIST_cost = 17;

@@ -15,6 +15,8 @@ namespace GameServer
 	{
 		/// <summary>The client's GameDefine.USERDB_WRONG_MEMBERNO: the member number is not known here.</summary>
 		const int USERDB_WRONG_MEMBERNO = -10106;
+		/// <summary>Too little cash, or not the table's price: the client offers the cash shop.</summary>
+		const int RESULT_SHOP_PRICE_ERROR = -10099;
 
 		// Columns of the game data tables read here (the client's DATA_DB column enums).
 		const int CARD_BIRTH_card_rank = 1, CARD_BIRTH_card_cost = 4;
@@ -45,6 +47,7 @@ namespace GameServer
 			InitDungeonHandlers();
 			InitArenaHandlers();
 			InitCardsHandlers();
+			InitShopHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -316,7 +319,7 @@ namespace GameServer
 		/// <summary>
 		/// The first call of a server-local day counts one more day attended this month (the count
 		/// starts again in a new month), resets today's counts and puts that day's DAILY_REWARD row
-		/// into the gift box; later calls of the same day only report.
+		/// into the gift box (and today's energy potion on sale); later calls of the same day only report.
 		/// </summary>
 		void Qcheckattendance(JsonElement req, List<Dictionary<string, object>> reply)
 		{
@@ -333,6 +336,7 @@ namespace GameServer
 				p.attendance++;
 				p.attendance_day = day;
 				p.dailycount = new Dictionary<string, int> { { "point", 0 }, { "cash", 0 } };
+				p.today_energy_potion = 1;
 
 				Dictionary<string, object> reward = DailyReward(p.attendance);
 				if (reward.Count > 0)
