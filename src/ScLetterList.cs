@@ -26,6 +26,7 @@ public class ScLetterList : MonoBehaviour {
 	LETTER_LIST_STATE	m_lls;
 	EUIImageButton btn_mail_box;
 	EUIImageButton btn_mate_box;
+	EUIImageButton btn_trade_box;
 
 	GameObject grp_mail_box_select;
 	GameObject grp_mate_box_select;
@@ -81,6 +82,7 @@ public class ScLetterList : MonoBehaviour {
 		full_path = "pnl_mid";
 		btn_mail_box = btn_mail_box.AddEvent(this, full_path + "/btn_mail_box", "OnBtnMailBox");
 		btn_mate_box = btn_mate_box.AddEvent(this, full_path + "/btn_mate_box", "OnBtnMateBox");
+		btn_trade_box = btn_trade_box.AddEvent(this, full_path + "/btn_trade_box", "OnBtnTradeBox");
 
 		grp_mail_box_select = this.GetGobj(full_path +"/grp_mail_box_select");
 		grp_mate_box_select = this.GetGobj(full_path +"/grp_mate_box_select");

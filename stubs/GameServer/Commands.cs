@@ -38,6 +38,7 @@ namespace GameServer
 			handlers["Qservertime"] = Qservertime;
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
+			InitMailHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
