@@ -10,7 +10,7 @@ using System.Linq;
 public sealed class Player : IDisposable
 {
 	public readonly string data_path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	GameServer.Server server;
+	public readonly GameServer.Server server;
 
 	public Player(string server_data = null, GameServer.Settings settings = null)
 	{
