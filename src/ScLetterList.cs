@@ -224,9 +224,7 @@ public class ScLetterList : MonoBehaviour {
 	
 	// ---------------------------------------------
 	void OnBtnDecisionMail() {
-		// The selected item is read before grid.Count is checked, so an empty grid never reaches
-		// the no selection message below.
-		if(grid.GetLatestSelectedItem().FGetComp<ItmMailBox>().useruid.Equals("0")) {
+		if(grid.Count != 0 && grid.GetLatestSelectedItem().FGetComp<ItmMailBox>().useruid.Equals("0")) {
 			App.mdm.Confirm(App.db.GetLocale(LOCALE_DB.UI_LOCALE.MAIL_TARGET_ERROR),-40);
 		} else if (grid.Count != 0) {
 			Dictionary<string, object> dic = new Dictionary<string, object>();
