@@ -39,7 +39,6 @@ namespace GameServer
 		const int MAX_USER_LEVEL = 60;
 		/// <summary>The clear counts that bring a CLEAR_CNT_REWARD reward, in its column order.</summary>
 		static readonly int[] REWARD_CLEAR_CNTS = { 1, 5, 10 };
-		static readonly string[] ITEM_KEYS = { "hpo", "phpo", "rpo", "epo", "wppo", "lpo", "gti", "rti" };
 
 		Dictionary<string, List<object>> dungeon_data, user_exp, clear_cnt_reward;
 		Dictionary<string, object> dungeons;

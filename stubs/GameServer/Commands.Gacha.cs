@@ -13,7 +13,6 @@ namespace GameServer
 		// the wallet is short, the card box is full, the summon is not open.
 		const int GACHA_WRONG_COST = -501, GACHA_SHORT = -502, GACHA_CARD_FULL = -503, GACHA_CLOSED = -506;
 
-		const int CARD_BIRTH_ap_min = 5, CARD_BIRTH_dp_min = 7, CARD_BIRTH_hp_min = 9;
 		const int MILEAGE_REWARD_point = 1, MILEAGE_REWARD_mile_reward_item = 2;
 
 		/// <summary>Mileage a premium or ticket card adds; the gauge is full at MILEAGE_MAX and starts again.</summary>

@@ -20,6 +20,9 @@ namespace GameServer
 
 		// Columns of the game data tables read here (the client's DATA_DB column enums).
 		const int CARD_BIRTH_card_rank = 1, CARD_BIRTH_card_cost = 4;
+		const int CARD_BIRTH_ap_min = 5, CARD_BIRTH_dp_min = 7, CARD_BIRTH_hp_min = 9;
+		/// <summary>Reward keys that are items (counted in PlayerState.items); the others go to the wallet.</summary>
+		static readonly string[] ITEM_KEYS = { "hpo", "phpo", "rpo", "epo", "wppo", "lpo", "gti", "rti" };
 		const int CASH_COST_cost = 1;
 		const int DAILY_REWARD_coin = 0, DAILY_REWARD_card = 1, DAILY_REWARD_item = 2, DAILY_REWARD_fp = 3, DAILY_REWARD_eventcoin = 4;
 
@@ -48,6 +51,7 @@ namespace GameServer
 			InitArenaHandlers();
 			InitCardsHandlers();
 			InitShopHandlers();
+			InitMailHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
