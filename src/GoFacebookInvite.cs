@@ -195,6 +195,8 @@ public class GoFacebookInvite : MonoBehaviour
 		l.Add(LOCALE_DB.UI_LOCALE.FACEBOOK_FEED_INVITE_PROPERTIESLINK);
 		
 		App.fn.SendFaceBookFeed(NortatorFeedType.RANK_INFO, Def.FEED_TYPE.RANK_INFO, l, null, App.my.user_info.Get_dungeon_record());
+		// The posted feed is the invite: the server counts it, starts its cooldown and gives its reward.
+		App.lp.Reqfacebookinvite();
 		App.mdm.Pop();
 	}
 	

@@ -569,6 +569,7 @@ public partial class LemansProtocol : HttpCaller
 		Dictionary<string, object> reward = dic.Get<Dictionary<string, object>>("reward");
 		int fp = reward.Get<int>("fp");
 		App.my.SetWallet(wallet);
+		App.my.InvalidateInfoPanel();
 
 		App.my.facebook_info.heart_cnt = my_heart_cnt;
 		

@@ -39,6 +39,7 @@ namespace GameServer
 			handlers["Qenergy"] = Qenergy;
 			handlers["Qreturnenergy"] = Qreturnenergy;
 			InitMyInfoHandlers();
+			InitSocialHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -216,9 +217,10 @@ namespace GameServer
 			return c.status == 1 ? 0 : c.status;
 		}
 
-		int PartyLeader()
+		int PartyLeader(PlayerState p = null)
 		{
-			PlayerState.PlayerCard leader = player.FindCard(player.party[0]);
+			p = p ?? player;
+			PlayerState.PlayerCard leader = p.FindCard(p.party[0]);
 			return leader == null ? 0 : leader.card_id;
 		}
 
@@ -228,10 +230,10 @@ namespace GameServer
 			return player.PartyCards().Sum(c => Json.Cell(card_birth, c.card_id, CARD_BIRTH_card_cost));
 		}
 
-		/// <summary>The party's rank from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
-		string PartyRank()
+		/// <summary>The party's rank (the player's, or p's) from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
+		string PartyRank(PlayerState p = null)
 		{
-			long strength = player.PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
+			long strength = (p ?? player).PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
 			int rank = 0;
 			while (rank < PARTY_RANK_LIMITS.Length && strength >= PARTY_RANK_LIMITS[rank])
 				rank++;

@@ -1,7 +1,9 @@
 // Stand-in for the platform's sign-in and friends SDK (NortatorSDK), written for this project.
 // It signs in one local member, whose ticket, nickname and member number come from the setting
 // Resources/nortator.txt, and then hands the game's login request on, as the SDK's sign-in answer
-// would. It knows no friends, and feeds and messages are printed instead of posted.
+// would. The platform friends are the setting's "friends" (those with a member number play the game,
+// the others can be invited); its friend lists answer the messenger panel on top. Feeds and messages
+// are printed instead of posted.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,10 +19,15 @@ public class NortatorContainer : MonoBehaviour
 	{
 	}
 
-	public void GetSecureSessionTicket()
+	static Dictionary<string, object> Setting()
 	{
 		var setting = Resources.Load("nortator") as TextAsset;
-		var member = MiniJSON.Json.Deserialize(setting.text) as Dictionary<string, object>;
+		return MiniJSON.Json.Deserialize(setting.text) as Dictionary<string, object>;
+	}
+
+	public void GetSecureSessionTicket()
+	{
+		var member = Setting();
 		secure_session_ticket = (string)member["ticket"];
 		nickname = (string)member["nickname"];
 		member_num = Convert.ToInt64(member["member_num"]);
@@ -28,12 +35,37 @@ public class NortatorContainer : MonoBehaviour
 		App.lp.ReqLoginNortator(secure_session_ticket, nickname, member_num);
 	}
 
+	/// <summary>The platform friends who don't play, to the invite list of the messenger panel.</summary>
 	public void GetExceptFriendList()
 	{
+		ScKakaoTalk sc = App.sm.PeekComp<ScKakaoTalk>();
+		if (sc != null)
+			sc.UpdateExceptFriendInfo(Friends(false));
 	}
 
+	/// <summary>The platform friends who play, to the ranking of the messenger panel, with the local member's own profile.</summary>
 	public void GetGameFriendList()
 	{
+		ScKakaoTalk sc = App.sm.PeekComp<ScKakaoTalk>();
+		if (sc == null)
+			return;
+		KakaoFriend me = App.my.kakao_info.mykko;
+		me.kknick = nickname;
+		me.MemberNo = member_num;
+		me.kk_URL = string.Empty;
+		sc.SendReqFriendratingMsg(Friends(true));
+	}
+
+	static List<KakaoFriend> Friends(bool playing)
+	{
+		var friends = new List<KakaoFriend>();
+		foreach (Dictionary<string, object> f in (List<object>)Setting()["friends"])
+		{
+			long num = f.ContainsKey("member_num") ? Convert.ToInt64(f["member_num"]) : 0;
+			if ((num != 0) == playing)
+				friends.Add(new KakaoFriend { kkuid = (string)f["uuid"], kknick = (string)f["nickname"], MemberNo = num, kk_URL = string.Empty });
+		}
+		return friends;
 	}
 
 	public void SendMessage(string member_id, string message)
