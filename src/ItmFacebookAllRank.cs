@@ -201,6 +201,8 @@ public class ItmFacebookAllRank : NScrollItem
     public void ShowMoreButton(int index)
     {
         next_index = index;
+        // A page button has no heart timer to tick.
+        is_cooldown = false;
         Destroy(grp_rank_info);
     }
 
