@@ -63,7 +63,6 @@ namespace GameServer
 			handlers["Qwritefriendmail"] = Qwritefriendmail;
 			handlers["Qexitdun"] = Qexitdun;
 			handlers["QreviewReward"] = QreviewReward;
-			handlers["QdarknessRanker"] = QdarknessRanker;
 		}
 
 		#region tables
@@ -624,23 +623,6 @@ namespace GameServer
 				player.AddGift(0, "review", new Dictionary<string, object> { { "cash", 10 } }, Now());
 			player.review_rewarded = true;
 			reply.Add(Packet("RreviewReward"));
-		}
-
-		/// <summary>
-		/// Ranks start to end (from 1) of the darkness records (metres) of the player and the others:
-		/// [rank, uid, record, nickname, leader card, greeting, heart cooldown 0]; next 1 when more follow.
-		/// </summary>
-		void QdarknessRanker(JsonElement req, List<Dictionary<string, object>> reply)
-		{
-			List<PlayerState> all = others.Concat(new[] { player }).OrderByDescending(o => o.root_of_darkness).ThenBy(o => o.useruid).ToList();
-			int start = Math.Max(1, Int(req, "start", 1)), end = Int(req, "end", start);
-			Dictionary<string, object> packet = Packet("RdarknessRanker");
-			packet["next"] = end < all.Count ? 1 : 0;
-			packet["mydarknessrank"] = all.IndexOf(player) + 1;
-			packet["ranker"] = all.Skip(start - 1).Take(Math.Max(0, end - start + 1)).Select(o => (object)new List<object> {
-				all.IndexOf(o) + 1, int.Parse(o.useruid), o.root_of_darkness, o.nickname, o.FindCard(o.party[0])?.card_id ?? 0, o.greeting, 0,
-			}).ToList();
-			reply.Add(packet);
 		}
 		#endregion
 	}

@@ -17,6 +17,8 @@ namespace GameServer
 		const int USERDB_WRONG_MEMBERNO = -10106;
 		/// <summary>Too little cash, or not the table's price: the client offers the cash shop.</summary>
 		const int RESULT_SHOP_PRICE_ERROR = -10099;
+		/// <summary>The other player named is not known.</summary>
+		const int RESULT_HELPDB_TARGET_ERROR = -10024;
 
 		// Columns of the game data tables read here (the client's DATA_DB column enums).
 		const int CARD_BIRTH_card_rank = 1, CARD_BIRTH_card_cost = 4;
@@ -52,6 +54,7 @@ namespace GameServer
 			InitCardsHandlers();
 			InitShopHandlers();
 			InitMailHandlers();
+			InitSocialHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -230,37 +233,23 @@ namespace GameServer
 			return c.status == 1 ? 0 : c.status;
 		}
 
-		int PartyLeader()
+		int PartyLeader(PlayerState p = null)
 		{
-			return PartyLeader(player);
-		}
-
-		int PartyLeader(PlayerState p)
-		{
+			p = p ?? player;
 			PlayerState.PlayerCard leader = p.FindCard(p.party[0]);
 			return leader == null ? 0 : leader.card_id;
 		}
 
 		/// <summary>Party points in use: the cost of each party card with its items.</summary>
-		int PartyPoints()
+		int PartyPoints(PlayerState p = null)
 		{
-			return PartyPoints(player);
+			return (p ?? player).PartyCards().Sum(CardCost);
 		}
 
-		int PartyPoints(PlayerState p)
+		/// <summary>The party's rank (the player's, or p's) from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
+		string PartyRank(PlayerState p = null)
 		{
-			return p.PartyCards().Sum(CardCost);
-		}
-
-		/// <summary>The party's rank from its strength (2 ap + 5 dp + hp of each card), in lower case.</summary>
-		string PartyRank()
-		{
-			return PartyRank(player);
-		}
-
-		string PartyRank(PlayerState p)
-		{
-			long strength = p.PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
+			long strength = (p ?? player).PartyCards().Sum(c => 2L * c.ap + 5L * c.dp + c.hp);
 			int rank = 0;
 			while (rank < PARTY_RANK_LIMITS.Length && strength >= PARTY_RANK_LIMITS[rank])
 				rank++;
