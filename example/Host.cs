@@ -6,19 +6,40 @@ using UnityEngine;
 /// <summary>
 /// The host's part of the game: builds the start scene's root objects with their components, as the
 /// engine would from the start scene, runs the engine stand-in's frame loop and carries out the typed
-/// commands (tap, drag, type, wait, show, quit). "show" stands in for the renderer.
+/// commands (tap, drag, type, wait, show, quit), and what the device sends (pause, resume, back, push).
+/// "show" stands in for the renderer.
 /// </summary>
 public static class Host
 {
-	public static void BuildStartScene()
+	/// <summary>The start scene's roots; with leaks, the debug overlay DetectLeaks on Manager too.</summary>
+	public static void BuildStartScene(bool leaks)
 	{
 		var manager = new GameObject("Manager");
 		manager.AddComponent<GoScreenManager>();
 		manager.AddComponent<GoSoundManager>();
 		manager.AddComponent<GoTextureLinker>();
 		manager.AddComponent<GoAtlasManager>();
+		manager.AddComponent<LogReport>();
+		if (leaks)
+			manager.AddComponent<DetectLeaks>();
 		manager.AddComponent<GuiEntryPoint>();
 		new GameObject("ReceiverObject");
+	}
+
+	/// <summary>
+	/// What the engine sends every object of the scene when the application goes to the background
+	/// (focus lost, then paused) or comes back (resumed, then focused); once at start-up too.
+	/// </summary>
+	public static void Pause(bool paused)
+	{
+		foreach (string message in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })
+			SendToAll(message, message == "OnApplicationPause" ? paused : !paused);
+	}
+
+	public static void SendToAll(string message, object value)
+	{
+		foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList())
+			go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>Carries out one command and returns what it prints; null for quit.</summary>
@@ -37,12 +58,32 @@ public static class Host
 			return Show();
 		case "tap":
 			{
-				var go = Find(parts.Length > 1 ? parts[1] : "");
-				if (go == null) return "nothing at " + (parts.Length > 1 ? parts[1] : "") + "\n";
-				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				string path = line.Trim().Substring(3).Trim();
+				var go = Find(path);
+				if (go != null)
+					go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				else if (GUILayout.buttons.Contains(path))
+					GUILayout.pressed = path; // a button of the debug GUI, by its text
+				else
+					return "nothing at " + path + "\n";
 				Engine.Step();
 				return "";
 			}
+		case "pause":
+		case "resume":
+			Pause(parts[0] == "pause");
+			Engine.Step();
+			return "";
+		case "back":
+			// The device's back key reaches the engine as the Escape key.
+			Input.PressKey(KeyCode.Escape);
+			Engine.Step();
+			return "";
+		case "push":
+			// The device's push service hands the message to the object the game registered with it.
+			GameObject.Find("PostOffice").SendMessage("OnMessage", line.Trim().Substring(4).Trim());
+			Engine.Step();
+			return "";
 		case "drag":
 			{
 				var go = Find(parts.Length > 1 ? parts[1] : "");
@@ -64,7 +105,7 @@ public static class Host
 				return "";
 			}
 		}
-		return "commands: tap PATH, drag PATH DX, type PATH TEXT, wait SECONDS, show, quit\n";
+		return "commands: tap PATH, drag PATH DX, type PATH TEXT, wait SECONDS, show, pause, resume, back, push TEXT, quit\n";
 	}
 
 	/// <summary>
@@ -84,20 +125,24 @@ public static class Host
 	}
 
 	/// <summary>
-	/// The open screens and dialogs, top last, each with the text of its active labels on the screen.
+	/// The open screens and dialogs, top last, each with the text of its active labels on the screen,
+	/// and the text areas of the debug GUI.
 	/// </summary>
 	public static string Show()
 	{
 		var sb = new StringBuilder();
 		foreach (var root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
 		{
-			if (!root.name.StartsWith("pnl_") && !root.name.StartsWith("dlg_")) continue;
-			string kind = root.name.StartsWith("pnl_") ? "screen" : "dialog";
+			var labels = root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && OnScreen(l.transform.position)).ToList();
+			// Other objects (the push banner) are printed while they show some text.
+			string kind = root.name.StartsWith("pnl_") ? "screen" : root.name.StartsWith("dlg_") ? "dialog" : "object";
+			if (kind == "object" && labels.Count == 0) continue;
 			sb.AppendLine(kind + " " + root.name);
-			foreach (var label in root.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text) && OnScreen(label.transform.position))
-					sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
+			foreach (var label in labels)
+				sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
 		}
+		foreach (string text in GUILayout.text_areas)
+			sb.AppendLine("gui text area:\n  " + text.TrimEnd('\n').Replace("\n", "\n  "));
 		return sb.ToString();
 	}
 

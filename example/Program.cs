@@ -3,19 +3,23 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as the start scene would and reads the player's typed commands.
-/// Usage: dotnet run --project example [persistent-data-folder [server-address]]
-/// (the server address defaults to the one in the game's settings).
+/// Usage: dotnet run --project example [--leaks] [persistent-data-folder [server-address]]
+/// (the server address defaults to the one in the game's settings; --leaks puts the debug overlay
+/// DetectLeaks on Manager).
 /// </summary>
 public static class Program
 {
 	public static void Main(string[] args)
 	{
+		bool leaks = Array.IndexOf(args, "--leaks") >= 0;
+		args = Array.FindAll(args, a => a != "--leaks");
 		if (args.Length > 0)
 			Application.persistentDataPath = args[0];
 		if (args.Length > 1)
 			App.conf.dispatch_url = args[1];
-		Host.BuildStartScene();
+		Host.BuildStartScene(leaks);
 		Engine.Step();
+		Host.Pause(false);
 
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -24,6 +28,6 @@ public static class Program
 			if (output == null) break;
 			Console.Write(output);
 		}
-		GameObject.Find("Manager").SendMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+		Host.SendToAll("OnApplicationQuit", null);
 	}
 }

@@ -43,7 +43,8 @@ namespace UnityEngine
 		/// <summary>
 		/// A blank placeholder prefab. A prefab file, where there is one, lists the components the prefab
 		/// carries and where its children lie, a line each: "Component" for the root,
-		/// "child/path: Component", or "child/path (x, y)" for a child's local position.
+		/// "child/path: Component", "child/path (x, y)" for a child's local position, or "clip name (x, y)"
+		/// for where the root's clip of that name leaves the root (its local position).
 		/// </summary>
 		static GameObject LoadPrefab(string file, string name)
 		{
@@ -56,9 +57,14 @@ namespace UnityEngine
 				if (open > 0)
 				{
 					var xy = line.Substring(open + 1).TrimEnd(')', ' ').Split(',');
-					go.transform.FindChild(line.Substring(0, open).Trim()).localPosition = new Vector3(
+					var pos = new Vector3(
 						float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
 						float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+					string path = line.Substring(0, open).Trim();
+					if (path.StartsWith("clip "))
+						go.animation.AddClip(new AnimationClip { name = path.Substring(5).Trim(), end_position = pos }, path.Substring(5).Trim());
+					else
+						go.transform.FindChild(path).localPosition = pos;
 					continue;
 				}
 				int colon = line.LastIndexOf(':');
@@ -161,6 +167,8 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		internal List<AnimationEvent> events = new List<AnimationEvent>();
+		/// <summary>Where the clip leaves its object (local position), when its prefab file says.</summary>
+		internal Vector3? end_position;
 		public WrapMode wrapMode;
 		public float length { get { return 0f; } }
 		public void AddEvent(AnimationEvent e) { events.Add(e); }
@@ -178,7 +186,7 @@ namespace UnityEngine
 		public bool enabled;
 	}
 
-	/// <summary>Plays a clip in no time: its events are sent on the next frame.</summary>
+	/// <summary>Plays a clip in no time: on the next frame its object is where the clip leaves it and its events are sent.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
@@ -215,6 +223,7 @@ namespace UnityEngine
 			{
 				playing = false;
 				if (destroyed || gameObject == null || gameObject.destroyed) return;
+				if (c.end_position.HasValue) transform.localPosition = c.end_position.Value;
 				foreach (var e in c.events.ToList())
 					gameObject.SendMessage(e.functionName, e.objectReferenceParameter ?? (object)e.stringParameter, e.messageOptions);
 			});

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine, written for this project: the player loop. The host calls
 // Engine.Step() once a frame (or Engine.Run(seconds)); time is virtual and advances by a fixed
-// step each frame. It runs Awake/OnEnable/Start/Update/LateUpdate by name, coroutines, Invoke and
+// step each frame. It runs Awake/OnEnable/Start/Update/LateUpdate/OnGUI by name, coroutines, Invoke and
 // the end-of-frame Destroy, as the engine would.
 using System;
 using System.Collections;
@@ -50,7 +50,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Step();
 		}
 
-		/// <summary>One frame: Start, Update, coroutines, invokes, LateUpdate, end of frame, Destroy.</summary>
+		/// <summary>One frame: Start, Update, coroutines, invokes, LateUpdate, OnGUI, end of frame, Destroy.</summary>
 		public static void Step()
 		{
 			WWW.WaitPending();
@@ -78,6 +78,9 @@ namespace UnityEngine
 			}
 			foreach (var b in behaviours)
 				if (b.started && Live(b) && b.enabled) CallMessage(b, "LateUpdate");
+			GUILayout.NewPass();
+			foreach (var b in behaviours)
+				if (b.started && Live(b) && b.enabled) CallMessage(b, "OnGUI");
 			ResumeCoroutines(true);
 
 			foreach (var d in destroy_queue.ToList())

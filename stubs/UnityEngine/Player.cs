@@ -82,10 +82,13 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape = 27 }
 
-	/// <summary>No keys here: the back key is never down.</summary>
+	/// <summary>The keys the host presses: a key pressed reads as down during the next frame.</summary>
 	public static class Input
 	{
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		static Dictionary<KeyCode, int> down_frame = new Dictionary<KeyCode, int>();
+
+		public static void PressKey(KeyCode key) { down_frame[key] = Time.frameCount + 1; }
+		public static bool GetKeyDown(KeyCode key) { int frame; return down_frame.TryGetValue(key, out frame) && frame == Time.frameCount; }
 	}
 
 	/// <summary>No device here: vibrating does nothing.</summary>
@@ -109,15 +112,29 @@ namespace UnityEngine
 		public int fontSize;
 	}
 
-	/// <summary>The debug GUI draws nothing here; buttons are never pressed.</summary>
+	/// <summary>
+	/// The debug GUI, drawn by OnGUI once a frame: the text areas and buttons of the last pass are kept
+	/// for the host to print, and a button the host presses by its text reads as pressed in the next pass.
+	/// </summary>
 	public static class GUILayout
 	{
+		public static List<string> text_areas = new List<string>();
+		public static List<string> buttons = new List<string>();
+		public static string pressed;
+
+		internal static void NewPass() { text_areas.Clear(); buttons.Clear(); }
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
-		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			buttons.Add(text);
+			if (text != pressed) return false;
+			pressed = null;
+			return true;
+		}
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(text, options); }
+		public static string TextArea(string text, params GUILayoutOption[] options) { text_areas.Add(text); return text; }
+		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return TextArea(text, options); }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }
