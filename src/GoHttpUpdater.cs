@@ -12,6 +12,7 @@ public class GoHttpUpdater : MonoBehaviour
 	public void ShowSelectDlg()
 	{
 		App.mdm.SelectDlg(App.db.GetLocale(LOCALE_DB.UI_LOCALE.NEED_RETRY), () => {
+			App.mdm.Pop();
 			App.lp.Resend();
 		}, () => {
 			App.lp.CloseNet();

@@ -60,8 +60,8 @@ namespace GameServer
 			packet["patch"] = url + "/patch";
 			packet["http"] = url;
 			packet["https"] = url;
-			packet["log_flag"] = 0;
-			packet["log"] = "";
+			packet["log_flag"] = settings.log_flag;
+			packet["log"] = url + "/log";
 			reply.Add(packet);
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for the game's server, written for this project: the program that runs it.
 // Usage: dotnet run --project stubs/GameServer [--data DIR] [--port N]
-// Serves until Ctrl-C or until its standard input is closed.
+// Serves until Ctrl-C or until its standard input is closed; the lines typed to it are Server.Control's
+// commands (stop, start, drop, clock SECONDS).
 using System;
 using System.IO;
 using System.Threading;
@@ -30,7 +31,13 @@ namespace GameServer
 
 			var done = new ManualResetEvent(false);
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; done.Set(); };
-			new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
+			new Thread(() => {
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+					if (line.Trim().Length > 0)
+						Console.WriteLine(server.Control(line));
+				done.Set();
+			}) { IsBackground = true }.Start();
 			done.WaitOne();
 			server.Stop();
 			return 0;

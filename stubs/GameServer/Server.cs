@@ -5,7 +5,7 @@
 //
 // Paths: POST /dispatch (Qdispatch), POST /loginPalmple and /login (the login: no "cmd", the path says
 // it), POST /user/{useruid}/action (the commands), /rolling (Qrollingnotice), /retry (Qlast_packet_seq),
-// /lastpacket (Qlast_packet). The /user/ requests need the session of the last login: its cookie
+// /lastpacket (Qlast_packet), POST /log (the client's crash reports, printed). The /user/ requests need the session of the last login: its cookie
 // (HTTP 995 without one, 994 for another one) and, signed with the session's enckey, the header
 // X-Sign = base64(HMAC-SHA256(ASCII enckey, body)) (HTTP 994 when it is missing or wrong).
 using System;
@@ -82,12 +82,18 @@ namespace GameServer
 			if (Directory.Exists(others_dir))
 				foreach (string file in Directory.GetFiles(others_dir, "*.json").OrderBy(f => f, StringComparer.Ordinal))
 					server.others.Add(PlayerState.Load(file, server.Now()));
-			server.listener = new HttpListener();
-			server.listener.Prefixes.Add(server.url + "/");
-			server.listener.Start();
-			server.thread = new Thread(server.Run) { IsBackground = true, Name = "GameServer" };
-			server.thread.Start();
+			server.Listen();
 			return server;
+		}
+
+		/// <summary>Answers on the port (again, after Stop: the state in memory is kept).</summary>
+		public void Listen()
+		{
+			listener = new HttpListener();
+			listener.Prefixes.Add(url + "/");
+			listener.Start();
+			thread = new Thread(Run) { IsBackground = true, Name = "GameServer" };
+			thread.Start();
 		}
 
 		public void Stop()
@@ -188,6 +194,11 @@ namespace GameServer
 				ReplyJson(ctx, Command(body, Qdispatch));
 				return;
 			}
+			if (path == "/log")
+			{
+				CrashReport(ctx, body);
+				return;
+			}
 			if (path == "/loginPalmple" || path == "/login")
 			{
 				using (var doc = JsonDocument.Parse(body))
@@ -210,7 +221,9 @@ namespace GameServer
 			switch (parts[2])
 			{
 			case "action":
-				ReplyJson(ctx, Action(body));
+				string json = Action(body);
+				if (!DropAnswer(ctx, json))
+					ReplyJson(ctx, json);
 				break;
 			case "rolling":
 				ReplyJson(ctx, Command(body, Qrollingnotice));

@@ -42,6 +42,8 @@ namespace GameServer
 		public int grb_season_id = 0;
 		/// <summary>1 while the time dungeon is open.</summary>
 		public int time_dungeon = 0;
+		/// <summary>1: the client posts its crash reports to /log (the dispatch reply says so).</summary>
+		public int log_flag = 1;
 
 		public static string DefaultPath
 		{
@@ -79,6 +81,7 @@ namespace GameServer
 				if (root.TryGetProperty("globalraid", out value)) settings.globalraid = value.GetInt32();
 				if (root.TryGetProperty("grb_season_id", out value)) settings.grb_season_id = value.GetInt32();
 				if (root.TryGetProperty("time_dungeon", out value)) settings.time_dungeon = value.GetInt32();
+				if (root.TryGetProperty("log_flag", out value)) settings.log_flag = value.GetInt32();
 			}
 			return settings;
 		}
