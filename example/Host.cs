@@ -142,7 +142,13 @@ public static class Host
 				sb.AppendLine("  " + PathOf(label.transform, root.transform) + ": " + label.text);
 		}
 		foreach (string text in GUILayout.text_areas)
-			sb.AppendLine("gui text area:\n  " + text.TrimEnd('\n').Replace("\n", "\n  "));
+		{
+			sb.AppendLine("gui text area:");
+			foreach (string line in text.Split('\n').Where(l => l.Length > 0))
+				sb.AppendLine("  " + line);
+		}
+		if (GUILayout.buttons.Count > 0)
+			sb.AppendLine("gui buttons: " + string.Join(", ", GUILayout.buttons));
 		return sb.ToString();
 	}
 

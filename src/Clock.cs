@@ -92,8 +92,13 @@ public class Clock
         return day_changed;
     }
 
+    /// <summary>
+    /// Set each time the main screen is reached (RmainExplore): a later day change may send the player
+    /// back to it once.
+    /// </summary>
     public bool show_main;
     // explore, devil_work 패널일 때 날짜가 바뀌면 팝업 출력 후 메인으로
+    // GuiEntryPoint.Update calls this every frame.
     public bool CheckDayChanged() {
         // Peek must return a panel; this is called without a null check.
         if (App.sm.Peek().pnl_name.Contains("pnl_explore") || 

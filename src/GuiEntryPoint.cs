@@ -177,5 +177,7 @@ public class GuiEntryPoint : MonoBehaviour {
 	void Update () {
 		if (App.android.IsPushedBackButton)
 			App.android.BackButtonAction();
+
+		App.clock.CheckDayChanged();
 	}
 }

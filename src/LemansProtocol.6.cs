@@ -428,6 +428,7 @@ public partial class LemansProtocol : HttpCaller
     {
       App.sm.PopUntil("pnl_main_explore");
     }
+    App.clock.show_main = true;
 
     // At most one prompt is shown per reply, the lowest unmet level first; a level 15 player who
     // skipped the merge tutorial sees that one before the arena one. The attendance check runs

@@ -78,9 +78,14 @@ namespace UnityEngine
 			}
 			foreach (var b in behaviours)
 				if (b.started && Live(b) && b.enabled) CallMessage(b, "LateUpdate");
-			GUILayout.NewPass();
-			foreach (var b in behaviours)
-				if (b.started && Live(b) && b.enabled) CallMessage(b, "OnGUI");
+			// A click on the debug GUI gets a pass of its own, before the pass that draws the frame.
+			for (int pass = GUILayout.pressed != null ? 0 : 1; pass < 2; pass++)
+			{
+				GUILayout.NewPass();
+				foreach (var b in behaviours)
+					if (b.started && Live(b) && b.enabled) CallMessage(b, "OnGUI");
+				GUILayout.pressed = null;
+			}
 			ResumeCoroutines(true);
 
 			foreach (var d in destroy_queue.ToList())

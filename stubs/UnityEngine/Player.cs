@@ -114,7 +114,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// The debug GUI, drawn by OnGUI once a frame: the text areas and buttons of the last pass are kept
-	/// for the host to print, and a button the host presses by its text reads as pressed in the next pass.
+	/// for the host to print, and a button the host presses by its text reads as pressed in the next
+	/// frame's first pass.
 	/// </summary>
 	public static class GUILayout
 	{
@@ -128,9 +129,7 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
 			buttons.Add(text);
-			if (text != pressed) return false;
-			pressed = null;
-			return true;
+			return text == pressed;
 		}
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(text, options); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { text_areas.Add(text); return text; }
