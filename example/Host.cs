@@ -131,10 +131,12 @@ public static class Host
 	public static string Show()
 	{
 		var sb = new StringBuilder();
-		foreach (var root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
+		// Other objects (the push banner) lie over the screens.
+		foreach (var root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy)
+			.OrderBy(g => !g.name.StartsWith("pnl_") && !g.name.StartsWith("dlg_")).ToList())
 		{
 			var labels = root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && OnScreen(l.transform.position)).ToList();
-			// Other objects (the push banner) are printed while they show some text.
+			// They are printed while they show some text.
 			string kind = root.name.StartsWith("pnl_") ? "screen" : root.name.StartsWith("dlg_") ? "dialog" : "object";
 			if (kind == "object" && labels.Count == 0) continue;
 			sb.AppendLine(kind + " " + root.name);

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 /// <summary>
 /// Plays the game as a player would: the server stand-in on a free loopback port, and the host
@@ -25,23 +27,49 @@ public sealed class Player : IDisposable
 		throw new DirectoryNotFoundException("data");
 	}
 
-	/// <summary>Runs the game once with these commands (one a line) and returns its output.</summary>
+	/// <summary>The host example's switches (such as --leaks).</summary>
+	public string switches = "";
+
+	/// <summary>
+	/// Runs the game once with these commands (one a line) and returns its output. A line "server X" is
+	/// typed to the server stand-in instead (Server.Control), once the game has carried out the lines before.
+	/// </summary>
 	public string Play(params string[] commands)
 	{
 		var psi = new ProcessStartInfo("dotnet", string.Join(" ", new[] {
-			Path.Combine(AppContext.BaseDirectory, "Example.dll"), data_path, server.url }))
+			Path.Combine(AppContext.BaseDirectory, "Example.dll"), switches, data_path, server.url }))
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
+		var lines = new List<string>();
 		using (var p = Process.Start(psi))
 		{
 			var err = p.StandardError.ReadToEndAsync();
-			p.StandardInput.Write(string.Join("\n", commands.Concat(new[] { "quit" })) + "\n");
+			p.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+			p.BeginOutputReadLine();
+			foreach (string line in commands)
+			{
+				if (!line.StartsWith("server "))
+				{
+					p.StandardInput.WriteLine(line);
+					continue;
+				}
+				// A command the game doesn't know: it lists its commands once it has done the lines before.
+				int listed = Listed(lines);
+				p.StandardInput.WriteLine("?");
+				while (Listed(lines) == listed && !p.HasExited) Thread.Sleep(20);
+				server.Control(line.Substring(7));
+			}
+			p.StandardInput.WriteLine("quit");
 			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
-			return output + err.Result;
+			return string.Join("\n", lines.Where(l => !l.StartsWith("commands:"))) + "\n" + err.Result;
 		}
+	}
+
+	static int Listed(List<string> lines)
+	{
+		lock (lines) return lines.Count(l => l.StartsWith("commands:"));
 	}
 
 	public void Dispose()

@@ -412,12 +412,13 @@ namespace GameServer
 		/// The seq the server takes next: one over the last login or action handled. The client asks
 		/// after an action got no answer: the seq of that action means it was not handled (the player
 		/// may send it again), a higher one that it was (its reply is fetched with Qlast_packet, which
-		/// gives the kept reply whatever seq it names).
+		/// gives the kept reply whatever seq it names). The question takes that seq itself: the client
+		/// goes on at the one after it.
 		/// </summary>
 		void Qlast_packet_seq(JsonElement req, List<Dictionary<string, object>> reply)
 		{
 			Dictionary<string, object> packet = Packet("Rlast_packet_seq");
-			packet["seq"] = last_seq + 1;
+			packet["seq"] = ++last_seq;
 			reply.Add(packet);
 		}
 		#endregion
