@@ -11,6 +11,8 @@ using UnityEngine;
 /// </summary>
 public static class Host
 {
+	static bool paused;
+
 	/// <summary>The start scene's roots; with leaks, the debug overlay DetectLeaks on Manager too.</summary>
 	public static void BuildStartScene(bool leaks)
 	{
@@ -52,6 +54,8 @@ public static class Host
 		case "quit":
 			return null;
 		case "wait":
+			// The engine runs no frames while the application is in the background.
+			if (paused) return "";
 			Engine.Run(parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
 			return "";
 		case "show":
@@ -71,7 +75,9 @@ public static class Host
 			}
 		case "pause":
 		case "resume":
-			Pause(parts[0] == "pause");
+			paused = parts[0] == "pause";
+			Pause(paused);
+			// One more frame, as the engine gives after a pause.
 			Engine.Step();
 			return "";
 		case "back":
