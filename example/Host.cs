@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Host
 {
-	static bool paused;
+	static bool in_background;
 
 	/// <summary>The start scene's roots; with leaks, the debug overlay DetectLeaks on Manager too.</summary>
 	public static void BuildStartScene(bool leaks)
@@ -55,7 +55,7 @@ public static class Host
 			return null;
 		case "wait":
 			// The engine runs no frames while the application is in the background.
-			if (paused) return "";
+			if (in_background) return "";
 			Engine.Run(parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
 			return "";
 		case "show":
@@ -75,8 +75,8 @@ public static class Host
 			}
 		case "pause":
 		case "resume":
-			paused = parts[0] == "pause";
-			Pause(paused);
+			in_background = parts[0] == "pause";
+			Pause(in_background);
 			// One more frame, as the engine gives after a pause.
 			Engine.Step();
 			return "";

@@ -5,9 +5,10 @@
 //
 // Paths: POST /dispatch (Qdispatch), POST /loginPalmple and /login (the login: no "cmd", the path says
 // it), POST /user/{useruid}/action (the commands), /rolling (Qrollingnotice), /retry (Qlast_packet_seq),
-// /lastpacket (Qlast_packet), POST /log (the client's crash reports, printed). The /user/ requests need the session of the last login: its cookie
-// (HTTP 995 without one, 994 for another one) and, signed with the session's enckey, the header
-// X-Sign = base64(HMAC-SHA256(ASCII enckey, body)) (HTTP 994 when it is missing or wrong).
+// /lastpacket (Qlast_packet), POST /log (the client's crash reports, printed). The /user/ requests need
+// the session of the last login: its cookie (HTTP 995 without one, 994 for another one) and, signed with
+// the session's enckey, the header X-Sign = base64(HMAC-SHA256(ASCII enckey, body)) (HTTP 994 when it is
+// missing or wrong).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -186,7 +186,10 @@ namespace UnityEngine
 		public bool enabled;
 	}
 
-	/// <summary>Plays a clip in no time: on the next frame its object is where the clip leaves it and its events are sent.</summary>
+	/// <summary>
+	/// Plays a clip in no time: on the next frame its object is where the clip leaves it, and its events
+	/// are sent.
+	/// </summary>
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();

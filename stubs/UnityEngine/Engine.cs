@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine, written for this project: the player loop. The host calls
 // Engine.Step() once a frame (or Engine.Run(seconds)); time is virtual and advances by a fixed
-// step each frame. It runs Awake/OnEnable/Start/Update/LateUpdate/OnGUI by name, coroutines, Invoke and
-// the end-of-frame Destroy, as the engine would.
+// step each frame. It runs Awake/OnEnable/Start/Update/LateUpdate/OnGUI by name, coroutines, Invoke
+// and the end-of-frame Destroy, as the engine would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
