@@ -9,7 +9,7 @@ public class ArenaTests
 {
 	const string MAIN = "pnl_main_slide/grid";
 	const string BUTTONS = "pnl_arena_main/pnl_bottom/grp_button/";
-	static readonly string[] OPEN_ARENA = { "wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1",
+	static readonly string[] OPEN_ARENA = { "wait 20", "tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1",
 		"drag " + MAIN + " 200", "wait 1", "tap " + MAIN + "/pnl_main_community/pnl_bottom/grp_button/btn_user_pvp", "wait 1" };
 
 	static string[] Then(params string[] commands)

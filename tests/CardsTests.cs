@@ -14,7 +14,7 @@ public class CardsTests
 
 	static string[] Login(params string[] commands)
 	{
-		return new[] { "wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1", "drag pnl_main_slide/grid -200", "wait 1",
+		return new[] { "wait 20", "tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1", "drag pnl_main_slide/grid -200", "wait 1",
 			"tap " + MANAGEMENT + "/pnl_bottom/grp_button/btn_edit_party", "wait 3" }.Concat(commands).ToArray();
 	}
 

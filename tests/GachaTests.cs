@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class GachaTests
 {
-	const string LOGIN = "wait 20\ntap pnl_title\nwait 5\ntap dlg_gm_event\nwait 1";
+	const string LOGIN = "wait 20\ntap pnl_title\nwait 8\ntap dlg_gm_event\nwait 1";
 	const string GACHA = "tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_gacha";
 	const string LIST = "pnl_gacha/pnl_mid/pnl_scroll_list/";
 

@@ -14,7 +14,7 @@ public class LoginTests
 	{
 		using (var player = new Player())
 		{
-			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1", "show",
+			string output = player.Play("wait 20", "tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1", "show",
 				"drag " + MAIN + " -200", "wait 1", "show");
 
 			string main = output.Substring(0, output.LastIndexOf("screen pnl_main_slide"));
@@ -34,7 +34,7 @@ public class LoginTests
 	{
 		using (var player = new Player())
 		{
-			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1",
+			string output = player.Play("wait 20", "tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1",
 				"tap " + MAIN + "/pnl_main_explore/pnl_mid/btn_navigation", "wait 2", "show");
 
 			Assert.Contains("dialog dlg_navigator", output);
@@ -49,8 +49,8 @@ public class LoginTests
 		settings.member_num = 2002;
 		using (var player = new Player(null, settings))
 		{
-			string output = player.Play("wait 20", "tap pnl_title", "wait 5", "show",
-				"tap dlg_confirm/btn_ok", "wait 2", "show", "tap pnl_title", "wait 5", "show");
+			string output = player.Play("wait 20", "tap pnl_title", "wait 8", "show",
+				"tap dlg_confirm/btn_ok", "wait 2", "show", "tap pnl_title", "wait 8", "show");
 
 			// One part a show: refused, closed, refused again.
 			string[] shows = output.Split("screen pnl_title").Skip(1).ToArray();

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class MailTests
 {
-	const string LOGIN = "wait 20\ntap pnl_title\nwait 5\ntap dlg_gm_event\nwait 1";
+	const string LOGIN = "wait 20\ntap pnl_title\nwait 8\ntap dlg_gm_event\nwait 1";
 	const string MAIN = "pnl_main_slide/grid/pnl_main_explore/pnl_mid";
 	const string GIFT = "pnl_gift_list/pnl_bottom/grp_button";
 	const string MAIL = "pnl_mail_list";

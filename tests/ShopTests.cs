@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class ShopTests
 {
-	public const string LOGIN = "wait 20|tap pnl_title|wait 5|tap dlg_gm_event|wait 1";
+	public const string LOGIN = "wait 20|tap pnl_title|wait 8|tap dlg_gm_event|wait 1";
 	const string LIST = "pnl_mid/pnl_shop_list/drag_pnl/grid/";
 
 	/// <summary>Buys shop row n: the row, then the confirm dialog's OK.</summary>
@@ -85,7 +85,7 @@ public class CashShopTests
 			server.player.items["gti"] = 30;
 			Application.persistentDataPath = data_path;
 			App.conf.dispatch_url = server.url;
-			Host.BuildStartScene();
+			Host.BuildStartScene(false);
 			Engine.Step();
 			Func<string, string> play = commands => string.Concat(commands.Split('|').Select(Host.Command));
 

@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class SocialTests
 {
-	static readonly string[] LOGIN = { "wait 20", "tap pnl_title", "wait 5", "tap dlg_gm_event", "wait 1" };
+	static readonly string[] LOGIN = { "wait 20", "tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1" };
 	const string HEART = "tap pnl_facebook/grp_friends_rank/grp_grid/drag_pnl/grid/itm_facebook_rank_cover_0/grp_frank_info/dspr_condition";
 
 	static List<object> Row(params object[] cells)
