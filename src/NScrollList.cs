@@ -193,6 +193,9 @@ public class NScrollList : MonoBehaviour
 		return new List<GameObject>(m_rows);
 	}
 
+	/// <summary>
+	/// The rows' components in list order, or null when there is none (as GetSelectedItems).
+	/// </summary>
 	public List<T> GetItems<T>() where T : Component
 	{
 		List<T> items = new List<T>();
@@ -203,7 +206,7 @@ public class NScrollList : MonoBehaviour
 			T comp = row.GetComponent<T>();
 			if (comp != null) items.Add(comp);
 		}
-		return items;
+		return (items.Count == 0) ? null : items;
 	}
 
 	/// <summary>

@@ -286,7 +286,7 @@ public class ScDevilWork : MonoBehaviour {
 			App.mdm.Confirm(App.db.GetLocale(LOCALE_DB.UI_LOCALE.GOODS_INSUFFICIENT), -40f);
 			return;
 		}
-		App.lp.ReqOptionRecontract(recontract_card.carduid, 0, "op", cost);
+		App.lp.ReqOptionRecontract(recontract_card.carduid, 0, "orp", cost);
 	}
 
 	void OnBtnOptionRecontractCash() {

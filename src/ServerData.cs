@@ -63,6 +63,9 @@ public class ServerData
 
 			Dictionary<string, object> ctx = new Dictionary<string, object>();
 			ctx.Add("devil_work_state", state);
+			// As the gacha results push it: no base card and no fed cards yet.
+			ctx.Add("card", null);
+			ctx.Add("victim_cards", null);
 			App.sm.PushCom<ScDevilWork>("pnl_devil_work", ctx);
 		}
 	}

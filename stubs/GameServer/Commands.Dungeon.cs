@@ -515,7 +515,8 @@ namespace GameServer
 		#region items and preview
 		/// <summary>
 		/// Uses one item ("cost": {key: count}): hpo / rpo heal the target card (uid) to full, phpo the
-		/// living party, wppo fills the watch point (those need a run); epo adds a full level's energy.
+		/// living party, wppo fills the watch point (those need a run); epo adds a full level's energy;
+		/// lpo lets the target card's next skill swap name the skill it replaces.
 		/// </summary>
 		void Quseitem(JsonElement req, List<Dictionary<string, object>> reply)
 		{
@@ -528,8 +529,8 @@ namespace GameServer
 			int target = Int(req, "target", 0);
 			PlayerState.PlayerCard card = p.InParty(target) ? p.FindCard(target) : null;
 			bool in_run = key == "hpo" || key == "rpo" || key == "phpo" || key == "wppo";
-			if (count <= 0 || p.Item(key) < count || key != "epo" && !in_run || in_run && p.run == null
-				|| (key == "hpo" || key == "rpo") && card == null)
+			if (count <= 0 || p.Item(key) < count || key != "epo" && key != "lpo" && !in_run || in_run && p.run == null
+				|| (key == "hpo" || key == "rpo") && card == null || key == "lpo" && p.FindCard(target) == null)
 			{
 				packet["res"] = RESULT_USEITEM_WRONG_PACKET;
 				return;
@@ -550,6 +551,9 @@ namespace GameServer
 				break;
 			case "wppo":
 				p.run.watch_point = 100;
+				break;
+			case "lpo":
+				p.luck_card = target;
 				break;
 			case "epo":
 				p.RegenEnergy(Now());
