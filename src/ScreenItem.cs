@@ -13,11 +13,12 @@ public class ScreenItem
 
 	#region field variable
 	/// <summary>
-	/// The shared info bar and notice bar shown over the screens after login. Main screens create
-	/// them; a movie destroys them, and the next main screen creates them again.
+	/// The shared info bar and notice bar shown over the screens after login. The first main screen
+	/// creates them; a movie destroys them, and the next screen shown creates them again.
 	/// </summary>
 	public static GameObject pnl_info = null;
 	public static GameObject pnl_noti = null;
+	static bool is_logged_in = false;
 
 	static readonly Vector3 OUTER_POS = new Vector3(0f, 0f, -500000f);
 
@@ -99,7 +100,7 @@ public class ScreenItem
 		pnl_main.SetActive(true);
 		pnl_main.transform.localPosition = Vector3.zero;
 
-		if (GoScreenManager.IsMainPnl(pnl_name))
+		if (is_logged_in || GoScreenManager.IsMainPnl(pnl_name))
 		{
 			CreateNotiNInfo();
 		}
@@ -162,6 +163,7 @@ public class ScreenItem
 	#region private method
 	static void CreateNotiNInfo()
 	{
+		is_logged_in = true;
 		if (pnl_info == null)
 		{
 			pnl_info = App.prefab.InstantiatePrefab("Panels/pnl_info");
