@@ -13,11 +13,11 @@ public class DeckInfo
 	public int[] members = new int[Def.MAX_PARTY_MEMBER];
 
 	/// <summary>
-	/// Card uids in any deck or in the party, empty positions (0) included.
+	/// Card uids in any deck or in the party, each once; 0 stands for the empty positions.
 	/// </summary>
 	public int[] in_my_deck {
 		get {
-			return slots.SelectMany(s => s).Concat(members).ToArray();
+			return slots.SelectMany(s => s).Concat(members).Distinct().ToArray();
 		}
 	}
 
