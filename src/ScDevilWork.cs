@@ -227,6 +227,10 @@ public class ScDevilWork : MonoBehaviour {
 		this.FGetComp<UILabel>(opt_path + "grp_option_point_asset/lbl_option_point_now").SetText(App.my.wallet_info.Get_op());
 		this.FGetComp<UILabel>(opt_path + "grp_option_point_asset/lbl_use_option_point").SetText(GetOptionPointCost());
 		this.FGetComp<UILabel>(opt_path + "grp_option_gold_asset/lbl_use_option_gold").SetText(App.ci.GetCashCost(Def.CASH_COST_TYPE.OPTION_RECONTRACT));
+		// Today's option recontracts with points and with cash (Def.RECONTRACT_OPT_TYPE).
+		int[] counts = App.my.GetOptRecontractCnt();
+		this.FGetComp<UILabel>(opt_path + "grp_option_point_asset/lbl_use_option_cnt").SetText(counts[0]);
+		this.FGetComp<UILabel>(opt_path + "grp_option_gold_asset/lbl_use_option_cnt").SetText(counts[1]);
 	}
 
 	int GetOptionPointCost() {
