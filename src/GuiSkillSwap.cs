@@ -53,14 +53,15 @@ public class GuiSkillSwap : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Takes the cards back from the devil work context after the card list: "card" goes into the
-	/// slot the list was opened for.
+	/// Takes the cards and the luck potion's skill back from the devil work context after the card
+	/// list: "card" goes into the slot the list was opened for.
 	/// </summary>
 	public void StartTab(Dictionary<string, object> ctx) {
 		if (ctx == null) return;
 
 		base_card = ctx.ContainsKey("base_card") ? ctx["base_card"] as Card : null;
 		offer_card = ctx.ContainsKey("offer_card") ? ctx["offer_card"] as Card : null;
+		luck_skill_idx = ctx.ContainsKey("luck_skill") ? (int)ctx["luck_skill"] : -1;
 
 		if (ctx.ContainsKey("card") && ctx["card"] != null) {
 			Card card = (Card)ctx["card"];
@@ -146,6 +147,7 @@ public class GuiSkillSwap : MonoBehaviour {
 			{ "base_card", base_card },
 			{ "offer_card", offer_card },
 			{ "skill_swap_target", target },
+			{ "luck_skill", luck_skill_idx },
 		};
 		App.sm.SetCTX(ctx);
 		App.sm.PushCom<ScPnlOwnCardList>("pnl_own_card_list", ctx);
