@@ -6,7 +6,7 @@
 // Each step draws one row of the dungeon's cell table by weight, with a random seeded by the run and the
 // cell's number; the last step takes the "last" row when there is one. The cell is sent as the client's
 // CELL dict by Cell(); its reward is given when Qresultcell resolves it. A battle cell ("n", "r", "b")
-// adds its parties in Cell() and is resolved by Qresultcell's "bres" (not handled here).
+// adds its parties in Cell() and is resolved by Qresultcell's "bres" (Commands.Battle.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -313,6 +313,11 @@ namespace GameServer
 			case "d":
 				cell["d_info"] = row["info"];
 				break;
+			case "n":
+			case "r":
+			case "b":
+				BattleCell(run, row, cell);
+				break;
 			case "f":
 				PlayerState friend = MetFriend(run);
 				PlayerState.PlayerCard leader = friend.FindCard(friend.party[0]);
@@ -351,8 +356,18 @@ namespace GameServer
 				packet["res"] = RESULT_RESULTADVENTUREDUNGEON_IMPROPER_STEP;
 				return;
 			}
+			if (IsBattle(row) && !BattleResult(run, row, cres, packet))
+				return;
 			run.row = -1;
+			ResolveCell(run, row, packet);
+			if (IsBattle(row))
+				packet["src_party"] = PartySix(true);
+		}
 
+		/// <summary>A resolved cell's reward and effect, the mission, the clear and the level up, into the reply.</summary>
+		void ResolveCell(PlayerState.DungeonRun run, Dictionary<string, object> row, Dictionary<string, object> packet)
+		{
+			PlayerState p = player;
 			var changed = new HashSet<string> { "exp" };
 			Give(DicOf(row, "reward"), changed);
 			if ((string)row["type"] == "d")
@@ -498,15 +513,15 @@ namespace GameServer
 			return wallet;
 		}
 
-		/// <summary>The party's positions as the client's PARTY6 rows: [slot, carduid, hp, exp, level, status]; level 0 leaves the card's exp and level alone.</summary>
-		List<object> PartySix()
+		/// <summary>The party's positions as the client's PARTY6 rows: [slot, carduid, hp, exp, level, status]; level 0 (without with_level) leaves the card's exp and level alone.</summary>
+		List<object> PartySix(bool with_level = false)
 		{
 			var party = new List<object>();
 			for (int i = 0; i < player.party.Length; i++)
 			{
 				PlayerState.PlayerCard c = player.FindCard(player.party[i]);
 				if (c != null)
-					party.Add(new List<object> { i, c.carduid, player.Hp(c), 0, 0, 1 });
+					party.Add(new List<object> { i, c.carduid, player.Hp(c), c.exp, with_level ? CardLevel(c) : 0, 1 });
 			}
 			return party;
 		}

@@ -18,7 +18,7 @@ namespace GameServer
 		/// <summary>The dungeon run under way (null = none).</summary>
 		public DungeonRun run;
 
-		public class DungeonRun
+		public partial class DungeonRun
 		{
 			public int dungeon_id;
 			public int length;

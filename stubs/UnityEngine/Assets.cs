@@ -44,7 +44,8 @@ namespace UnityEngine
 		/// A blank placeholder prefab. A prefab file, where there is one, lists the components the prefab
 		/// carries and where its children lie, a line each: "Component" for the root,
 		/// "child/path: Component", "child/path (x, y)" for a child's local position, "child/path -" for a
-		/// child the prefab lacks (a lookup of it finds nothing, where a blank one would come), or
+		/// child the prefab lacks (a lookup of it finds nothing, where a blank one would come), "child/path:
+		/// -Component" for a component that it and the blank children coming below it lack, or
 		/// "clip name (x, y)" for where the root's clip of that name leaves the root (its local position).
 		/// </summary>
 		static GameObject LoadPrefab(string file, string name)
@@ -78,7 +79,11 @@ namespace UnityEngine
 				}
 				int colon = line.LastIndexOf(':');
 				var target = colon < 0 ? go.transform : go.transform.FindChild(line.Substring(0, colon).Trim());
-				target.gameObject.AddComponent(Engine.FindType(line.Substring(colon + 1).Trim()));
+				string comp = line.Substring(colon + 1).Trim();
+				if (comp.StartsWith("-"))
+					(target.gameObject.absent_types = target.gameObject.absent_types ?? new HashSet<string>()).Add(comp.Substring(1));
+				else
+					target.gameObject.AddComponent(Engine.FindType(comp));
 			}
 			return go;
 		}
@@ -202,7 +207,12 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
-		public AnimationClip clip;
+		AnimationClip default_clip, blank_default;
+		/// <summary>
+		/// The default clip. One asked for where there is none (a placeholder's, whose prefab has one) comes
+		/// into being blank, and plays by itself once its object is on (playAutomatically), as a prefab's does.
+		/// </summary>
+		public AnimationClip clip { get { return default_clip ?? (default_clip = blank_default = new AnimationClip { name = "" }); } set { default_clip = value; } }
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		bool playing;
@@ -216,7 +226,7 @@ namespace UnityEngine
 			var s = states.FirstOrDefault(x => x.name == name);
 			if (s == null)
 			{
-				if (c == null) c = (clip != null && clip.name == name) ? clip : new AnimationClip { name = name };
+				if (c == null) c = (default_clip != null && default_clip.name == name) ? default_clip : new AnimationClip { name = name };
 				s = new AnimationState { name = name, clip = c };
 				states.Add(s);
 			}
@@ -224,9 +234,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>A null clip (a missing asset loaded without its type comes as a placeholder object, not a clip) is a blank one.</summary>
-		public void AddClip(AnimationClip c, string name) { c = c ?? new AnimationClip { name = name }; State(name, null).clip = c; if (clip == null) clip = c; }
+		public void AddClip(AnimationClip c, string name) { c = c ?? new AnimationClip { name = name }; State(name, null).clip = c; if (default_clip == null) default_clip = c; }
 		public AnimationClip GetClip(string name) { var s = states.FirstOrDefault(x => x.name == name); return s == null ? null : s.clip; }
-		public bool Play() { return Play(clip != null ? clip.name : states.Select(s => s.name).FirstOrDefault()); }
+		public bool Play() { return Play(default_clip != null ? default_clip.name : states.Select(s => s.name).FirstOrDefault()); }
 		public bool Play(string name)
 		{
 			if (name == null) return false;
@@ -247,6 +257,15 @@ namespace UnityEngine
 		public void Stop(string name) { playing = false; }
 		public void Rewind() { }
 		public bool IsPlaying(string name) { return playing; }
+
+		void OnEnable()
+		{
+			Engine.next_frame.Add(() =>
+			{
+				if (playAutomatically && default_clip != null && default_clip == blank_default && enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy)
+					Play();
+			});
+		}
 	}
 
 	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }

@@ -328,7 +328,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject g, Dictionary<Object, Object> map)
 		{
-			var copy = new GameObject(g.name, true) { placeholder = g.placeholder, absent = g.absent, layer = g.layer, tag = g.tag };
+			var copy = new GameObject(g.name, true) { placeholder = g.placeholder, absent = g.absent, absent_types = g.absent_types, layer = g.layer, tag = g.tag };
 			copy.is_asset = false;
 			if (!g.activeSelf) copy.SetActive(false);
 			map[g] = copy;

@@ -148,6 +148,8 @@ namespace UnityEngine
 		internal bool placeholder;
 		/// <summary>Children a prefab file says this placeholder lacks: a lookup of them finds nothing.</summary>
 		internal HashSet<string> absent;
+		/// <summary>Component types (names) a prefab file says this placeholder and the blank children below it lack.</summary>
+		internal HashSet<string> absent_types;
 		internal bool is_asset;
 		bool active_self = true;
 		Transform trans;
@@ -223,7 +225,7 @@ namespace UnityEngine
 		{
 			foreach (var c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			if (placeholder && !type.IsAbstract && !destroyed) return AddComponent(type);
+			if (placeholder && !type.IsAbstract && !destroyed && (absent_types == null || !absent_types.Contains(type.Name))) return AddComponent(type);
 			return null;
 		}
 		public T GetComponentInChildren<T>() where T : Component { return GetComponentsInChildren<T>().FirstOrDefault(); }
@@ -330,6 +332,7 @@ namespace UnityEngine
 					// lookup that repeats itself down the tree ends.
 					if (!cur.go.placeholder || cur.Depth() >= Engine.PLACEHOLDER_DEPTH || (cur.go.absent != null && cur.go.absent.Contains(part))) return null;
 					next = Engine.NewPlaceholder(part, cur.go.is_asset).transform;
+					next.go.absent_types = cur.go.absent_types;
 					next.parent = cur;
 					if (cur.go.activeInHierarchy) Engine.Activate(next.go);
 				}
