@@ -17,7 +17,8 @@ public class DlgBattleRevenge : DlgComp {
 	}
 
 	/// <summary>
-	/// One row per entry of the reply's revenge list.
+	/// One row per entry of the reply's revenge list, named by its place (itm_revenge_0, ...) as a
+	/// scroll list names its rows.
 	/// </summary>
 	public void AddItem(List<object> revengelist) {
 		if (revengelist == null) return;
@@ -27,6 +28,7 @@ public class DlgBattleRevenge : DlgComp {
 			if (item == null) continue;
 
 			GameObject row = App.prefab.InstantiatePrefab ("ScrollList/itm_revenge");
+			row.name = "itm_revenge_" + this.grid.transform.childCount;
 			this.grid.AddChild (row);
 
 			row.FGetComp<GoItmRevenge> ().UpdateItem (item);
@@ -60,7 +62,11 @@ public class DlgBattleRevenge : DlgComp {
 		App.lp.ReqSelectRevenge (this.selected_itm.m_user_id, this.selected_itm.m_cost);
 	}
 
+	/// <summary>
+	/// Nobody asked: the server is told the lost battle's result stands.
+	/// </summary>
 	private void OnBtnCancel() {
 		this.PopIfTop ();
+		App.lp.ReqRevengeCancel ();
 	}
 }

@@ -31,12 +31,12 @@ namespace GameServer
 
 		// Rows of CASH_COST and FP_COST (the client's Def.CASH_COST_TYPE, Def.FP_COST_TYPE) and TODAY_CARD_REWARD's columns.
 		const int CASH_COST_RETRY = 16;
-		const int FP_COST_MERCANARY_REQ = 4, FP_COST_REVENGE_REQ_BASE = 6, FP_COST_RAID_BOSS_COST = 10;
+		const int FP_COST_MERCANARY_REQ = 4, FP_COST_REVENGE_REQ_BASE = 6, FP_COST_RAID_BOSS_COST = 9;
 		const int TODAY_CARD_REWARD_card_id = 0, TODAY_CARD_REWARD_cnt = 1, TODAY_CARD_REWARD_coin = 2, TODAY_CARD_REWARD_card = 3, TODAY_CARD_REWARD_item = 4;
 		/// <summary>Seconds before the same player may be asked for a revenge again (the client's GoItmRevenge).</summary>
 		const int REVENGE_COOLTIME = 1800;
-		/// <summary>Rows of the revenge list, and candidates of each kind on a boss cell.</summary>
-		const int REVENGE_LIST = 5, SUPPORT_CANDIDATES = 3;
+		/// <summary>Rows of the revenge list, and candidates of each kind on a boss cell (the battle screen's supporter places).</summary>
+		const int REVENGE_LIST = 5, SUPPORT_CANDIDATES = 2;
 
 		Dictionary<string, List<object>> card_exp, today_card_reward;
 
