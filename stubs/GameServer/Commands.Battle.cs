@@ -170,7 +170,7 @@ namespace GameServer
 				}
 				foreach (PlayerState.PlayerCard card in p.PartyCards().Where(c => p.Hp(c) > 0))
 					CardExp(card, IntOf(reward, "exp"));
-				if (reward.ContainsKey("card") && CardId(reward["card"]) == TodayCard(0))
+				if (reward.ContainsKey("card") && CardId(reward["card"]) == TodayCard(TODAY_CARD_REWARD_card_id))
 					p.today_card_wins++;
 				run.enemy_hp = null;
 				return true;
