@@ -56,6 +56,7 @@ namespace GameServer
 			InitMailHandlers();
 			InitSocialHandlers();
 			InitDevilWorkHandlers();
+			InitBattleHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
