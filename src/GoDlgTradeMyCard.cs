@@ -68,14 +68,14 @@ public class GoDlgTradeMyCard : MonoBehaviour
 
 	#region 데이터 출력
 	/// <summary>
-	/// The card view starts hidden and is shown only if the context holds a card. "my_msg" and
-	/// "token_me" are cast directly, so both must be present. When token_me is false, card
-	/// selection and message input are disabled.
+	/// The card view starts hidden and is shown only if the context holds a card; the select
+	/// button stays, as it is the only way to the first card. "my_msg" and "token_me" are cast
+	/// directly, so both must be present. When token_me is false, card selection and message
+	/// input are disabled.
 	/// </summary>
 	private void Invalidate()
 	{
 		App.hom.Hide(gcf);
-		App.hom.Hide(btn_basic_card_select.gameObject);
 		App.hom.Hide(lbl_card_level.gameObject);
 		App.hom.Hide(grp_card);
 

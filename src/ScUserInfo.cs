@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Another player's profile (pnl_user_info), opened by Ruserinfo with ctx "User": level, exp,
 /// nickname, greeting, party leader and rank, assets, arena record and title (App.my.dst_title).
-/// The player can send a friend request or remove the friend, and send a letter.
+/// The player can send a friend request or remove the friend, send a letter, and offer a friend a
+/// trade of a card or of coins (pnl_trade_user).
 /// </summary>
 public class ScUserInfo : MonoBehaviour {
 
@@ -36,6 +37,8 @@ public class ScUserInfo : MonoBehaviour {
 	EUIImageButton	btn_friend;
 	EUIImageButton	btn_remove_friend;
 	EUIImageButton	btn_mail;
+	EUIImageButton	btn_trade_card;
+	EUIImageButton	btn_trade_coin;
 
 	void Awake() {
 		InitComponent();
@@ -83,6 +86,8 @@ public class ScUserInfo : MonoBehaviour {
 		btn_friend = btn_friend.AddEvent(this, path + "/btn_friend", "OnBtnFriend");
 		btn_remove_friend = btn_remove_friend.AddEvent(this, path + "/btn_remove_friend", "OnBtnRemoveFriend");
 		btn_mail = btn_mail.AddEvent(this, path + "/btn_mail", "OnBtnMail");
+		btn_trade_card = btn_trade_card.AddEvent(this, path + "/btn_trade_card", "OnBtnTradeCard");
+		btn_trade_coin = btn_trade_coin.AddEvent(this, path + "/btn_trade_coin", "OnBtnTradeCoin");
 	}
 
 	void UpdateUserInfo() {
@@ -156,6 +161,8 @@ public class ScUserInfo : MonoBehaviour {
 		bool is_friend = IsFriend();
 		btn_friend.SetActiveR(!is_friend && !IsMe());
 		btn_remove_friend.SetActiveR(is_friend);
+		btn_trade_card.SetActiveR(is_friend);
+		btn_trade_coin.SetActiveR(is_friend);
 	}
 
 	#region buttons
@@ -188,6 +195,30 @@ public class ScUserInfo : MonoBehaviour {
 		};
 		string dlg_name = (App.conf.country_code == Conf.LOCALE_COUNTRY.Korean) ? "dlg_send_letter" : "dlg_send_letter_eng";
 		App.mdm.Push(dlg_name, dic, -40f);
+	}
+
+	void OnBtnTradeCard() {
+		Trade(true);
+	}
+
+	void OnBtnTradeCoin() {
+		Trade(false);
+	}
+
+	/// <summary>
+	/// A new trade with this friend: the trade screen shows the friend and the player's offer, a
+	/// card or coins.
+	/// </summary>
+	void Trade(bool card_trade) {
+		if (m_user == null) return;
+		UserInfo ui = m_user.user_info;
+		App.sm.Push("pnl_trade_user", new Dictionary<string, object>() {
+			{ "useruid", m_user.Get_useruid() },
+			{ "nickname", ui.Get_nickname() },
+			{ "level", ui.Get_lvl() },
+			{ "party_leader", ui.Get_party_leader() },
+			{ "card_trade", card_trade },
+		});
 	}
 	#endregion
 

@@ -301,7 +301,7 @@ namespace GameServer
 		void Qtradelist(JsonElement req, List<Dictionary<string, object>> reply)
 		{
 			Dictionary<string, object> packet = Packet("Rtradelist");
-			packet["trade"] = player.trades;
+			packet["trade"] = player.trades.Select(TradeRow).ToList();
 			reply.Add(packet);
 		}
 		#endregion

@@ -55,6 +55,7 @@ namespace GameServer
 			InitShopHandlers();
 			InitMailHandlers();
 			InitSocialHandlers();
+			InitFriendsHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>

@@ -78,8 +78,8 @@ namespace GameServer
 		public List<Mail> mails = new List<Mail>();
 		/// <summary>Friend requests.</summary>
 		public List<Mail> invites = new List<Mail>();
-		/// <summary>Trades and friends' raid bosses: only counted here.</summary>
-		public List<JsonElement> trades = new List<JsonElement>();
+		/// <summary>Trades (PlayerState.Friends.cs); friends' raid bosses, only counted here.</summary>
+		public List<Trade> trades = new List<Trade>();
 		public List<JsonElement> raid_bosses = new List<JsonElement>();
 
 		public class Arena
