@@ -28,6 +28,12 @@ public class DlgTrade : MonoBehaviour {
 		if (this.ctx == null) {
 			this.ctx = new Dictionary<string, object> ();
 		}
+		// Back from the card list without a choice, the context is still the list's, with this
+		// screen's own under "ctx" (GoDlgTradeMyCard.OnCardSelect).
+		if (this.ctx.ContainsKey ("ctx")) {
+			this.ctx = (Dictionary<string, object>)this.ctx["ctx"];
+			App.sm.SetCTX (this.ctx);
+		}
 
 		this.InitCTX ();
 		this.InitComponent ();

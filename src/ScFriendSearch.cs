@@ -99,7 +99,8 @@ public class ScFriendSearch : MonoBehaviour {
 		// The tab is kept in the context, so the same tab opens again on the way back from a
 		// profile.
 		Dictionary<string, object> ctx = App.sm.PeekCTX();
-		if (ctx != null) ctx["friend_state"] = m_state;
+		if (ctx == null) App.sm.SetCTX(ctx = new Dictionary<string, object>());
+		ctx["friend_state"] = m_state;
 
 		tab_control.SetState((int)state);
 
@@ -393,6 +394,13 @@ public class ScFriendSearch : MonoBehaviour {
 		App.my.InvalidateInfoPanel();
 		App.mdm.Pop();
 		App.mdm.Confirm(App.db.GetLocale(LOCALE_DB.UI_LOCALE.SEND_MAIL), -40f);
+	}
+
+	/// <summary>
+	/// Sent when the friend request's animation (Rwritefriendmail) ends: its effect goes.
+	/// </summary>
+	void WriteFriendMailAniEnd(GameObject go) {
+		Destroy(go);
 	}
 
 	void RemoveSelectedRow() {

@@ -232,6 +232,13 @@ public class ScUserInfo : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Sent when the friend request's animation (Rwritefriendmail) ends: its effect goes.
+	/// </summary>
+	void WriteFriendMailAniEnd(GameObject go) {
+		Destroy(go);
+	}
+
+	/// <summary>
 	/// Reply to ReqSendMail sent from this profile.
 	/// </summary>
 	public void SendMail(Dictionary<string, object> dic) {
