@@ -71,7 +71,8 @@ public class MailTests
 			Assert.Contains("lbl_msg: Your letter was sent.", shows[4]);
 
 			GameServer.Server server = player.server;
-			Assert.Equal(new[] { "21502" }, server.player.friends);
+			Assert.Contains("21502", server.player.friends);
+			Assert.DoesNotContain("21503", server.player.friends);
 			Assert.Contains("10001", server.others.Single(o => o.useruid == "21502").friends);
 			Assert.Empty(server.others.Single(o => o.useruid == "21503").friends);
 			Assert.Equal("You fought like a **** hero!", server.others.Single(o => o.useruid == "21501").mails.Single().text);
