@@ -57,6 +57,7 @@ namespace GameServer
 			InitSocialHandlers();
 			InitDevilWorkHandlers();
 			InitBattleHandlers();
+			InitFriendsHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
