@@ -9,7 +9,7 @@ public class Finder
 	public int uid;					// finder's user uid
 	public string name;				// finder's nickname
 	public int leader_id;			// finder's party leader card id
-	public uint utime;				// unix time the boss was found
+	public uint utime;				// unix time the boss leaves
 	public int raid_boss_uid;
 	public int raid_boss_id;		// CARD_BIRTH id of the boss
 	public int raid_boss_lvl;

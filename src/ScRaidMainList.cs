@@ -44,7 +44,8 @@ public class ScRaidMainList : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One row per raid boss: boss name and level, HP left, who found it and how many joined.
+	/// One row per raid boss: boss name and level, HP left, who found it, how many joined and the
+	/// time left.
 	/// </summary>
 	void UpdateList() {
 		grid.Clear();
@@ -59,6 +60,8 @@ public class ScRaidMainList : MonoBehaviour {
 			row.FGetComp<UISlider>("pgb_hp").sliderValue = (f.raid_boss_hp_max > 0) ? (float)f.raid_boss_hp_cur / (float)f.raid_boss_hp_max : 0f;
 			row.FGetComp<UILabel>("lbl_finder").SetText(f.name);
 			row.FGetComp<UILabel>("lbl_join_cnt").SetText(f.join_cnt);
+			System.TimeSpan rest = App.clock.GetDateTimeFromUnixTime(f.utime) - App.clock.GetSyncUtcTime();
+			row.FGetComp<UILabel>("lbl_time").SetText((rest.TotalSeconds > 0) ? string.Format("{0:00}:{1:00}:{2:00}", (int)rest.TotalHours, rest.Minutes, rest.Seconds) : "00:00:00");
 
 			UIButtonMessage btn_join = row.FGetComp<UIButtonMessage>("btn_join");
 			btn_join.AddEvent(gameObject, "OnBtnJoin");

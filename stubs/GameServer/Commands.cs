@@ -58,6 +58,7 @@ namespace GameServer
 			InitDevilWorkHandlers();
 			InitBattleHandlers();
 			InitFriendsHandlers();
+			InitRaidHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -301,11 +302,11 @@ namespace GameServer
 			Dictionary<string, object> packet = Packet("Rmainexplore");
 			packet["mailcount"] = MailCount();
 			packet["tradecount"] = p.trades.Count;
-			packet["raidbosscount"] = p.raid_bosses.Count;
+			packet["raidbosscount"] = RaidBossCount();
 			packet["jackpot"] = p.jackpot;
 			packet["root_of_darkness"] = p.root_of_darkness;
 			packet["server_time"] = Now();
-			packet["globalraid"] = settings.globalraid;
+			packet["globalraid"] = GlobalRaidState();
 			packet["grb_season_id"] = settings.grb_season_id;
 			packet["control_flag"] = settings.control_flag;
 			packet["event"] = settings.events;

@@ -78,9 +78,9 @@ namespace GameServer
 		public List<Mail> mails = new List<Mail>();
 		/// <summary>Friend requests.</summary>
 		public List<Mail> invites = new List<Mail>();
-		/// <summary>Trades (PlayerState.Friends.cs); friends' raid bosses, only counted here.</summary>
+		/// <summary>Trades (PlayerState.Friends.cs); the raid bosses this player found (PlayerState.Raid.cs).</summary>
 		public List<Trade> trades = new List<Trade>();
-		public List<JsonElement> raid_bosses = new List<JsonElement>();
+		public List<RaidBoss> raid_bosses = new List<RaidBoss>();
 
 		public class Arena
 		{
