@@ -50,6 +50,30 @@ public class RaidTests
 	}
 
 	[Fact]
+	public void RaidBossMetInADungeonIsFoughtAndStaysOnTheRaidList()
+	{
+		using (var player = new Player())
+		{
+			const string LIST_21 = "tap pnl_explore/pnl_mid/grp_dungeon_list/drag_pnl/grid/itm_dungeon_0";
+			string output = player.Play(Play("tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_explore", "wait 3",
+				"tap pnl_explore/pnl_mid/pnl_world_map/grp_world_map/grp_btn_dungeon/btn_dungeon_2", "wait 2", LIST_21, "wait 1",
+				"tap dlg_dungeon_num_result/btn_ok", "wait 5", "tap dlg_dungeon_mission", "wait 1", "tap pnl_dungeon/pnl_mid/pnl_card_btn/btn_card_0",
+				"wait 5", "show", "tap dlg_select_raid_1/btn_ok", "wait 60", "show",
+				"tap pnl_battle_result_lose/pnl_bottom/grp_button_battle_raid/btn_request_explore_stop", "wait 3",
+				"tap pnl_explore/pnl_bottom/grp_button/btn_back", "wait 3", MAIN + "grp_raid", "wait 3", "show"));
+
+			GameServer.PlayerState.RaidBoss found = player.server.player.raid_bosses.Last();
+			Assert.Contains("dialog dlg_select_raid_1(Clone)\n  dlg_card_front", output);
+			Assert.Contains("lbl_msg: You found the source of the darkness! Fight it?", output);
+			Assert.Contains("grp_battle_raid/lbl_exp: 20", output);
+			Assert.Equal(new[] { 1303, 4, 3200 }, new[] { found.card_id, found.level, found.hp_max });
+			Assert.InRange(found.hp, 1, 3199);
+			Assert.Contains("itm_raid_list_1/lbl_hp: " + found.hp + "/3200", output);
+			Assert.Contains("itm_raid_list_1/lbl_join_cnt: 1", output);
+		}
+	}
+
+	[Fact]
 	public void GlobalBossTakesTheDamageWhichRanksThePlayerAndAPieceCompletesTheSeasonReward()
 	{
 		using (var player = new Player())

@@ -318,6 +318,9 @@ namespace GameServer
 			case "b":
 				BattleCell(run, row, cell);
 				break;
+			case "RB":
+				RaidBossCell(run, row, cell);
+				break;
 			case "f":
 				PlayerState friend = MetFriend(run);
 				PlayerState.PlayerCard leader = friend.FindCard(friend.party[0]);

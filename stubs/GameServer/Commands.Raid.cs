@@ -57,6 +57,7 @@ namespace GameServer
 
 			handlers["QraidBosslist"] = QraidBosslist;
 			handlers["QentraidBoss"] = QentraidBoss;
+			handlers["QselectraidBoss"] = QselectraidBoss;
 			handlers["QresultraidBoss"] = QresultraidBoss;
 			handlers["Qglobalraidinfo"] = Qglobalraidinfo;
 			handlers["Qglobalranker"] = Qglobalranker;
@@ -147,6 +148,50 @@ namespace GameServer
 		Dictionary<string, object> RaidReward(PlayerState.RaidBoss boss, int part)
 		{
 			return DicOf((Dictionary<string, object>)raid_table["raid"], "reward").ToDictionary(r => r.Key, r => (object)((int)r.Value * boss.level / part));
+		}
+
+		/// <summary>
+		/// A raid boss met in a dungeon (an "RB" row: info [[card id]], its level): the player has found
+		/// it (it stays on the raid list), at its CARD_BIRTH minimum hp; the cell offers its fight, with
+		/// the rewards of a win and a loss and [card id, boss uid].
+		/// </summary>
+		void RaidBossCell(PlayerState.DungeonRun run, Dictionary<string, object> row, Dictionary<string, object> cell)
+		{
+			int card_id = EnemyId(((List<object>)row["info"])[0]);
+			var boss = new PlayerState.RaidBoss {
+				uid = new[] { player }.Concat(others).SelectMany(o => o.raid_bosses).Select(b => b.uid).DefaultIfEmpty(0).Max() + 1,
+				card_id = card_id, level = IntOf(row, "level"), hp_max = Json.Cell(card_birth, card_id, CARD_BIRTH_hp_min),
+			};
+			boss.hp = boss.hp_max;
+			boss.end = Now() + boss.time;
+			player.raid_bosses.Add(boss);
+			run.raid_boss = boss.uid;
+			cell["w_reward"] = RaidReward(boss, 1);
+			cell["l_reward"] = RaidReward(boss, 4);
+			cell["rewardcardlist"] = new List<object> { card_id, boss.uid };
+		}
+
+		/// <summary>The raid boss met on the dungeon's cell is fought ("select" true: the cell of its battle) or left (the run goes on).</summary>
+		void QselectraidBoss(JsonElement req, List<Dictionary<string, object>> reply)
+		{
+			PlayerState.DungeonRun run = player.run;
+			Dictionary<string, object> packet = Packet("RselectraidBoss");
+			reply.Add(packet);
+			PlayerState.RaidBoss boss = run == null || run.row == -1 ? null : player.raid_bosses.Find(b => b.uid == run.raid_boss);
+			if (boss == null)
+			{
+				packet["res"] = RESULT_RESULTADVENTUREDUNGEON_IMPROPER_STEP;
+				return;
+			}
+			bool select = req.TryGetProperty("select", out JsonElement e) && e.ValueKind == JsonValueKind.True;
+			packet["select"] = select;
+			if (select)
+			{
+				boss.joined.Add(player.useruid);
+				packet["cell"] = RaidCell(boss);
+			}
+			else
+				run.row = -1;
 		}
 
 		/// <summary>
