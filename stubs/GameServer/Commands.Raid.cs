@@ -132,7 +132,7 @@ namespace GameServer
 			packet["cell"] = RaidCell(boss);
 		}
 
-		/// <summary>A raid boss's battle: the boss [card id, level, ap, dp, hp left, 4 options] and the rewards of a win and of a loss.</summary>
+		/// <summary>A raid boss's battle: the party, the boss [card id, level, ap, dp, hp left, 4 options] and the rewards of a win and of a loss.</summary>
 		Dictionary<string, object> RaidCell(PlayerState.RaidBoss boss)
 		{
 			return new Dictionary<string, object> {
@@ -140,7 +140,7 @@ namespace GameServer
 				{ "dst_party", new List<object> { new List<object> {
 					boss.card_id, boss.level, Json.Cell(card_birth, boss.card_id, CARD_BIRTH_ap_min), Json.Cell(card_birth, boss.card_id, CARD_BIRTH_dp_min), boss.hp, 0, 0, 0, 0,
 				} } },
-				{ "reward", RaidReward(boss, 1) }, { "w_reward", RaidReward(boss, 1) }, { "l_reward", RaidReward(boss, 4) },
+				{ "reward", RaidReward(boss, 1) }, { "l_reward", RaidReward(boss, 4) },
 			};
 		}
 
@@ -402,16 +402,18 @@ namespace GameServer
 			packet["piece_id"] = piece;
 		}
 
-		/// <summary>The season's WR_BOSS_SEASON_REWARD reward in the gift's form.</summary>
+		/// <summary>The season's WR_BOSS_SEASON_REWARD reward in the gift's form, the card first (the gift box's row shows it).</summary>
 		Dictionary<string, object> SeasonReward()
 		{
 			int season = settings.grb_season_id;
-			var reward = RewardOf(wr_boss_season_reward, season, WR_BOSS_SEASON_REWARD_wr_reward_coin, WR_BOSS_SEASON_REWARD_wr_reward_card,
-				WR_BOSS_SEASON_REWARD_wr_reward_item, Json.Cell(wr_boss_season_reward, season, WR_BOSS_SEASON_REWARD_wr_reward_eventcoin));
+			var reward = new Dictionary<string, object>();
 			// The card cell is {"card": [0, card id]}, as the client's piece collection reads it.
 			var card = wr_boss_season_reward[season.ToString()][WR_BOSS_SEASON_REWARD_wr_reward_card] as Dictionary<string, object>;
 			if (card != null && card.ContainsKey("card"))
 				reward["card"] = card["card"];
+			foreach (KeyValuePair<string, object> r in RewardOf(wr_boss_season_reward, season, WR_BOSS_SEASON_REWARD_wr_reward_coin, WR_BOSS_SEASON_REWARD_wr_reward_card,
+				WR_BOSS_SEASON_REWARD_wr_reward_item, Json.Cell(wr_boss_season_reward, season, WR_BOSS_SEASON_REWARD_wr_reward_eventcoin)))
+				reward[r.Key] = r.Value;
 			AddReward(reward, "cash", Json.Cell(wr_boss_season_reward, season, WR_BOSS_SEASON_REWARD_wr_reward_cash));
 			return reward;
 		}
