@@ -54,6 +54,7 @@ public class RaidTests
 	{
 		using (var player = new Player())
 		{
+			player.server.player.energy = 40;
 			const string LIST_21 = "tap pnl_explore/pnl_mid/grp_dungeon_list/drag_pnl/grid/itm_dungeon_0";
 			string output = player.Play(Play("tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_explore", "wait 3",
 				"tap pnl_explore/pnl_mid/pnl_world_map/grp_world_map/grp_btn_dungeon/btn_dungeon_2", "wait 2", LIST_21, "wait 1",
