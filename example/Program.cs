@@ -1,11 +1,13 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// Starts the game as the start scene would and reads the player's typed commands.
-/// Usage: dotnet run --project example [--leaks] [persistent-data-folder [server-address]]
+/// Usage: dotnet run --project example [--leaks] [--member NAME] [persistent-data-folder [server-address]]
 /// (the server address defaults to the one in the game's settings; --leaks puts the debug overlay
-/// DetectLeaks on Manager).
+/// DetectLeaks on Manager; --member signs the device in with the member NAME of Resources/nortator.txt's
+/// "members" instead of its own).
 /// </summary>
 public static class Program
 {
@@ -13,6 +15,12 @@ public static class Program
 	{
 		bool leaks = Array.IndexOf(args, "--leaks") >= 0;
 		args = Array.FindAll(args, a => a != "--leaks");
+		int member = Array.IndexOf(args, "--member");
+		if (member >= 0 && member + 1 < args.Length)
+		{
+			NortatorContainer.member = args[member + 1];
+			args = args.Take(member).Concat(args.Skip(member + 2)).ToArray();
+		}
 		if (args.Length > 0)
 			Application.persistentDataPath = args[0];
 		if (args.Length > 1)

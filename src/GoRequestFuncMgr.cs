@@ -4,11 +4,11 @@ using UnityEngine;
 /// <summary>
 /// The functions of a story request (pnl_request, beside ScRequest): the tutorial steps, and the
 /// request battles and the clear. The tutorial screens are panels put over the request screen
-/// (kept in App.tr.t_res); the newest one is the current tutorial object.
-/// A step runs while IsTutorial() is true: the story player starts one with ExecuteFunc (a method
-/// of the current tutorial object) or ExecuteTutorialCallBack (the method an object left with
-/// TutorialCallBack), then waits; the tutorial screen ends it with IsTutorialSet(false) or with
-/// one of the calls below, and the story goes on.
+/// (kept in App.tr.t_res, newest last).
+/// A step runs while IsTutorial() is true: the story player starts one with Execute (a method of a
+/// tutorial screen, the method an object left with TutorialCallBack, a battle), then waits; the
+/// tutorial screen ends it with IsTutorialSet(false) or with one of the calls below, and the story
+/// goes on.
 /// </summary>
 public class GoRequestFuncMgr : MonoBehaviour
 {
@@ -16,11 +16,6 @@ public class GoRequestFuncMgr : MonoBehaviour
 	int story_id = -1;
 
 	bool is_tutorial = false;
-
-	/// <summary>
-	/// The tutorial objects, oldest first; the last one still there is the current one.
-	/// </summary>
-	List<GameObject> tuto_objs = new List<GameObject>();
 
 	GameObject callback_obj;
 	string callback_func = string.Empty;
@@ -44,17 +39,39 @@ public class GoRequestFuncMgr : MonoBehaviour
 
 	#region story player
 	/// <summary>
-	/// Starts a step: func_name is sent to the current tutorial object (to this request screen when
-	/// there is none).
+	/// Carries out a story row's op with its args: show puts up the tutorial screen of the prefab
+	/// args; call sends a method ("Component.Method [value]") to the newest tutorial screen carrying
+	/// the component (this request screen for GoRequestFuncMgr), and func does so as a step;
+	/// callback is the step of the method left by TutorialCallBack; wait is a step that the screen
+	/// up ends (a result's tap); battle fights the party against the card ids of args in REQUEST
+	/// mode (target_pos: go on even when lost), tuto_battle is the tutorial's scripted battle.
 	/// </summary>
-	public void ExecuteFunc(string func_name)
+	public void Execute(string op, string args, int target_pos)
 	{
-		StartStep();
-
-		GameObject target = GetTutoObj();
-		if (target == null) target = gameObject;
-
-		target.SendMessage(func_name, SendMessageOptions.DontRequireReceiver);
+		switch (op)
+		{
+		case "show":
+			App.tr.t_res.Add(App.prefab.InstantiatePrefab(args));
+			break;
+		case "call":
+		case "func":
+			if (op == "func") StartStep();
+			string[] words = args.Split(' ');
+			string[] target = words[0].Split('.');
+			FindTarget(target[0]).SendMessage(target[1], (words.Length > 1) ? words[1] : null, SendMessageOptions.DontRequireReceiver);
+			break;
+		case "callback":
+			ExecuteTutorialCallBack();
+			break;
+		case "wait":
+			StartStep();
+			break;
+		case "battle":
+		case "tuto_battle":
+			StartStep();
+			StartBattle(args, target_pos, op == "tuto_battle");
+			break;
+		}
 	}
 
 	/// <summary>
@@ -88,12 +105,10 @@ public class GoRequestFuncMgr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// obj becomes the current tutorial object, and fn is the method the story calls on it at its
-	/// next step.
+	/// fn is the method the story calls on obj at its next callback step.
 	/// </summary>
 	public void TutorialCallBack(GameObject obj, string fn)
 	{
-		SetTutoObj(obj);
 		callback_obj = obj;
 		callback_func = fn;
 	}
@@ -108,11 +123,11 @@ public class GoRequestFuncMgr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// obj (a screen a tutorial step built itself) becomes the current tutorial object.
+	/// obj (a screen a tutorial step built itself) is one of the tutorial's screens.
 	/// </summary>
 	public void GameObjectSetting(GameObject obj)
 	{
-		SetTutoObj(obj);
+		if (!App.tr.t_res.Contains(obj)) App.tr.t_res.Add(obj);
 	}
 
 	/// <summary>
@@ -156,7 +171,6 @@ public class GoRequestFuncMgr : MonoBehaviour
 	/// </summary>
 	public void ResultGachaClick()
 	{
-		DropTutoObj(GetTutoObj());
 		EndStep();
 	}
 
@@ -192,8 +206,6 @@ public class GoRequestFuncMgr : MonoBehaviour
 		}
 
 		GameObject obj = edit_party.gameObject;
-		DropTutoObj(obj);
-
 		obj.FGetComp<UIPanelAlpha>();
 		Animan ani = obj.FGetComp<Animan>();
 		ani.PlayAnimation("dial_out", false, false);
@@ -318,13 +330,11 @@ public class GoRequestFuncMgr : MonoBehaviour
 
 	void EndStep()
 	{
-		tuto_objs.RemoveAll(obj => obj == null);
 		is_tutorial = false;
 	}
 
 	/// <summary>
-	/// Builds a tutorial screen over the request screen; it becomes the current tutorial object and
-	/// the step that asked for it ends.
+	/// Builds a tutorial screen over the request screen; the step that asked for it ends.
 	/// </summary>
 	T ShowTutoPanel<T>(string prefab_name) where T : Component
 	{
@@ -332,47 +342,71 @@ public class GoRequestFuncMgr : MonoBehaviour
 		App.tr.t_res.Add(pnl);
 
 		T comp = pnl.FGetComp<T>();
-		SetTutoObj(pnl);
 		EndStep();
 
 		return comp;
 	}
 
-	void SetTutoObj(GameObject obj)
+	/// <summary>
+	/// The newest tutorial screen carrying the component comp_name; this request screen when none
+	/// does.
+	/// </summary>
+	GameObject FindTarget(string comp_name)
 	{
-		if (obj == null) return;
+		for (int i = App.tr.t_res.Count - 1; i >= 0; --i)
+		{
+			GameObject obj = App.tr.t_res[i];
+			if (obj == null) continue;
 
-		tuto_objs.Remove(obj);
-		tuto_objs.Add(obj);
-	}
-
-	void DropTutoObj(GameObject obj)
-	{
-		tuto_objs.Remove(obj);
-	}
-
-	GameObject GetTutoObj()
-	{
-		tuto_objs.RemoveAll(obj => obj == null);
-
-		return (tuto_objs.Count == 0) ? null : tuto_objs[tuto_objs.Count - 1];
+			foreach (MonoBehaviour comp in obj.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				if (comp.gameObject == obj && comp.GetType().Name == comp_name) return obj;
+			}
+		}
+		return gameObject;
 	}
 
 	/// <summary>
-	/// The newest tutorial object carrying a T.
+	/// The T of the newest tutorial screen carrying one.
 	/// </summary>
 	T FindTuto<T>() where T : Component
 	{
-		for (int i = tuto_objs.Count - 1; i >= 0; --i)
-		{
-			if (tuto_objs[i] == null) continue;
+		GameObject obj = FindTarget(typeof(T).Name);
+		return (obj == gameObject) ? null : obj.GetComponent<T>();
+	}
 
-			foreach (T comp in tuto_objs[i].GetComponentsInChildren<T>(true))
-			{
-				if (comp.gameObject == tuto_objs[i]) return comp;
-			}
+	/// <summary>
+	/// Fights the party (at full HP) against the cards of card_ids (level 1, as CARD_BIRTH makes
+	/// them) and replays the battle over the request screen: the tutorial's scripted battle, or a
+	/// REQUEST-mode one that reads how to fight from the request's context.
+	/// </summary>
+	void StartBattle(string card_ids, int continue_in_failure, bool is_tuto)
+	{
+		BattleLogic.BATTLE_USER_INFO me, enemy;
+		me.cards = App.my.GetPartyCards().ConvertAll(c => new BattleCard(c));
+		me.title_id = App.my.user_info.Get_Title();
+		enemy.cards = new List<string>(card_ids.Split(' ')).ConvertAll(id => new BattleCard(new Card(int.Parse(id))));
+		enemy.title_id = 0;
+
+		BattleLogic logic = new BattleLogic();
+		logic.InitBattle(me, enemy);
+		logic.StepAll();
+
+		if (!is_tuto)
+		{
+			Dictionary<string, object> ctx = App.sm.PeekCTX();
+			ctx["battle_mode"] = (int)Def.BATTLE_MODE.REQUEST;
+			ctx["dungeon_id"] = 0;
+			ctx["battle_type"] = (int)Def.BATTLE_TYPE.NORMAL;
+			ctx["continue_in_failure"] = continue_in_failure;
+			ctx["seq"] = logic.battle_seq;
 		}
-		return null;
+		GameObject pnl = App.prefab.InstantiatePrefab("Panels/pnl_battle_normal");
+		App.tr.t_res.Add(pnl);
+		if (is_tuto)
+		{
+			pnl.FGetComp<GuiTutoBattleNormal>().Dispatch(logic.battle_seq);
+		}
 	}
 
 	/// <summary>
@@ -385,12 +419,6 @@ public class GoRequestFuncMgr : MonoBehaviour
 			if (obj != null) Destroy(obj);
 		}
 		App.tr.t_res.Clear();
-
-		foreach (GameObject obj in tuto_objs)
-		{
-			if (obj != null) Destroy(obj);
-		}
-		tuto_objs.Clear();
 
 		if (modal != null)
 		{

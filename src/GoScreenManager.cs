@@ -561,6 +561,7 @@ public class GoScreenManager : MonoBehaviour
     }
     public IEnumerator TutorialPreLoading(string pnl_name, List<string> atlas_lst)
     {
+        req_pnl = TutoInstantiatePanelPrefab(pnl_name);
         App.loading.On();
         Resources.UnloadUnusedAssets();
         App.fn.GcLoop();

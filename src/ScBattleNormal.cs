@@ -57,12 +57,12 @@ public class ScBattleNormal : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A dungeon id of 0 is treated as a request battle, whose background comes from the ScRequest
-	/// on the scene stack.
+	/// No dungeon, or a dungeon id of 0, is treated as a request battle, whose background comes
+	/// from the ScRequest on the scene stack.
 	/// </summary>
 	bool IsRequesting()
 	{
-		if(App.my.dungeon.dungeon_id == 0)
+		if(App.my.dungeon == null || App.my.dungeon.dungeon_id == 0)
 			return true;
 		return false;
 	}

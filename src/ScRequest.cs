@@ -4,11 +4,12 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Story request screen (pnl_request, ctx "story_id"). It plays the story's STORY_SEQ rows (rows
-/// whose subject is the story id, in key order): a row with a talk_id shows that line with the
-/// speaking character (target_id) on its side (target_pos); a row without one changes the
-/// background to target_id, which REQUEST-mode battles also use (background_id). Quick mode moves
-/// on by itself. At the end of a story the clear is sent (ReqClearStory); the tutorial stories
-/// (0, 1 and 10000 on) are driven by GoRequestFuncMgr on the same screen instead.
+/// whose subject is the story id, in key order): a row's op, when it has one, is carried out by
+/// GoRequestFuncMgr on the same screen (a tutorial step, a battle); a row with a talk_id then shows
+/// that line with the speaking character (target_id) on its side (target_pos), and a row with
+/// neither changes the background to target_id, which REQUEST-mode battles also use
+/// (background_id). The story waits for a step to end, or for a tap on a talk line (quick mode
+/// moves on by itself). At the end of a story the clear is sent (ReqClearStory).
 /// </summary>
 public class ScRequest : MonoBehaviour {
 
@@ -23,6 +24,8 @@ public class ScRequest : MonoBehaviour {
 	int			story_id;
 	bool		is_quick = false;
 	bool		is_end = false;
+	bool		is_step = false;
+	GoRequestFuncMgr func_mgr;
 
 	List<List<object>>	seq_rows = new List<List<object>>();
 	int					seq_idx = 0;
@@ -46,6 +49,7 @@ public class ScRequest : MonoBehaviour {
 		lbl_title = this.FGetComp<UILabel>("pnl_top/lbl_title");
 		btn_quick = btn_quick.AddEvent(this, "pnl_bottom/btn_quick", "OnBtnQuick");
 		spr_quick_on = this.GetGobj("pnl_bottom/btn_quick/spr_on");
+		func_mgr = gameObject.FGetComp<GoRequestFuncMgr>();
 
 		// A tap anywhere moves the story on.
 		BoxCollider col = gameObject.FGetComp<BoxCollider>();
@@ -66,24 +70,22 @@ public class ScRequest : MonoBehaviour {
 		lbl_name.SetText(string.Empty);
 		lbl_message.SetText(string.Empty);
 
-		if (IsTutorial()) return;
-
 		LoadSeq();
 		Next();
 	}
 
 	void Update() {
-		if (!is_quick || is_end || IsTutorial()) return;
+		if (is_step && !func_mgr.IsTutorial()) {
+			is_step = false;
+			Next();
+		}
+		if (!is_quick || is_end || is_step) return;
 
 		quick_time += Time.deltaTime;
 		if (quick_time >= QUICK_SEC) {
 			quick_time = 0f;
 			Next();
 		}
-	}
-
-	bool IsTutorial() {
-		return story_id == 0 || story_id == 1 || story_id >= 10000;
 	}
 
 	/// <summary>
@@ -103,21 +105,29 @@ public class ScRequest : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Plays rows up to the next talk line; after the last row the story is cleared.
+	/// Plays rows up to the next one that waits (a step or a talk line); after the last row the
+	/// story is cleared.
 	/// </summary>
 	void Next() {
 		while (seq_idx < seq_rows.Count) {
 			List<object> row = seq_rows[seq_idx++];
+			string op = row.Get<string>(DATA_DB.STORY_SEQ.op);
 			int target_id = row.Get<int>(DATA_DB.STORY_SEQ.target_id);
+			int target_pos = row.Get<int>(DATA_DB.STORY_SEQ.target_pos);
 			int talk_id = row.Get<int>(DATA_DB.STORY_SEQ.talk_id);
 
-			if (talk_id == 0) {
-				if (target_id != 0) SetBackground(target_id);
-				continue;
+			if (!string.IsNullOrEmpty(op)) {
+				func_mgr.Execute(op, row.Get<string>(DATA_DB.STORY_SEQ.args), target_pos);
 			}
+			is_step = func_mgr.IsTutorial();
 
-			ShowTalk(target_id, row.Get<int>(DATA_DB.STORY_SEQ.target_pos), talk_id);
-			return;
+			if (talk_id != 0) {
+				ShowTalk(target_id, target_pos, talk_id);
+			}
+			else if (string.IsNullOrEmpty(op) && target_id != 0) {
+				SetBackground(target_id);
+			}
+			if (is_step || talk_id != 0) return;
 		}
 
 		EndStory();
@@ -166,7 +176,7 @@ public class ScRequest : MonoBehaviour {
 	}
 
 	void OnClick() {
-		if (is_end || IsTutorial()) return;
+		if (is_end || is_step) return;
 		Next();
 	}
 }

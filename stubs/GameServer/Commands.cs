@@ -58,6 +58,7 @@ namespace GameServer
 			InitDevilWorkHandlers();
 			InitBattleHandlers();
 			InitFriendsHandlers();
+			InitStoryHandlers();
 		}
 
 		/// <summary>The tables of the patch the server reads too (card costs, attendance rewards).</summary>
@@ -87,9 +88,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// /loginPalmple (member number in "memberNo") and /login (in "loginid", as text): the one
-		/// member of the settings gets a new session (cookie and enckey) and its user uid; any other
-		/// member, or that one once withdrawn, USERDB_WRONG_MEMBERNO.
+		/// /loginPalmple (member number in "memberNo") and /login (in "loginid", as text): a member
+		/// of the settings gets a new session (cookie and enckey) and its user uid, and is the player
+		/// served from then on; any other member, or one withdrawn, USERDB_WRONG_MEMBERNO.
 		/// </summary>
 		string Login(HttpListenerContext ctx, JsonElement req, string member_key)
 		{
@@ -97,11 +98,13 @@ namespace GameServer
 			Dictionary<string, object> packet = new Dictionary<string, object> { { "cmd", "login" } };
 			reply.Add(packet);
 
-			if (MemberNum(req, member_key) != settings.member_num || player.withdrawn)
+			PlayerState member;
+			if (!members.TryGetValue(MemberNum(req, member_key), out member) || member.withdrawn)
 			{
 				packet["res"] = USERDB_WRONG_MEMBERNO;
 				return JsonSerializer.Serialize(reply);
 			}
+			player = member;
 
 			session_id = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 			enckey = Convert.ToHexString(RandomNumberGenerator.GetBytes(12)).ToLowerInvariant();

@@ -38,8 +38,10 @@ namespace GameServer
 		public string url { get { return "http://127.0.0.1:" + port; } }
 		public string data_dir { get; private set; }
 		public Settings settings { get; private set; }
-		/// <summary>The one player's state, in memory from data/server/player.json.</summary>
+		/// <summary>The signed-in player's state: at start the one of data/server/player.json.</summary>
 		public PlayerState player { get; private set; }
+		/// <summary>The members who may sign in, by member number: that player and the new member of data/server/new_player.json.</summary>
+		public Dictionary<long, PlayerState> members { get; private set; }
 		/// <summary>The other players (friends, rivals, senders), one file each under data/server/others/.</summary>
 		public List<PlayerState> others { get; private set; }
 		/// <summary>Seconds added to the real clock (lets a test move the server's time on; see FollowClientClock).</summary>
@@ -80,6 +82,11 @@ namespace GameServer
 			server.LoadGameData();
 			server.player = PlayerState.Load(Path.Combine(server.data_dir, "server", "player.json"), server.Now());
 			server.player.member_num = settings.member_num;
+			server.members = new Dictionary<long, PlayerState> {
+				{ settings.member_num, server.player },
+				{ settings.new_member_num, PlayerState.Load(Path.Combine(server.data_dir, "server", "new_player.json"), server.Now()) },
+			};
+			server.members[settings.new_member_num].member_num = settings.new_member_num;
 			string others_dir = Path.Combine(server.data_dir, "server", "others");
 			server.others = new List<PlayerState>();
 			if (Directory.Exists(others_dir))

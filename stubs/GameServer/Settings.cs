@@ -7,7 +7,7 @@ namespace GameServer
 {
 	/// <summary>
 	/// settings.json beside the program. A missing file or key keeps the default below. Besides the
-	/// port, the patch cipher key and folder, it names the one member the server knows and what the
+	/// port, the patch cipher key and folder, it names the two members the server knows and what the
 	/// server runs for every player: the time zone, the rolling notices, the gacha prices, the
 	/// feature switches, the running events and the global raid.
 	/// </summary>
@@ -19,6 +19,8 @@ namespace GameServer
 
 		/// <summary>The platform member number that may log in (the player of data/server/player.json).</summary>
 		public long member_num = 1001;
+		/// <summary>The new member, who has played nothing yet (data/server/new_player.json).</summary>
+		public long new_member_num = 32000;
 		/// <summary>Seconds east of UTC of the server's local time (days and weekdays are counted in it).</summary>
 		public int timezone = 32400;
 		/// <summary>Seconds between two rolling notice requests of the client.</summary>
@@ -65,6 +67,7 @@ namespace GameServer
 				if (root.TryGetProperty("crypto_key", out value)) settings.crypto_key = value.GetString();
 				if (root.TryGetProperty("patch_dir", out value)) settings.patch_dir = value.GetString();
 				if (root.TryGetProperty("member_num", out value)) settings.member_num = value.GetInt64();
+				if (root.TryGetProperty("new_member_num", out value)) settings.new_member_num = value.GetInt64();
 				if (root.TryGetProperty("timezone", out value)) settings.timezone = value.GetInt32();
 				if (root.TryGetProperty("rnoticetime", out value)) settings.rnoticetime = value.GetInt32();
 				if (root.TryGetProperty("notices", out value))

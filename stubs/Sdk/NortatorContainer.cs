@@ -1,7 +1,7 @@
 // Stand-in for the platform's sign-in and friends SDK (NortatorSDK), written for this project.
 // It signs in one local member, whose ticket, nickname and member number come from the setting
-// Resources/nortator.txt, and then hands the game's login request on, as the SDK's sign-in answer
-// would. The platform friends are the setting's "friends" (those with a member number play the game,
+// Resources/nortator.txt (or, when the host names one of its "members", from that entry), and then
+// hands the game's login request on, as the SDK's sign-in answer would. The platform friends are the setting's "friends" (those with a member number play the game,
 // the others can be invited); its friend lists answer the messenger panel on top. Feeds and messages
 // are printed instead of posted.
 using System;
@@ -14,6 +14,8 @@ public class NortatorContainer : MonoBehaviour
 	public static string nickname;
 	public static long member_num;
 	public static bool logged_in;
+	/// <summary>The name of the setting's "members" entry the device is signed in with (the host's --member); null: the setting's own member.</summary>
+	public static string member;
 
 	public void Initialize()
 	{
@@ -27,7 +29,8 @@ public class NortatorContainer : MonoBehaviour
 
 	public void GetSecureSessionTicket()
 	{
-		var member = Setting();
+		var setting = Setting();
+		var member = NortatorContainer.member == null ? setting : (Dictionary<string, object>)((Dictionary<string, object>)setting["members"])[NortatorContainer.member];
 		secure_session_ticket = (string)member["ticket"];
 		nickname = (string)member["nickname"];
 		member_num = Convert.ToInt64(member["member_num"]);

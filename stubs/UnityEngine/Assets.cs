@@ -46,7 +46,8 @@ namespace UnityEngine
 		/// "child/path: Component", "child/path (x, y)" for a child's local position, "child/path -" for a
 		/// child the prefab lacks (a lookup of it finds nothing, where a blank one would come), "child/path:
 		/// -Component" for a component that it and the blank children coming below it lack, or
-		/// "clip name (x, y)" for where the root's clip of that name leaves the root (its local position).
+		/// "clip name (x, y)" for where the root's clip of that name leaves the root (its local position),
+		/// "child/path clip name (x, y)" for a child's clip.
 		/// </summary>
 		static GameObject LoadPrefab(string file, string name)
 		{
@@ -63,8 +64,12 @@ namespace UnityEngine
 						float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
 						float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
 					string path = line.Substring(0, open).Trim();
-					if (path.StartsWith("clip "))
-						go.animation.AddClip(new AnimationClip { name = path.Substring(5).Trim(), end_position = pos }, path.Substring(5).Trim());
+					int clip = path.StartsWith("clip ") ? 0 : path.IndexOf(" clip ") + 1;
+					if (clip > 0 || path.StartsWith("clip "))
+					{
+						var owner = clip == 0 ? go : go.transform.FindChild(path.Substring(0, clip).Trim()).gameObject;
+						owner.animation.AddClip(new AnimationClip { name = path.Substring(clip + 5).Trim(), end_position = pos }, path.Substring(clip + 5).Trim());
+					}
 					else
 						go.transform.FindChild(path).localPosition = pos;
 					continue;
