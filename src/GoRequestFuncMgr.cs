@@ -308,6 +308,7 @@ public class GoRequestFuncMgr : MonoBehaviour
 		if (dic.ContainsKey("wallet"))
 		{
 			App.my.SetWallet(dic.Get<Dictionary<string, object>>("wallet"));
+			App.my.InvalidateInfoPanel();
 		}
 
 		int cleared_id = dic.ContainsKey("echo") ? dic.Get<int>("echo") : story_id;

@@ -83,7 +83,9 @@ public class ScRequestSelect : MonoBehaviour {
 			return;
 		}
 
-		App.sm.Push("pnl_request", new Dictionary<string, object>() { { "story_id", id } });
+		// The story takes the main screen's place; its end brings the main screen back (RmainExplore).
+		App.sm.PopUntil("pnl_main_explore");
+		App.sm.Replace("pnl_request", new Dictionary<string, object>() { { "story_id", id } });
 	}
 
 	void OnBtnBack() {
