@@ -75,11 +75,11 @@ public class GoRequestFuncMgr : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a step with the method left by TutorialCallBack; false when none is waiting.
+	/// Starts a step with the method left by TutorialCallBack, when one is waiting.
 	/// </summary>
-	public bool ExecuteTutorialCallBack()
+	void ExecuteTutorialCallBack()
 	{
-		if (callback_obj == null || string.IsNullOrEmpty(callback_func)) return false;
+		if (callback_obj == null || string.IsNullOrEmpty(callback_func)) return;
 
 		GameObject obj = callback_obj;
 		string func = callback_func;
@@ -88,8 +88,6 @@ public class GoRequestFuncMgr : MonoBehaviour
 
 		StartStep();
 		obj.SendMessage(func, SendMessageOptions.DontRequireReceiver);
-
-		return true;
 	}
 	#endregion
 
