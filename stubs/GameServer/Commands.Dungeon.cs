@@ -471,10 +471,8 @@ namespace GameServer
 				}
 				else if (r.Key == "wp" && p.run != null)
 					p.run.watch_point = Math.Min(100, p.run.watch_point + amount);
-				else if (ITEM_KEYS.Contains(r.Key))
-					p.AddItem(r.Key, amount);
 				else
-					p.AddWallet(r.Key, amount);
+					AddTo(p, r.Key, amount);
 				changed.Add(r.Key);
 			}
 		}
@@ -625,7 +623,7 @@ namespace GameServer
 			JsonElement echo;
 			packet["echo"] = req.TryGetProperty("echo", out echo) && echo.ValueKind == JsonValueKind.True;
 			string uid = req.GetProperty("ruseruid").GetString();
-			PlayerState other = others.Find(o => o.useruid == uid);
+			PlayerState other = Other(uid);
 			if (uid == p.useruid)
 				packet["res"] = -806;
 			else if (other == null)

@@ -140,11 +140,7 @@ namespace GameServer
 						given["card"] = CardRecord(GiveCard(CardId(value)));
 						continue;
 					}
-					Dictionary<string, int> purse = ITEM_KEYS.Contains(pair.Key) ? p.items : p.wallet;
-					int have;
-					purse.TryGetValue(pair.Key, out have);
-					purse[pair.Key] = have + Convert.ToInt32(value);
-					wallet[pair.Key] = purse[pair.Key];
+					wallet[pair.Key] = AddTo(p, pair.Key, Convert.ToInt32(value));
 					given[pair.Key] = value;
 				}
 				p.gifts.Remove(gift);

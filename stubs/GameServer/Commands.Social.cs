@@ -132,7 +132,7 @@ namespace GameServer
 		/// </summary>
 		int SendHeart(string useruid, long now)
 		{
-			PlayerState to = others.Find(o => o.useruid == useruid);
+			PlayerState to = Other(useruid);
 			if (to == null)
 				return RESULT_HELPDB_TARGET_ERROR;
 			if (to.flag_heart == 0)
@@ -198,10 +198,7 @@ namespace GameServer
 			List<object> step = INVITE_REWARDS.Cast<List<object>>().FirstOrDefault(r => (int)r[0] == p.invite_cnt);
 			string kind = step == null ? "fp" : (string)step[1];
 			int count = step == null ? INVITE_FP : (int)step[2];
-			if (ITEM_KEYS.Contains(kind))
-				p.items[kind] = p.Item(kind) + count;
-			else
-				p.AddWallet(kind, count);
+			AddTo(p, kind, count);
 			return new Dictionary<string, object> { { kind, count } };
 		}
 

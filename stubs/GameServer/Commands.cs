@@ -25,6 +25,16 @@ namespace GameServer
 		const int CARD_BIRTH_ap_min = 5, CARD_BIRTH_dp_min = 7, CARD_BIRTH_hp_min = 9;
 		/// <summary>Reward keys that are items (counted in PlayerState.items); the others go to the wallet.</summary>
 		static readonly string[] ITEM_KEYS = { "hpo", "phpo", "rpo", "epo", "wppo", "lpo", "gti", "rti" };
+
+		/// <summary>Adds a reward key's amount to the player's items (ITEM_KEYS) or else to the wallet; gives what is held now.</summary>
+		static int AddTo(PlayerState p, string key, int amount)
+		{
+			if (ITEM_KEYS.Contains(key))
+				p.AddItem(key, amount);
+			else
+				p.AddWallet(key, amount);
+			return p.Have(key);
+		}
 		const int CASH_COST_cost = 1;
 		const int DAILY_REWARD_coin = 0, DAILY_REWARD_card = 1, DAILY_REWARD_item = 2, DAILY_REWARD_fp = 3, DAILY_REWARD_eventcoin = 4;
 
