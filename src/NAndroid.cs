@@ -27,7 +27,8 @@ public class NAndroid
 
 	/// <summary>
 	/// Back closes the top dialog if one is open; otherwise the screen on top gets OnBtnBack, the
-	/// handler of its own back button. Nothing happens while the loading overlay is up.
+	/// handler of its own back button (OnBack on the global raid boss screens). Nothing happens while
+	/// the loading overlay is up.
 	/// </summary>
 	public void BackButtonAction()
 	{
@@ -42,6 +43,9 @@ public class NAndroid
 
 		GameObject top = App.sm.PeekGobj();
 		if (top != null)
+		{
 			top.SendMessage("OnBtnBack", SendMessageOptions.DontRequireReceiver);
+			top.SendMessage("OnBack", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

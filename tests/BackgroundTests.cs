@@ -46,7 +46,12 @@ public class BackgroundTests
 		using (var player = new Player())
 		{
 			const string MAIN = "pnl_main_slide/grid/pnl_main_management/pnl_bottom/grp_button/";
+			const string RAID = "pnl_raid_boss/pnl_bottom/grp_button/";
 			string output = player.Play(LOGIN.Concat(new[] {
+				// The global raid boss screens name their back button's handler OnBack.
+				"tap pnl_main_slide/grid/pnl_main_explore/pnl_mid/grp_boss", "wait 3", "tap " + RAID + "btn_accept", "wait 1",
+				"back", "wait 1", "show", "tap " + RAID + "btn_reward", "wait 2", "back", "wait 1", "show",
+				"tap " + RAID + "btn_piece_collection", "wait 2", "back", "wait 1", "show", "back", "wait 3",
 				"drag pnl_main_slide/grid -200", "wait 1", "tap " + MAIN + "btn_sale_devil", "wait 1",
 				"tap pnl_noti/anc_noti/offset/btn_top", "back", "wait 1", "show", "back", "wait 1", "show",
 				"server clock 86400", "pause", "wait 5", "resume", "wait 1",
@@ -54,6 +59,13 @@ public class BackgroundTests
 			}).ToArray());
 
 			string[] shows = output.Split("screen pnl_info").Skip(1).ToArray();
+			Assert.Contains("screen pnl_raid_boss(Clone)", shows[0]);
+			Assert.DoesNotContain("dialog", shows[0]);
+			Assert.DoesNotContain("pnl_raid_boss_result", shows[1]);
+			Assert.Contains("screen pnl_raid_boss(Clone)", shows[1]);
+			Assert.DoesNotContain("pnl_raid_boss_piece_collection", shows[2]);
+			Assert.Contains("screen pnl_raid_boss(Clone)", shows[2]);
+			shows = shows.Skip(3).ToArray();
 			Assert.Contains("screen pnl_card_sell", shows[0]);
 			Assert.DoesNotContain("dlg_select", shows[0]);
 			Assert.DoesNotContain("pnl_card_sell", shows[1]);
