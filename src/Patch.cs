@@ -174,9 +174,13 @@ public class Patch
             DebugEmptyLogger.Log("nothing down patch list ==> patch Type is gameImage!!");
 
             App.patch.is_check_complete = true;
-            // A player who signed in before the check goes on into the game, not back to the title.
+            // A player who signed in before the check goes on into the game, not back to the title;
+            // the flag is spent, so a later check (after a sign-out) goes to the title.
             if (App.patch.IsPassLogin)
+            {
+                App.patch.is_pass_login = false;
                 App.lp.ReqMyInfo();
+            }
             else
                 App.sm.Replace("pnl_title");
             break;

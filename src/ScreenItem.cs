@@ -14,7 +14,8 @@ public class ScreenItem
 	#region field variable
 	/// <summary>
 	/// The shared info bar and notice bar shown over the screens after login. The first main screen
-	/// creates them; a movie destroys them, and the next screen shown creates them again.
+	/// creates them; a movie destroys them, and the next screen shown creates them again. The title
+	/// (signed out) destroys them until the next login.
 	/// </summary>
 	public static GameObject pnl_info = null;
 	public static GameObject pnl_noti = null;
@@ -100,7 +101,14 @@ public class ScreenItem
 		pnl_main.SetActive(true);
 		pnl_main.transform.localPosition = Vector3.zero;
 
-		if (is_logged_in || GoScreenManager.IsMainPnl(pnl_name))
+		if (pnl_name == "pnl_title")
+		{
+			// Signed out: the title stands without the bars, as at a first start, until the next login.
+			is_logged_in = false;
+			if (pnl_info != null) Object.Destroy(pnl_info);
+			if (pnl_noti != null) Object.Destroy(pnl_noti);
+		}
+		else if (is_logged_in || GoScreenManager.IsMainPnl(pnl_name))
 		{
 			CreateNotiNInfo();
 		}

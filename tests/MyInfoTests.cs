@@ -87,6 +87,28 @@ public class MyInfoTests
 	}
 
 	[Fact]
+	public void SignOutOnAFreshDeviceAndWithdrawalGoToTheTitleWithoutTheBars()
+	{
+		using (var player = new Player())
+		{
+			const string MENU = "tap pnl_main_slide/grid/pnl_main_explore/pnl_bottom/grp_button/btn_menu";
+			string[] parts = player.Play(LOGIN.Concat(new[] { MENU, "wait 2", "tap pnl_menu/pnl_mid/btn_logout", "wait 10", "show",
+				"tap pnl_title", "wait 8", "tap dlg_gm_event", "wait 1", MENU, "wait 2", "tap pnl_menu/pnl_mid/btn_withdraw", "wait 1", "tap dlg_select/btn_cancel", "wait 1", "show",
+				"tap pnl_menu/pnl_mid/btn_withdraw", "wait 1", "tap dlg_select/btn_ok", "wait 10", "show" }).ToArray())
+				.Split("screen pnl_title(Clone)");
+
+			// The title after the sign-out and after the withdrawal, each time without the bars above it.
+			Assert.Equal(3, parts.Length);
+			Assert.DoesNotContain("screen pnl_info", parts[0]);
+			string menu = parts[1].Substring(parts[1].IndexOf("screen pnl_info"));
+			Assert.Contains("grp_asset/lbl_coin: 5000", menu);
+			Assert.DoesNotContain("dialog", menu);
+			Assert.DoesNotContain("screen pnl_info", menu.Substring(menu.IndexOf("screen pnl_menu")));
+			Assert.True(player.server.player.withdrawn);
+		}
+	}
+
+	[Fact]
 	public void AlbumsAreCompleteWhenEveryCardWasOwnedAndRewardedOnce()
 	{
 		var table = App.db.GetTable(DATA_DB.DT.MINI_ALBUM);
