@@ -63,6 +63,8 @@ public class GachaTests
 			Assert.Contains("grp_asset/lbl_fp_now: 200", main);
 			Assert.Contains("btn_card_total/lbl_card_now: " + (cards + 10), main);
 			Assert.Equal(80, player.server.player.Wallet("mileage"));
+			// The summons' ranks hold CARD_BIRTH's boss-class rows (class "B"); no boss is drawn.
+			Assert.DoesNotContain(player.server.player.cards, c => new[] { 1103, 1301, 1302, 1303 }.Contains(c.card_id));
 			Assert.Contains(player.server.player.gifts, g => g.title == "mileage 50" && g.reward["coin"].Equals(1000));
 		}
 	}

@@ -14,6 +14,8 @@ namespace GameServer
 		const int GACHA_WRONG_COST = -501, GACHA_SHORT = -502, GACHA_CARD_FULL = -503, GACHA_CLOSED = -506;
 
 		const int MILEAGE_REWARD_point = 1, MILEAGE_REWARD_mile_reward_item = 2;
+		/// <summary>CARD_BIRTH's class column: "B" marks a boss (the client's Fn.IsBossCard), never summoned.</summary>
+		const int CARD_BIRTH_card_classfiy = 11;
 
 		/// <summary>Mileage a premium or ticket card adds; the gauge is full at MILEAGE_MAX and starts again.</summary>
 		const int MILEAGE_PER_CARD = 10, MILEAGE_MAX = 500;
@@ -52,7 +54,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Qgacha {gachaid, cost: {key: price}, cnt}: draws cnt cards with a seeded pick from the
-		/// CARD_BIRTH rows of the summon's ranks (stats between the row's min and max), takes the
+		/// CARD_BIRTH rows of the summon's ranks but the bosses (stats between the row's min and max), takes the
 		/// price (friend points a card, else once), adds the mileage of premium and ticket cards
 		/// and gives the mileage rewards passed into the gift box.
 		/// </summary>
@@ -93,7 +95,7 @@ namespace GameServer
 			p.Take(price.Key, total);
 			List<string> pool = card_birth.Keys.Where(k => {
 				int rank = Json.Cell(card_birth, int.Parse(k), CARD_BIRTH_card_rank);
-				return rank >= ranks[0] && rank <= ranks[1];
+				return rank >= ranks[0] && rank <= ranks[1] && !"B".Equals(card_birth[k][CARD_BIRTH_card_classfiy]);
 			}).OrderBy(k => int.Parse(k)).ToList();
 			var cards = new List<object>();
 			for (int i = 0; i < cnt; i++)
