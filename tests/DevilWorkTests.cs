@@ -72,12 +72,12 @@ public class DevilWorkTests
 				"tap pnl_card_sell/pnl_mid/pnl_list/drag_pnl/grid/itm_own_card_list_0", "tap pnl_card_sell/pnl_mid/pnl_list/drag_pnl/grid/itm_own_card_list_1",
 				"wait 1", "show", "tap pnl_card_sell/pnl_bottom/grp_button/btn_decision", "wait 1", "tap dlg_select/btn_ok", "wait 3", "show"));
 
-			// Merging with no card chosen only shows its message; the Gargoyle gains two levels, recontracts
-			// for 30 cash and takes Holy spear for 300 coins; it and a blade homunculus (82 + 112) are sold.
+			// Merging with no card chosen only shows its message; the Gargoyle gains two levels (ap and hp 10 × rank 1
+			// a level), recontracts for 30 cash and takes Holy spear for 300 coins; it and a blade homunculus (82 + 112) are sold.
 			var recontracted = System.Text.RegularExpressions.Regex.Match(output, @"grp_result/lbl_ap_total: (\d+)\n  pnl_mid/grp_result/lbl_ap_after: (-?\d+)");
 			Assert.Equal(int.Parse(recontracted.Groups[1].Value) - 130, int.Parse(recontracted.Groups[2].Value));
 			InOrder(output, "lbl_msg: Choose a leader card.", "lbl_next_level: Lv.3", "grp_bot_info_text/lbl_need_amount_info: 200",
-				"screen pnl_merge_devil_result", "dlg_card_front/lbl_name: Gargoyle", "grp_result/lbl_level_after: Lv.3", "grp_asset/lbl_coin: 4800",
+				"screen pnl_merge_devil_result", "dlg_card_front/lbl_name: Gargoyle", "grp_result/lbl_ap_after: 20", "grp_result/lbl_hp_after: 20", "grp_result/lbl_level_after: Lv.3", "grp_asset/lbl_coin: 4800",
 				"screen pnl_recontract_result", "grp_asset/lbl_cash: 2970",
 				"screen pnl_skill_swap_result", "grp_result/lbl_skill_name: Holy spear", "grp_asset/lbl_coin: 4500",
 				"grp_sell_info/lbl_price: 194", "grp_asset/lbl_coin: 4694", "lbl_card_now: " + p.cards.Count);

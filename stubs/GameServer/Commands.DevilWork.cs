@@ -136,7 +136,7 @@ namespace GameServer
 		#region merge and upgrade
 		/// <summary>
 		/// QcardCombine {basecardid, offercards, cost: {coin}}: the fed cards are used up and their merge
-		/// exp is added to the base card, for the merge price of each.
+		/// exp is added to the base card as a battle's exp (CardExp), for the merge price of each.
 		/// </summary>
 		void QcardCombine(JsonElement req, List<Dictionary<string, object>> reply)
 		{
@@ -150,7 +150,7 @@ namespace GameServer
 				reply.Add(Result("RcardCombine", res));
 				return;
 			}
-			card.exp += offers.Sum(MergeExp);
+			CardExp(card, offers.Sum(MergeExp));
 			player.cards.RemoveAll(offers.Contains);
 			reply.Add(CardReply("RcardCombine", "basecard", CardRecord(card), "coin"));
 		}
