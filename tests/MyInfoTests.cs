@@ -37,6 +37,7 @@ public class MyInfoTests
 			Assert.Contains("Rookie Adventurer", shows[1]);
 			Assert.Contains("itm_achievement_list_0/lbl_desc: Growing summoner II", shows[1]);
 			Assert.Contains("itm_achievement_list_0/lbl_count: 10/15", shows[1]);
+			Assert.Contains("itm_achievement_list_0/lbl_condition: Reach level 15", shows[1]);
 			// The main achievement is not cleared: it has no receive button.
 			Assert.Contains("nothing at " + ACHIEVEMENTS + "/btn_receive", output);
 			Assert.Contains("itm_title_list_1/lbl_title_desc: Reached level 10.", LastShow(output, "pnl_title_list"));
