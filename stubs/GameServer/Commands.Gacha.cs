@@ -14,8 +14,6 @@ namespace GameServer
 		const int GACHA_WRONG_COST = -501, GACHA_SHORT = -502, GACHA_CARD_FULL = -503, GACHA_CLOSED = -506;
 
 		const int MILEAGE_REWARD_point = 1, MILEAGE_REWARD_mile_reward_item = 2;
-		/// <summary>CARD_BIRTH's class column: "B" marks a boss (the client's Fn.IsBossCard), never summoned.</summary>
-		const int CARD_BIRTH_card_classfiy = 11;
 
 		/// <summary>Mileage a premium or ticket card adds; the gauge is full at MILEAGE_MAX and starts again.</summary>
 		const int MILEAGE_PER_CARD = 10, MILEAGE_MAX = 500;

@@ -23,6 +23,8 @@ namespace GameServer
 		// Columns of the game data tables read here (the client's DATA_DB column enums).
 		const int CARD_BIRTH_card_rank = 1, CARD_BIRTH_card_cost = 4;
 		const int CARD_BIRTH_ap_min = 5, CARD_BIRTH_dp_min = 7, CARD_BIRTH_hp_min = 9;
+		/// <summary>CARD_BIRTH's class column: "B" marks a boss (the client's Fn.IsBossCard), never summoned.</summary>
+		const int CARD_BIRTH_card_classfiy = 11;
 		/// <summary>Reward keys that are items (counted in PlayerState.items); the others go to the wallet.</summary>
 		static readonly string[] ITEM_KEYS = { "hpo", "phpo", "rpo", "epo", "wppo", "lpo", "gti", "rti" };
 
