@@ -51,6 +51,7 @@ public class GachaTests
 			string all = Last(output, "screen pnl_gacha_all");
 			Assert.Contains("grid/itm_gacha_all_7/lbl_name: ", all);
 			Assert.DoesNotContain("itm_gacha_all_8", all);
+			Assert.DoesNotContain("itm_gacha_all_0/grp_kor", all);
 			Assert.Contains("lbl_msg: Not enough cash. Go to the cash shop?", all);
 
 			string mileage = Last(output, "dialog dlg_mileage_yuki");
