@@ -1197,9 +1197,9 @@ public class BattleLogic {
 							// A COP option only fires when the target's id is listed in the
 							// option's target_card.
 							if (target_card_list.Count > 0) {
-								// Clear() also empties the list from Find_Skill_Target. For ALL
-								// targets that list is the caller's party or enemy list.
-								target_list.Clear ();
+								// A new list is used, so the list from Find_Skill_Target, which for
+								// ALL targets is the caller's party or enemy list, stays as it is.
+								target_list = new List<BattleCard> ();
 								foreach (var card_id in target_card_list) {
 									if (dstc.id == card_id) {
 										target_list.Add (dstc);
@@ -1552,7 +1552,7 @@ public class BattleLogic {
 							var target_card_list = App.db.Get<List<object>> (DATA_DB.DT.CARD_OPTION, DATA_DB.CARD_OPTION.target_card, o)
 								.ConvertAll (pdc => Convert.ToInt32 (pdc));
 							if (target_card_list.Count > 0) {
-								target.Clear ();
+								target = new List<BattleCard> ();
 								foreach (var card_id in target_card_list) {
 									if (srcc.id == card_id) {
 										target.Add (srcc);
