@@ -290,12 +290,12 @@ public class Card
                 {
                     int sum = 0;
 
-                    // Duplicate equipped ids each count once, so two of the same item can fill two
-                    // entries of a set list.
-                    for (int j = 0; j < 3; ++j)
+                    // Each entry of the set list counts once if any slot equips it, so two of the
+                    // same item fill only one entry.
+                    for (int j = 0; j < set_item_p.Count; ++j)
                     {
-                        int item_id2 = equiped_item[j].id;
-                        if (set_item_p.Contains(item_id2)) // 목록 항목과 일치하면 1 가산
+                        int item_id2 = set_item_p[j];
+                        if (Array.Exists(equiped_item, e => e.id == item_id2)) // 목록 항목과 일치하면 1 가산
                             ++sum;
                     }
 
