@@ -110,6 +110,9 @@ public class CardUpgradeManager : MonoBehaviour {
 			return false;
 		}
 
+		if (upgrade_info.table_id == 0)
+			return false;
+
 		if (CheckOwnMeterialCnt() < upgrade_info.meterial_cnt) {
 			// 재료가 부족해서 강화를 할 수 없습니다.
 			App.mdm.Confirm( App.db.GetLocale(LOCALE_DB.UI_LOCALE.A_LACK_OF_MATERIAL), -40);
@@ -171,6 +174,11 @@ public class CardUpgradeManager : MonoBehaviour {
 	public void SetUpgradeInfo() {
 		if (base_card == null)
 			return;
+
+		// 강화 정보 초기화
+		upgrade_info.InitInfo(0, 0, 0, 0, 0, string.Empty);
+		if (own_meterial_list != null)
+			own_meterial_list.Clear();
 
 		// 6성 강화가 막혀 있으면 5성 레어는 강화 불가
 		if (App.sv.control_flag.sixstarupgrade == 0 && base_card.rank == 5 && base_card.rarity == Def.RARITY.rare)
