@@ -117,7 +117,7 @@ public class DetectLeaks : MonoBehaviour {
 
         if (GUILayout.Button("Destroy", GUILayout.Height(100f)))
         {
-            UnityEngine.Object[] obj = Resources.FindObjectsOfTypeAll(typeof(Texture2D));
+            UnityEngine.Object[] obj = Resources.FindObjectsOfTypeAll(typeof(GameObject));
             foreach (UnityEngine.Object o in obj)
             {
                 if (o)
