@@ -132,11 +132,17 @@ public static class Extensions
     }
 
     /// <summary>
-    /// Unlike the other path overloads, the result of FindChild is used without a null check.
+    /// Returns null when the path is not found; nothing is added in that case.
     /// </summary>
     public static T FGetComp<T>(this MonoBehaviour mo, params string[] path_strs) where T : UnityEngine.Component
     {
         UnityEngine.Transform target_trans = mo.transform.FindChild(string.Join("/", path_strs));
+
+        if (target_trans == null)
+        {
+            return null;
+        }
+
         T target_comp = target_trans.GetComponent<T>();
 
         if (target_comp != null)
