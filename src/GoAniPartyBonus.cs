@@ -32,6 +32,7 @@ public class GoAniPartyBonus : MonoBehaviour
 		// Ids past the tenth are ignored, and unused slots are hidden.
 		for(int i = 0; i < 10; i++) {
 			if ( i < bonus_ids.Count ) {
+				Extensions.SetActiveR(grp_bonus[i], true);
 				string id = bonus_ids[i];
 				int idx = App.db.Get<int>(
 										 DATA_DB.DT.PARTY_BONUS,
