@@ -100,8 +100,9 @@ public class GoFacebookAllRank : MonoBehaviour
 		{
 			f_info._heart_receive_time = time;
 			List<ItmFacebookAllRank> items = scroll_list.GetItems<ItmFacebookAllRank>();
-			ItmFacebookAllRank target = items.Find(c => c.user_info == f_info);
-			target.UpdateData();
+			ItmFacebookAllRank target = (items != null) ? items.Find(c => c.user_info == f_info) : null;
+			if (target != null)
+				target.UpdateData();
 		}
 
 		//friend rank list도 갱신 
