@@ -55,7 +55,7 @@ public class GoFacebookInvite : MonoBehaviour
 		DateTime cur_datetime = App.clock.GetSyncUtcTime();
 		TimeSpan temp = cur_datetime - i_datetime;
 		
-		uint total_sec = (uint)temp.TotalSeconds;
+		uint total_sec = temp.TotalSeconds > 0 ? (uint)temp.TotalSeconds : 0;
 		
 		if (total_sec > cool_down_max)
 		{

@@ -99,9 +99,9 @@ public class GoItmRevenge : MonoBehaviour {
 		DateTime start = App.clock.GetDateTimeFromUnixTime(start_time);
 		DateTime utc = App.clock.GetSyncUtcTime();
 		TimeSpan sa = utc - start;
-		// A start time later than the synced clock gives a negative span, and the cast to uint is
-		// then not meaningful.
-		uint progress = (uint)sa.TotalSeconds;
+		// A start time later than the synced clock gives a negative span, which is counted as no
+		// progress.
+		uint progress = sa.TotalSeconds > 0 ? (uint)sa.TotalSeconds : 0;
 		
 		// At exactly 1800 s it still counts down and shows 00:00; the cooldown ends only after
 		// that.

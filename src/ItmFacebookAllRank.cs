@@ -49,9 +49,8 @@ public class ItmFacebookAllRank : NScrollItem
 
         System.DateTime curtime = App.clock.GetSyncUtcTime();
         System.TimeSpan diff_sec = curtime - parsed_left_time;
-        // If the synced clock is behind start_time, the negative span cast to uint gives an
-        // undefined value.
-        uint tiem = (uint)diff_sec.TotalSeconds;
+        // If the synced clock is behind start_time, the negative span counts as no time passed.
+        uint tiem = diff_sec.TotalSeconds > 0 ? (uint)diff_sec.TotalSeconds : 0;
 
         if (cool_down_max < tiem)
         {

@@ -41,7 +41,7 @@ public class ItmFacebookFriendRank : MonoBehaviour
 
         System.DateTime curtime = App.clock.GetSyncUtcTime();
         System.TimeSpan diff_sec = curtime - parsed_left_time;
-        uint tiem = (uint)diff_sec.TotalSeconds;
+        uint tiem = diff_sec.TotalSeconds > 0 ? (uint)diff_sec.TotalSeconds : 0;
 
         // The cooldown ends when elapsed seconds exceed the maximum. The display shows only hours
         // and minutes.

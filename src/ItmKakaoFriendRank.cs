@@ -48,8 +48,8 @@ public class ItmKakaoFriendRank : MonoBehaviour {
 		DateTime timeAdd = App.clock.GetDateTimeFromUnixTime(start_time);
 		DateTime timeNow = App.clock.GetSyncUtcTime();	
 		System.TimeSpan ts = timeNow - timeAdd;
-		// The cast assumes the synced clock is at or after start_time.
-		uint diffTime = (uint)ts.TotalSeconds;
+		// A synced clock behind start_time counts as no time passed.
+		uint diffTime = ts.TotalSeconds > 0 ? (uint)ts.TotalSeconds : 0;
 		if(diffTime > cool_down_max){
 			
 			is_cooldown = false;
