@@ -50,8 +50,8 @@ public class GoKakaoFriendRank : MonoBehaviour
 
     public void UpdateFriendRank(List<object> list)
     {
-        // Rows are matched to friends by member number at index 5; a row with no match leaves a
-        // null item and throws below.
+        // Rows are matched to friends by member number at index 5; a row with no match is
+        // skipped.
         friend_Rank_list.Clear();
 
         if (list != null)
@@ -60,6 +60,8 @@ public class GoKakaoFriendRank : MonoBehaviour
             {
                 List<object> data = _item as List<object>;
                 KakaoFriend _temp_scroll_item = katok_friend_list.Find(fri => fri.MemberNo == Extensions.Get<int>(data, 5));
+                if (_temp_scroll_item == null)
+                    continue;
 
                 _temp_scroll_item.uid = Extensions.Get<int>(data, 0);
                 _temp_scroll_item.nickname = Extensions.Get<string>(data, 1);
