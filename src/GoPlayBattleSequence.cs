@@ -2425,9 +2425,9 @@ public class GoPlayBattleSequence : MonoBehaviour
                                 
                 if(IsRaidBattle() || IsBossRaidBattle())
                 {
-                    // This branch tests IsEnemyCard where the full path tests IsBossCard, so in
-                    // fast raid battles the sprite lookups differ between the two paths.
-                    if(IsEnemyCard(cp))
+                    // As on the full path, the boss card takes its portrait from the "spr_boss"
+                    // child, and every other card uses "dspr_card_battle".
+                    if(IsBossCard(cp))
                     {
                         card_image          = go_battle_card.GetComp<UISprite>("spr_boss");
                     }
@@ -2452,7 +2452,7 @@ public class GoPlayBattleSequence : MonoBehaviour
 
                 if(IsRaidBattle() || IsBossRaidBattle())
                 {
-                    if(IsEnemyCard(cp))
+                    if(IsBossCard(cp))
                     {
                         // ボス
                         if(card_image != null)
