@@ -177,6 +177,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.loader.AtlasLoad(pre_atlas_path);
             }
         }
     
@@ -197,6 +198,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.am.GetDBAtlas(pre_img_path);
             }
                  
         }
@@ -220,6 +222,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.loader.AtlasLoad(pre_atlas_path);
             }
         }
         // 이미지들도 preload.
@@ -239,6 +242,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.am.GetDBAtlas(pre_img_path);
             }
 
         }
@@ -585,7 +589,7 @@ public class GoScreenManager : MonoBehaviour
 
     IEnumerator PreLoading(string name, List<string> atlas_lst)
     {
-        foreach (string pre_atlas_path in GetPreloadingAtlases(name))
+        foreach (string pre_atlas_path in GetPreloadingAtlases(name).Concat(atlas_lst))
         {
             if (pre_atlas_path.Contains("null"))
             {
@@ -601,6 +605,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.loader.AtlasLoad(pre_atlas_path);
             }
         }
 
@@ -621,6 +626,7 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.am.GetDBAtlas(pre_img_path);
             }
 
         }
@@ -651,7 +657,7 @@ public class GoScreenManager : MonoBehaviour
 
         // Only rewards that grant a card add art to preload, using the same "{id}_card" key form.
         List<DailyEvent.DailyEventReward> lst_reward = App.dem.RewardList.FindAll(r => r.IsRewardCard());
-        atlas_lst.AddRange(lst_reward.Select(r => string.Format("{0}_card", r.card_id)));
+        List<string> card_lst = lst_reward.Select(r => string.Format("{0}_card", r.card_id)).ToList();
 
         foreach (string pre_atlas_path in atlas_lst)
         {
@@ -659,8 +665,10 @@ public class GoScreenManager : MonoBehaviour
             while (pre_atlas == null)
             {
                 yield return null;
+                pre_atlas = App.loader.AtlasLoad(pre_atlas_path);
             }
         }
+        yield return StartCoroutine(App.am.CoPreLoading(card_lst));
 
         // The dialog opens only after all of its atlases, including the reward card art, have been
         // requested.
