@@ -24,6 +24,8 @@ public class GuiTutoDevilMerge : MonoBehaviour
 
 	private bool right;
 
+	private bool merge_click;
+
 	/// <summary>
 	/// Starts with every tab group, bottom button group, card front and tutorial group hidden, so
 	/// each stage only turns on what it needs.
@@ -223,10 +225,15 @@ public class GuiTutoDevilMerge : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Has no guard flag, unlike the left and right handlers.
+	/// Same one-shot guard as the left and right handlers, using its own flag.
 	/// </summary>
 	private void OnBtnMerge()
 	{
+		if (this.merge_click)
+		{
+			return;
+		}
+		this.merge_click = true;
 		UnityEngine.Object.Destroy(this.eff);
 		base.gameObject.FGetComp<UIPanelAlpha>();
 		Animan animan = base.gameObject.FGetComp<Animan>();
