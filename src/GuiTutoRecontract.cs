@@ -21,6 +21,10 @@ public class GuiTutoRecontract : MonoBehaviour
 	/// Guards MoveUp the same way, so the upgrade tab setup and MoveUpgradeEnd run once.
 	/// </summary>
 	private bool tab_up;
+	/// <summary>
+	/// Guards BtnDecision the same way, so EndTuto runs once.
+	/// </summary>
+	private bool decision;
 	
 	private EUIImageButton recontract;
 	
@@ -124,6 +128,8 @@ public class GuiTutoRecontract : MonoBehaviour
 	
 	void	BtnDecision()
 	{
+		if(decision){return;}
+		decision = true;
 		GameObject.Destroy(eff);
 		this.gameObject.FGetComp<UIPanelAlpha>();
 		var myaniman = this.gameObject.FGetComp<Animan>();
