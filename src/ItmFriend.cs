@@ -38,8 +38,8 @@ public class ItmFriend : NScrollItem
     }
 
     /// <summary>
-    /// heart_send and heart_receive show their hearts only when equal to 1. This never hides them,
-    /// so a reused row keeps hearts shown earlier.
+    /// heart_send and heart_receive show their hearts only when equal to 1. Otherwise they are hidden,
+    /// so a reused row does not keep hearts shown earlier.
     /// </summary>
     public void UpdateItm(string _useruid, string nick, int pl, string pr, int lvl, int len_friend, int len_trade, uint unixTimeStamp,int heart_send, int heart_receive, int wish_1, int wish_2)
     {
@@ -63,16 +63,14 @@ public class ItmFriend : NScrollItem
         
         lbl_last_login_day.SetText(syncmsg);
 
-        if(heart_send == 1)
         {
             var heart = this.GetGobj("spr_heart_user");
-            heart.SetActiveR( true);
+            heart.SetActiveR(heart_send == 1);
         }
 
-        if(heart_receive == 1)
         {
             var heart = this.GetGobj("spr_heart_me");
-            heart.SetActiveR( true);
+            heart.SetActiveR(heart_receive == 1);
         }
 
         dspr_party_rank.spriteName = App.fn.GetPowerSpriteName(pr);
