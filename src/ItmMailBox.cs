@@ -57,12 +57,16 @@ public class ItmMailBox : NScrollItem
 			dspr_icon_new.SetActiveR(false);
 			
 		
-		// Hearts are only ever switched on here, never off, so a reused entry keeps a shown heart.
+		// Hearts are set both ways, so a reused entry shows the heart state of its new mail.
 		if(heart_send == 1)
 			this.GetGobj("spr_heart_user").SetActiveR(true);
+		else
+			this.GetGobj("spr_heart_user").SetActiveR(false);
 		
 		if(heart_receive == 1)
 			this.GetGobj("spr_heart_me").SetActiveR(true);
+		else
+			this.GetGobj("spr_heart_me").SetActiveR(false);
 	
 	}
 	
