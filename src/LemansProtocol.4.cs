@@ -25,7 +25,7 @@ public partial class LemansProtocol : HttpCaller
 				break;
 			case GameDefine.USERDB_WRONG_USER_PW:
 			case GameDefine.USERDB_UNEXIST_ID:
-				App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.INCORRECT_ID_OR_PWD), -40);
+				dlg = App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.INCORRECT_ID_OR_PWD), -40);
 				break;
 			case GameDefine.USERDB_WRONG_MEMBERNO:
 				dlg = App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.NOT_REGISTED_USER), -40);
@@ -34,7 +34,7 @@ public partial class LemansProtocol : HttpCaller
 				dlg = App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.SERVER_ERROR), -40);
 				break;
 			case GameDefine.USERDB_WRONG_ACCOUNTNO:
-				App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.INVALID_MEMBERNO), -40);
+				dlg = App.mdm.Confirm (App.db.GetLocale (LOCALE_DB.UI_LOCALE.INVALID_MEMBERNO), -40);
 				break;
 
 			#region RESULT_HELP
