@@ -54,12 +54,10 @@ public class DlgDungeonMission : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The mission group is the last character of the dungeon's group string. It may be stored as
-	/// that character's code ('3' as 51) rather than as the digit, so both are read as group 3.
+	/// The mission group is the digit that ends the dungeon's group string.
 	/// </summary>
 	private static DATA_DB.DT GetMissionTable(int colum) {
-		int group = (colum >= '0') ? colum - '0' : colum;
-		group = Mathf.Clamp (group, 1, 6);
+		int group = Mathf.Clamp (colum, 1, 6);
 
 		return (DATA_DB.DT)((int)DATA_DB.DT.DUNGEON_MISSION_1 + group - 1);
 	}

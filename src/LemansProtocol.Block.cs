@@ -588,10 +588,9 @@ public partial class LemansProtocol
 		int mission_id = dic.Get<int>( "missionid" );
 
 		string row_data = App.db.Get< string >(DATA_DB.DT.DUNGEON_DATA, DATA_DB.DUNGEON_DATA.m_group, dungeon_id );
-		// The last character of the group string is converted with Convert.ToInt32 on a char,
-		// which yields its character code, not its digit value; for example a trailing '3' gives
-		// 51.
-		int colum = Convert.ToInt32( row_data[ row_data.Length - 1 ] );
+		// The last character of the group string is read as its digit value; for example a
+		// trailing '3' gives 3.
+		int colum = row_data[ row_data.Length - 1 ] - '0';
 
 		DUNGEON.Dungeon dungeon = new DUNGEON.Dungeon();
 		// A fresh Dungeon replaces any previous run before its fields are filled, so no cell or
@@ -714,10 +713,9 @@ public partial class LemansProtocol
 		
 		Dictionary<string, object> cell;
 		cell = dic.Get<Dictionary<string, object>>( "cell" );
-		string name = cell.Get<string>( "type" );
-		// name is read from cell before the null check below, so a reply without "cell" fails
-		// here.
-		if( name.Equals("RB") ) {
+		string name = ( cell != null ) ? cell.Get<string>( "type" ) : null;
+		// name stays null when the reply carries no "cell".
+		if( name != null && name.Equals("RB") ) {
 			App.vibration.Play();
 		}
 		if( (cell != null) ) {
