@@ -394,6 +394,7 @@ public class NCRExploreCard : MonoBehaviour {
 		App.sound.Play(Def.SOUND.se_cardcome);
 		twn_pos.enabled = true;
 		twn_pos.Play(false);
+		twn_pos.callWhenFinished = string.Empty;
 	}
 
 	void OnFinishCardUp () {
