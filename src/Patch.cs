@@ -140,7 +140,7 @@ public class Patch
             if(PreviewLabs.PlayerPrefs.GetInt("COMPLETE_FIRST_TUTORIAL") != 2)
             {
                 DebugEmptyLogger.Log("need to tutorial play");
-                if(!File.Exists(App.patch.PATCH_MD5_GAME_FNAME))
+                if(!File.Exists(App.patch.GetLocalPath(App.patch.PATCH_MD5_GAME_FNAME)))
                 {
                     DebugEmptyLogger.Log("NO Exists : App.patch.PATCH_MD5_GAME_FNAME");
                     App.sm.Replace("pnl_title");
