@@ -132,9 +132,9 @@ public class ScPnlOwnCardList : MonoBehaviour {
 			card_lst = new List<Card>( App.my.cardlist );
 
 			//除外リストの取得---------
-			List<int> except_uids = ctx.ContainsKey("except_uids") ? (List<int>)ctx["except_uids"] : null;
+			List<int> except_uids = ctx != null && ctx.ContainsKey("except_uids") ? (List<int>)ctx["except_uids"] : null;
 			//選択されたカードを記憶アイテムわ選択画面でもここに記憶
-			selected_uid = ctx.ContainsKey("selected_uids") ? (List<int>)ctx["selected_uids"] : null;
+			selected_uid = ctx != null && ctx.ContainsKey("selected_uids") ? (List<int>)ctx["selected_uids"] : null;
 
 			//マージ元カードを除外
 			if( except_uids != null ) {
