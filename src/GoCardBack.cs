@@ -425,7 +425,7 @@ public class GoCardBack : MonoBehaviour
     {
         // A preview is offered only while the skill is still locked, below level 20 for skill 2
         // and below 40 for skill 3.
-        if (card.level < 20)
+        if (card.level < Def.SKILL_2_LEVEL_LIMIT)
         {
             selected_skill_id = card.skills[1];
 
@@ -439,7 +439,7 @@ public class GoCardBack : MonoBehaviour
 
     void OnBtnSkill3()
     {
-        if (card.level < 40)
+        if (card.level < Def.SKILL_3_LEVEL_LIMIT)
         {
            selected_skill_id = card.skills[2];
 

@@ -38,7 +38,7 @@ public class GoOwnCardListSub1 : MonoBehaviour
 	void OnBtnSkill2()
 	{
 		// Skill 2 opens at level 20; below that it can be previewed.
-		if (card != null && card.level < 20) {
+		if (card != null && card.level < Def.SKILL_2_LEVEL_LIMIT) {
 			AskSkillPreview(card.skills[1]);
 		}
 	}
@@ -46,7 +46,7 @@ public class GoOwnCardListSub1 : MonoBehaviour
 	void OnBtnSkill3()
 	{
 		// Skill 3 opens at level 40.
-		if (card != null && card.level < 40) {
+		if (card != null && card.level < Def.SKILL_3_LEVEL_LIMIT) {
 			AskSkillPreview(card.skills[2]);
 		}
 	}
