@@ -89,18 +89,18 @@ public class Area
 	private List<int> GetDungeonIds(int area_id)
 	{
 		Dictionary<string, object> table = App.db.GetTable(DT.DUNGEON_DATA);
-		List<int> list = new List<int>();
-		foreach (KeyValuePair<string, object> current in table)
+		List<int> ids = new List<int>();
+		foreach (KeyValuePair<string, object> entry in table)
 		{
-			List<object> list2 = current.Value as List<object>;
-			if (area_id == Extensions.Get<int>(list2, DATA_DB.DUNGEON_DATA.area_name))
+			List<object> row = entry.Value as List<object>;
+			if (area_id == Extensions.Get<int>(row, DATA_DB.DUNGEON_DATA.area_name))
 			{
-				list.Add(Convert.ToInt32(current.Key));
+				ids.Add(Convert.ToInt32(entry.Key));
 			}
 		}
 		// A subtraction comparer like this one can overflow when the ids lie far apart.
-		list.Sort((int x, int y) => x - y);
-		return list;
+		ids.Sort((int x, int y) => x - y);
+		return ids;
 	}
 
 	public DungeonInfo GetDungeonInfo(int dungeon_id)
@@ -123,15 +123,15 @@ public class Area
 	public int GetMinLevel(int area_id)
 	{
 		Dictionary<string, object> table = App.db.GetTable(DT.DUNGEON_DATA);
-		int num = 2147483647;
+		int min_level = int.MaxValue;
 		for (int i = 0; i < table.Count; i++)
 		{
-			List<object> list = table.ElementAt(i).Value as List<object>;
-			if (area_id == (int)list[1])
+			List<object> row = table.ElementAt(i).Value as List<object>;
+			if (area_id == (int)row[1])
 			{
-				num = Math.Min(num, (int)list[6]);
+				min_level = Math.Min(min_level, (int)row[6]);
 			}
 		}
-		return num;
+		return min_level;
 	}
 }

@@ -84,19 +84,19 @@ public class ScShop : MonoBehaviour
 			btn_silver
 		};
 		btn_itm.AddEvent(this, "pnl_mid/pnl_silver_shop/btn_itm", "OnBtnItm");
-		GameObject gobj = this.GetGobj(new string[]
+		GameObject grp_gold_select = this.GetGobj(new string[]
 		{
 			"pnl_mid/grp_gold_select"
 		});
-		GameObject gobj2 = this.GetGobj(new string[]
+		GameObject grp_silver_select = this.GetGobj(new string[]
 		{
 			"pnl_mid/grp_silver_select"
 		});
-		GameObject gobj3 = this.GetGobj(new string[]
+		GameObject pnl_shop_list = this.GetGobj(new string[]
 		{
 			"pnl_mid/pnl_shop_list"
 		});
-		GameObject gobj4 = this.GetGobj(new string[]
+		GameObject pnl_silver_shop = this.GetGobj(new string[]
 		{
 			"pnl_mid/pnl_silver_shop"
 		});
@@ -109,13 +109,13 @@ public class ScShop : MonoBehaviour
 		lbl_coin.SetText(App.sv.gacha_cost.coin);
 		tab_control.JoinTab(SHOP_STAT.GOLD, new GameObject[]
 		{
-			gobj,
-			gobj3
+			grp_gold_select,
+			pnl_shop_list
 		});
 		tab_control.JoinTab(SHOP_STAT.SILVER, new GameObject[]
 		{
-			gobj2,
-			gobj4
+			grp_silver_select,
+			pnl_silver_shop
 		});
 	}
 
@@ -233,8 +233,8 @@ public class ScShop : MonoBehaviour
 	{
 		// Closes the confirm dialog first, so the follow-up dialogs below open on their own.
 		App.mdm.Pop();
-		ItmShop component = selected_itm.FGetComp<ItmShop>();
-		string m_type = component.m_type;
+		ItmShop shop_itm = selected_itm.FGetComp<ItmShop>();
+		string m_type = shop_itm.m_type;
 		// This item is gated only by the daily flag; the cash and stack checks below are skipped
 		// for it.
 		if (m_type.Equals("depo"))
@@ -247,21 +247,21 @@ public class ScShop : MonoBehaviour
 		}
 		else
 		{
-			if (component.m_cash > App.my.wallet_info.Get_cash())
+			if (shop_itm.m_cash > App.my.wallet_info.Get_cash())
 			{
 				App.mdm.SelectDlg(App.db.GetLocale(LOCALE_DB.UI_LOCALE.CASH_CAHRGE_SELECT), new DlgSelect.VoidFn(CashCharge));
 				return;
 			}
-			int num = App.my.item_info.Get_item_count(App.fn.ConvertStringToItemID(m_type));
+			int owned_count = App.my.item_info.Get_item_count(App.fn.ConvertStringToItemID(m_type));
 			// Stack cap is 99: with 95 owned and a pack of 5, 100 > 99 and the purchase is
 			// refused.
-			if (component.m_amount + num > 99)
+			if (shop_itm.m_amount + owned_count > 99)
 			{
 				App.mdm.Confirm(App.db.GetLocale(LOCALE_DB.UI_LOCALE.ITEM_COUNT_FULL));
 				return;
 			}
 		}
-		App.lp.ReqBuyShopItem(component.m_item_id, component.m_cash);
+		App.lp.ReqBuyShopItem(shop_itm.m_item_id, shop_itm.m_cash);
 	}
 
 	private void CashCharge()
@@ -282,17 +282,17 @@ public class ScShop : MonoBehaviour
 
 	public void SilverGacha(Dictionary<string, object> dic)
 	{
-		Dictionary<string, object> dictionary = dic.Get<Dictionary<string, object>>("wallet");
-		Dictionary<string, object> dictionary2 = dic.Get<Dictionary<string, object>>("reward");
+		Dictionary<string, object> wallet = dic.Get<Dictionary<string, object>>("wallet");
+		Dictionary<string, object> reward = dic.Get<Dictionary<string, object>>("reward");
 		// The wallet is updated before the animation starts, while the reward is held back and
 		// shown only once the animation's callback fires.
-		App.my.SetWallet(dictionary);
+		App.my.SetWallet(wallet);
 		ani_go = App.prefab.InstantiatePrefab("Motion/ani_silver_shop_gacha");
 		Animan animan = ani_go.FGetComp<Animan>(new string[]
 		{
 			"ani_silver_shop_white_out"
 		});
-		animan.AddCallBack(base.gameObject, "SilverAniEnd", dictionary2);
+		animan.AddCallBack(base.gameObject, "SilverAniEnd", reward);
 		animan.PlayAnimation("ani_silver_shop_white_out", false, false);
 		App.my.InvalidateInfoPanel();
 		App.sound.Play(Def.SOUND.se_silver_shop_gacha);
@@ -306,18 +306,18 @@ public class ScShop : MonoBehaviour
 	{
 		for (int i = 1; i <= 6; i++)
 		{
-			int num = App.my.item_info.Get_item_count((Def.ITEM_ID)i);
-			if (num >= 99)
+			int item_count = App.my.item_info.Get_item_count((Def.ITEM_ID)i);
+			if (item_count >= 99)
 			{
 				return true;
 			}
 		}
-		int num2 = App.my.item_info.Get_item_count(Def.ITEM_ID._GACHA_TICKET);
-		if (num2 >= 30)
+		int gacha_ticket_count = App.my.item_info.Get_item_count(Def.ITEM_ID._GACHA_TICKET);
+		if (gacha_ticket_count >= 30)
 		{
 			return true;
 		}
-		int num3 = App.my.item_info.Get_item_count(Def.ITEM_ID._RECONTRACT_TICKET);
-		return num3 >= 30;
+		int recontract_ticket_count = App.my.item_info.Get_item_count(Def.ITEM_ID._RECONTRACT_TICKET);
+		return recontract_ticket_count >= 30;
 	}
 }

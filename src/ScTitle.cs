@@ -8,15 +8,15 @@ public class ScTitle : MonoBehaviour
 	private void Awake()
 	{
 		App.pt.UnLoadTipTable();
-		string text = "ppl-";
-		UILabel comp = this.GetComp<UILabel>(new string[]
+		string version_prefix = "ppl-";
+		UILabel lbl_version = this.GetComp<UILabel>(new string[]
 		{
 			"pnl_mid/anchor_version/lbl_version"
 		});
-		comp.SetText(text + App.conf.version);
+		lbl_version.SetText(version_prefix + App.conf.version);
 		// The screen-sized collider lets a tap anywhere reach OnClick.
-		BoxCollider boxCollider = this.FGetComp<BoxCollider>();
-		boxCollider.size = new Vector3(2222f, 2222f, 0f);
+		BoxCollider tap_collider = this.FGetComp<BoxCollider>();
+		tap_collider.size = new Vector3(2222f, 2222f, 0f);
 	}
 
 	private IEnumerator Start()
