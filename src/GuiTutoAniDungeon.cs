@@ -17,11 +17,11 @@ public class GuiTutoAniDungeon : MonoBehaviour
 	public void Dungeon1()
 	{
 		App.sound.StopBgm();
-		int num = 1;
-		int area_id = App.db.Get<int>(DATA_DB.DT.DUNGEON_DATA, DATA_DB.DUNGEON_DATA.area_id, num);
-		Transform transform = base.transform.FindChild("ani_title_left");
-		Animation component = transform.GetComponent<Animation>();
-		AnimationClip clip = component.GetClip("ani_dungeon_title_5");
+		int dungeon_id = 1;
+		int area_id = App.db.Get<int>(DATA_DB.DT.DUNGEON_DATA, DATA_DB.DUNGEON_DATA.area_id, dungeon_id);
+		Transform title_left = base.transform.FindChild("ani_title_left");
+		Animation title_ani = title_left.GetComponent<Animation>();
+		AnimationClip clip = title_ani.GetClip("ani_dungeon_title_5");
 		// Starts the wait before the labels and background are filled in; this is safe because the
 		// coroutine's first wait lasts the clip length minus 2.3 seconds.
 		base.StartCoroutine(CoWaitAnimation(clip.length));
@@ -29,7 +29,7 @@ public class GuiTutoAniDungeon : MonoBehaviour
 		{
 			"ani_bg/dspr_bg_dungeon_ori"
 		});
-		dspr_bg.ChangeDungeonBG(num);
+		dspr_bg.ChangeDungeonBG(dungeon_id);
 		lbl_title = this.FGetComp<UILabel>(new string[]
 		{
 			"ani_title_left/lbl_dungeon_title_name"
@@ -38,7 +38,7 @@ public class GuiTutoAniDungeon : MonoBehaviour
 		{
 			"ani_title_right/lbl_dungeon_name"
 		});
-		lbl_title.SetText(App.db.GetLocale(LOCALE_DB.LT.DUNGEON_NAME_LOCALE, num));
+		lbl_title.SetText(App.db.GetLocale(LOCALE_DB.LT.DUNGEON_NAME_LOCALE, dungeon_id));
 		lbl_name.SetText(App.db.GetLocale(LOCALE_DB.LT.AREA_LOCALE, area_id));
 	}
 
@@ -65,17 +65,17 @@ public class GuiTutoAniDungeon : MonoBehaviour
 	public void Dungeon2()
 	{
 		App.sound.StopBgm();
-		int num = 1;
-		int area_id = App.db.Get<int>(DATA_DB.DT.DUNGEON_DATA, DATA_DB.DUNGEON_DATA.area_id, num);
-		Transform transform = base.transform.FindChild("ani_title_left");
-		Animation component = transform.GetComponent<Animation>();
-		AnimationClip clip = component.GetClip("ani_dungeon_title_5");
+		int dungeon_id = 1;
+		int area_id = App.db.Get<int>(DATA_DB.DT.DUNGEON_DATA, DATA_DB.DUNGEON_DATA.area_id, dungeon_id);
+		Transform title_left = base.transform.FindChild("ani_title_left");
+		Animation title_ani = title_left.GetComponent<Animation>();
+		AnimationClip clip = title_ani.GetClip("ani_dungeon_title_5");
 		base.StartCoroutine(CoWaitAnimation2(clip.length));
 		dspr_bg = this.FGetComp<UISprite>(new string[]
 		{
 			"ani_bg/dspr_bg_dungeon_ori"
 		});
-		dspr_bg.ChangeDungeonBG(num);
+		dspr_bg.ChangeDungeonBG(dungeon_id);
 		lbl_title = this.FGetComp<UILabel>(new string[]
 		{
 			"ani_title_left/lbl_dungeon_title_name"
@@ -84,7 +84,7 @@ public class GuiTutoAniDungeon : MonoBehaviour
 		{
 			"ani_title_right/lbl_dungeon_name"
 		});
-		lbl_title.SetText(App.db.GetLocale(LOCALE_DB.LT.DUNGEON_NAME_LOCALE, num));
+		lbl_title.SetText(App.db.GetLocale(LOCALE_DB.LT.DUNGEON_NAME_LOCALE, dungeon_id));
 		lbl_name.SetText(App.db.GetLocale(LOCALE_DB.LT.AREA_LOCALE, area_id));
 	}
 

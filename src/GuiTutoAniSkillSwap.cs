@@ -32,9 +32,9 @@ public class GuiTutoAniSkillSwap : MonoBehaviour
 	{
 		// The result panel is registered in App.tr.t_res before this object destroys itself, so
 		// the next step stays reachable.
-		GameObject gameObject = App.prefab.InstantiatePrefab("Panels/pnl_skill_swap_result");
-		App.tr.t_res.Add(gameObject);
-		gameObject.FGetComp<GuiTutoSkillSwapResult>();
+		GameObject result_pnl = App.prefab.InstantiatePrefab("Panels/pnl_skill_swap_result");
+		App.tr.t_res.Add(result_pnl);
+		result_pnl.FGetComp<GuiTutoSkillSwapResult>();
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 

@@ -116,11 +116,11 @@ public class GuiTutoArena : MonoBehaviour
 		m_lbl_name.SetText(user_info.Get_nickname());
 		m_lbl_level.SetText("Lv." + user_info.Get_lvl());
 		ArenaInfo arena_info = App.my.arena_info;
-		int num = arena_info.Get_rank();
+		int rank = arena_info.Get_rank();
 		// A rank of 0 means unranked and shows the out-of-rank text instead of a number.
-		if (num != 0)
+		if (rank != 0)
 		{
-			m_lbl_my_rank.SetText(string.Format("{0}{1}", num, App.db.GetLocale(LOCALE_DB.UI_LOCALE.WHO_RANK)));
+			m_lbl_my_rank.SetText(string.Format("{0}{1}", rank, App.db.GetLocale(LOCALE_DB.UI_LOCALE.WHO_RANK)));
 		}
 		else
 		{
@@ -133,8 +133,8 @@ public class GuiTutoArena : MonoBehaviour
 		m_dspr_arena_level.spriteName = string.Format("arena_level_{0}", arena_info.Get_class());
 		lbl_arena_season.SetText(arena_info.Get_seasonid());
 		// Total played is wins plus losses; draws, if any, are not counted.
-		int num2 = arena_info.Get_win() + arena_info.Get_lose();
-		m_lbl_my_amount.SetText(num2);
+		int play_count = arena_info.Get_win() + arena_info.Get_lose();
+		m_lbl_my_amount.SetText(play_count);
 		m_lbl_my_win.SetText(arena_info.Get_win());
 		// The queue notice shows while the result time is still ahead of the synced clock and
 		// hides once it has passed.

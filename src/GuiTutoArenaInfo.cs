@@ -46,18 +46,18 @@ public class GuiTutoArenaInfo : MonoBehaviour
 		{
 			"grp_rank/dspr_rank"
 		});
-		List<GoGrpCardParty> list = new List<GoGrpCardParty>();
+		List<GoGrpCardParty> party_view_list = new List<GoGrpCardParty>();
 		// Looks up exactly six slots, grp_card_image_1 to grp_card_image_6, so the party view has
 		// room for at most six cards.
 		for (int i = 1; i <= 6; i++)
 		{
-			GoGrpCardParty item = this.FGetComp<GoGrpCardParty>(new string[]
+			GoGrpCardParty party_view = this.FGetComp<GoGrpCardParty>(new string[]
 			{
 				"grp_party_view/grp_card_image_" + i
 			});
-			list.Add(item);
+			party_view_list.Add(party_view);
 		}
-		m_party_view = list.ToArray();
+		m_party_view = party_view_list.ToArray();
 		m_lbl_ap = this.GetComp<UILabel>(new string[]
 		{
 			"grp_rank/lbl_ap"
@@ -75,46 +75,35 @@ public class GuiTutoArenaInfo : MonoBehaviour
 	public void UpdateInfo()
 	{
 		AssetInfo asset_info = App.my.asset_info;
-		int num = asset_info.Get_pp();
-		m_lbl_pp_now.SetText(num);
+		int pp = asset_info.Get_pp();
+		m_lbl_pp_now.SetText(pp);
 		m_lbl_pp_total.SetText("/" + App.my.user_info.GetMaxPP());
 		List<Card> selectedDeckCards = App.my.GetSelectedDeckCards();
-		int num2 = 0;
+		int party_strength = 0;
 		for (int i = 0; i < selectedDeckCards.Count; i++)
 		{
 			// Party rank is based on the summed strength of the selected deck, while the ap, dp
 			// and hp totals below come from the party cards.
-			num2 += App.fm.GetPartyStrength(selectedDeckCards[i]);
+			party_strength += App.fm.GetPartyStrength(selectedDeckCards[i]);
 		}
-		Def.PARTY_RANK power = App.fn.GetPartyRank(num2);
+		Def.PARTY_RANK power = App.fn.GetPartyRank(party_strength);
 		m_dspr_rank.ChangeUISpriteAtlas("Gstar/text_image/text_dspr_image_text", App.fn.GetPowerSpriteName(power));
-		switch (power)
-		{
-		case Def.PARTY_RANK.SSS:
-		case Def.PARTY_RANK.SS:
-		case Def.PARTY_RANK.S:
-		case Def.PARTY_RANK.A:
-		case Def.PARTY_RANK.B:
-		case Def.PARTY_RANK.C:
-		case Def.PARTY_RANK.D:
-			break;
-		}
-		int num3 = 0;
-		int num4 = 0;
-		long num5 = 0L;
+		int total_ap = 0;
+		int total_dp = 0;
+		long total_hp = 0L;
 		List<Card> partyCards = App.my.GetPartyCards();
 		// Null party slots are skipped. hp is summed as a long, while ap and dp are summed as
 		// ints.
-		List<Card> list = partyCards.FindAll((Card c) => c != null);
-		for (int j = 0; j < list.Count; j++)
+		List<Card> filled_cards = partyCards.FindAll((Card c) => c != null);
+		for (int j = 0; j < filled_cards.Count; j++)
 		{
-			num3 += list[j].ap;
-			num4 += list[j].dp;
-			num5 += list[j].hp;
+			total_ap += filled_cards[j].ap;
+			total_dp += filled_cards[j].dp;
+			total_hp += filled_cards[j].hp;
 		}
-		m_lbl_ap.SetText(num3.ToString());
-		m_lbl_dp.SetText(num4.ToString());
-		m_lbl_hp.SetText(num5.ToString());
+		m_lbl_ap.SetText(total_ap.ToString());
+		m_lbl_dp.SetText(total_dp.ToString());
+		m_lbl_hp.SetText(total_hp.ToString());
 	}
 
 	public void UpdatePartyView()

@@ -15,23 +15,23 @@ public class GuiTutoBattleNormal : MonoBehaviour
 			"pnl_mid/dspr_bg_battle_boss"
 		});
 		App.am.Link_request_bg_N(ui_sprite, 1);
-		Def.BATTLE_MODE bATTLE_MODE = Def.BATTLE_MODE.BATTLE;
+		Def.BATTLE_MODE battle_mode = Def.BATTLE_MODE.BATTLE;
 		int dungeon_id = 0;
 		App.sound.Play("bg_boss");
 		m_play_battle_sequence = base.gameObject.FGetComp<GoPlayBattleSequence>();
 		m_play_battle_sequence.m_battle_seq = seq;
-		m_play_battle_sequence.m_battle_mode = bATTLE_MODE;
+		m_play_battle_sequence.m_battle_mode = battle_mode;
 		m_play_battle_sequence.m_dungeon_id = dungeon_id;
 		m_play_battle_sequence.RegisterRequestEventHandler(base.gameObject, "EndBattle");
 	}
 
 	private void EndBattle()
 	{
-		GameObject gameObject = App.sm.PeekGobj();
+		GameObject under_pnl = App.sm.PeekGobj();
 		// Restores the alpha and scale of the panel underneath so it shows normally once this
 		// overlay leaves.
-		gameObject.FGetComp<UIPanelAlpha>().alpha = 1f;
-		gameObject.transform.localScale = Vector3.one;
+		under_pnl.FGetComp<UIPanelAlpha>().alpha = 1f;
+		under_pnl.transform.localScale = Vector3.one;
 		base.gameObject.FGetComp<UIPanelAlpha>();
 		Animan animan = base.gameObject.FGetComp<Animan>();
 		animan.PlayAnimation("dial_out", false, false);

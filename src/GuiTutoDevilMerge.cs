@@ -41,11 +41,11 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		this.GetGobj("pnl_bottom/grp_upgrade_btn").SetActiveR(false);
 		this.GetGobj("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetActiveR(false);
 		this.GetGobj("pnl_mid/grp_merge_devil/grp_tuto").SetActiveR(false);
-		string str = "pnl_mid/grp_merge_devil/";
-		this.FGetComp<UILabel>(str + "grp_victim_card/grp_victim_card_on/lbl_sel_card_now").SetText("0");
+		string merge_devil_path = "pnl_mid/grp_merge_devil/";
+		this.FGetComp<UILabel>(merge_devil_path + "grp_victim_card/grp_victim_card_on/lbl_sel_card_now").SetText("0");
 		// next_lvl is cached here because CardSetRight later turns it on and sets its label
 		// without looking the path up again.
-		this.next_lvl = this.GetGobj(str + "grp_base_card/grp_base_card_on/grp_next_level");
+		this.next_lvl = this.GetGobj(merge_devil_path + "grp_base_card/grp_base_card_on/grp_next_level");
 		this.next_lvl.SetActiveR(false);
 		// Must run after the objects above are set up; MoveUp calls it again because it re-enables
 		// btn_recontract.
@@ -105,9 +105,9 @@ public class GuiTutoDevilMerge : MonoBehaviour
 	/// </summary>
 	private void CallBack()
 	{
-		GameObject gameObject = App.prefab.InstantiatePrefab("Panels/pnl_own_card_list");
-		App.tr.t_res.Add(gameObject);
-		gameObject.FGetComp<GuiTutoOwnCardList>().ButtonActiveFromMerge();
+		GameObject card_list_pnl = App.prefab.InstantiatePrefab("Panels/pnl_own_card_list");
+		App.tr.t_res.Add(card_list_pnl);
+		card_list_pnl.FGetComp<GuiTutoOwnCardList>().ButtonActiveFromMerge();
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -121,13 +121,13 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		this.GetGobj("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetActiveR(true);
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_exp").SetText("0%");
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_level").SetText("Lv.1");
-		Card o = new Card(1, 72, 0, 1015, 0, 1690L, new int[]
+		Card base_card = new Card(1, 72, 0, 1015, 0, 1690L, new int[]
 		{
 			1,
 			2,
 			38
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.D, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(o, Def.SPRITE_SUBSET._card, 0);
+		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(base_card, Def.SPRITE_SUBSET._card, 0);
 		App.sm.PeekComp<GoRequestFuncMgr>().TutorialCallBack(base.gameObject, "RightButtonActive");
 		App.sm.PeekComp<GoRequestFuncMgr>().IsTutorialSet(false);
 	}
@@ -163,9 +163,9 @@ public class GuiTutoDevilMerge : MonoBehaviour
 
 	private void CallBackRight()
 	{
-		GameObject gameObject = App.prefab.InstantiatePrefab("Panels/pnl_own_card_list");
-		App.tr.t_res.Add(gameObject);
-		gameObject.FGetComp<GuiTutoOwnCardList>().ButtonActiveRight();
+		GameObject card_list_pnl = App.prefab.InstantiatePrefab("Panels/pnl_own_card_list");
+		App.tr.t_res.Add(card_list_pnl);
+		card_list_pnl.FGetComp<GuiTutoOwnCardList>().ButtonActiveRight();
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -185,24 +185,24 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_bot_info_text/lbl_need_amount_info").SetText("300");
 		this.next_lvl.SetActiveR(true);
 		this.next_lvl.FGetComp<UILabel>("lbl_next_level").SetText("Lv.3");
-		Card o = new Card(1, 72, 0, 1015, 0, 1690L, new int[]
+		Card base_card = new Card(1, 72, 0, 1015, 0, 1690L, new int[]
 		{
 			1,
 			2,
 			38
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.D, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(o, Def.SPRITE_SUBSET._card, 0);
-		Card o2 = new Card(0, 24, 0, 400, 0, 1400L, new int[]
+		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(base_card, Def.SPRITE_SUBSET._card, 0);
+		Card victim_card = new Card(0, 24, 0, 400, 0, 1400L, new int[]
 		{
 			1,
 			15,
 			51
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.B, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_tuto/itm_victim_card").SetCard(o2, Def.SPRITE_SUBSET._card, 0);
-		UISprite uisprite = this.FGetComp<UISprite>("pnl_mid/grp_merge_devil/grp_tuto/itm_victim_card/grp_z/dspr_card_thumbnail");
+		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_tuto/itm_victim_card").SetCard(victim_card, Def.SPRITE_SUBSET._card, 0);
+		UISprite victim_thumbnail = this.FGetComp<UISprite>("pnl_mid/grp_merge_devil/grp_tuto/itm_victim_card/grp_z/dspr_card_thumbnail");
 		// The sample card's thumbnail is switched to the card 24 atlas so it matches the sacrifice
 		// card set just above.
-		AppTools.ChangeCardSpriteAtlas(uisprite, 24, Def.SPRITE_SUBSET._thumbnail_image, true);
+		AppTools.ChangeCardSpriteAtlas(victim_thumbnail, 24, Def.SPRITE_SUBSET._thumbnail_image, true);
 		App.sm.PeekComp<GoRequestFuncMgr>().IsTutorialSet(false);
 		App.sm.PeekComp<GoRequestFuncMgr>().TutorialCallBack(base.gameObject, "DecisionActive");
 		// Blocks input behind it until DecisionActive removes it.
@@ -250,9 +250,9 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		App.movie.PlayExternal(Def.MOVIE.merge_devil, delegate()
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
-			GameObject gameObject = App.prefab.InstantiatePrefab("Panels/pnl_merge_devil_result");
-			App.tr.t_res.Add(gameObject);
-			gameObject.FGetComp<GuiTutoDevilMergeRe>();
+			GameObject result_pnl = App.prefab.InstantiatePrefab("Panels/pnl_merge_devil_result");
+			App.tr.t_res.Add(result_pnl);
+			result_pnl.FGetComp<GuiTutoDevilMergeRe>();
 			App.sm.PeekComp<GoRequestFuncMgr>().IsTutorialSet(false);
 		}, false);
 	}
@@ -270,13 +270,13 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		this.GetGobj("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetActiveR(true);
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_exp").SetText("0%");
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_level").SetText("Lv.3");
-		Card o = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
+		Card base_card = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
 		{
 			1,
 			2,
 			38
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.D, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(o, Def.SPRITE_SUBSET._card, 0);
+		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(base_card, Def.SPRITE_SUBSET._card, 0);
 		EUIImageButton button = null;
 		button.AddEvent(this, "pnl_mid/grp_tap_btn/btn_recontract", "RecontractTab");
 	}
@@ -293,13 +293,13 @@ public class GuiTutoDevilMerge : MonoBehaviour
 		this.GetGobj("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetActiveR(true);
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_exp").SetText("0%");
 		this.FGetComp<UILabel>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/lbl_level").SetText("Lv.3");
-		Card o = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
+		Card base_card = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
 		{
 			1,
 			2,
 			38
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.D, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(o, Def.SPRITE_SUBSET._card, 0);
+		this.FGetComp<GoCard>("pnl_mid/grp_merge_devil/grp_base_card/grp_base_card_on/dlg_card_front").SetCard(base_card, Def.SPRITE_SUBSET._card, 0);
 		EUIImageButton button = null;
 		button.AddEvent(this, "pnl_mid/grp_tap_btn/btn_upgrade", "MoveUp");
 	}

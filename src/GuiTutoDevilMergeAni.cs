@@ -16,9 +16,9 @@ public class GuiTutoDevilMergeAni : MonoBehaviour
 
 	private void OnParticleEnd()
 	{
-		GameObject gameObject = App.prefab.InstantiatePrefab("Panels/pnl_merge_devil_result");
-		App.tr.t_res.Add(gameObject);
-		GuiTutoDevilMergeRe guiTutoDevilMergeRe = gameObject.FGetComp<GuiTutoDevilMergeRe>();
+		GameObject result_pnl = App.prefab.InstantiatePrefab("Panels/pnl_merge_devil_result");
+		App.tr.t_res.Add(result_pnl);
+		result_pnl.FGetComp<GuiTutoDevilMergeRe>();
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 }

@@ -11,18 +11,18 @@ public class GuiTutoDevilMergeRe : MonoBehaviour
 	{
 		// Same card values that MoveRecontract and MoveUpgrade show: Lv.3 with 1125 AP and 1870
 		// HP.
-		Card o = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
+		Card result_card = new Card(1, 72, 150, 1125, 0, 1870L, new int[]
 		{
 			1,
 			2,
 			38
 		}, new int[4], Def.CARD_STATE.NORMAL, Def.POWER.D, null, null, 0, 0u);
-		this.FGetComp<GoCard>("pnl_mid/grp_card/dlg_card_front").SetCard(o, Def.SPRITE_SUBSET._card, 0);
+		this.FGetComp<GoCard>("pnl_mid/grp_card/dlg_card_front").SetCard(result_card, Def.SPRITE_SUBSET._card, 0);
 		// Stretches the collider to 2000 by 2000, in front at z -50, so a tap anywhere on the
 		// screen reaches OnClick.
-		BoxCollider component = base.gameObject.FGetComp<BoxCollider>();
-		component.center = new Vector3(0f, 0f, -50f);
-		component.size = new Vector3(2000f, 2000f, 1f);
+		BoxCollider tap_collider = base.gameObject.FGetComp<BoxCollider>();
+		tap_collider.center = new Vector3(0f, 0f, -50f);
+		tap_collider.size = new Vector3(2000f, 2000f, 1f);
 		this.HardCoding();
 		App.sound.Play(Def.SOUND.se_card_get);
 	}
@@ -33,25 +33,25 @@ public class GuiTutoDevilMergeRe : MonoBehaviour
 	/// </summary>
 	private void HardCoding()
 	{
-		string text = "pnl_mid/grp_result/";
-		this.FGetComp<UILabel>(text + "lbl_ap_total").SetText("1125");
-		this.FGetComp<UILabel>(text + "lbl_dp_total").SetText("0");
-		this.FGetComp<UILabel>(text + "lbl_hp_total").SetText("1870");
-		this.FGetComp<UILabel>(text + "lbl_ap_after").SetText("110");
-		this.FGetComp<UILabel>(text + "lbl_dp_after").SetText("0");
-		this.FGetComp<UILabel>(text + "lbl_hp_after").SetText("180");
-		this.FGetComp<UILabel>(text + "lbl_level_after").SetText("Lv.3");
-		this.FGetComp<UILabel>(text + "lbl_exp").SetText("0%");
-		this.FGetComp<UISlider>(text + "pgb_exp").sliderValue = 0f;
-		this.FGetComp<UISprite>(text + "dspr_ap_after").spriteName = "text_image_ap_b";
-		this.FGetComp<UISprite>(text + "dspr_dp_after").spriteName = "text_image_dp_b";
-		this.FGetComp<UISprite>(text + "dspr_hp_after").spriteName = "text_image_hp_b";
-		this.FGetComp<UISprite>(text + "spr_ap_down").gameObject.SetActiveR(false);
-		this.FGetComp<UISprite>(text + "spr_dp_down").gameObject.SetActiveR(false);
-		this.FGetComp<UISprite>(text + "spr_hp_down").gameObject.SetActiveR(false);
-		this.FGetComp<UISprite>(text + "spr_ap_no_change").gameObject.SetActiveR(false);
-		this.FGetComp<UISprite>(text + "spr_dp_up").gameObject.SetActiveR(false);
-		this.FGetComp<UISprite>(text + "spr_hp_no_change").gameObject.SetActiveR(false);
+		string result_path = "pnl_mid/grp_result/";
+		this.FGetComp<UILabel>(result_path + "lbl_ap_total").SetText("1125");
+		this.FGetComp<UILabel>(result_path + "lbl_dp_total").SetText("0");
+		this.FGetComp<UILabel>(result_path + "lbl_hp_total").SetText("1870");
+		this.FGetComp<UILabel>(result_path + "lbl_ap_after").SetText("110");
+		this.FGetComp<UILabel>(result_path + "lbl_dp_after").SetText("0");
+		this.FGetComp<UILabel>(result_path + "lbl_hp_after").SetText("180");
+		this.FGetComp<UILabel>(result_path + "lbl_level_after").SetText("Lv.3");
+		this.FGetComp<UILabel>(result_path + "lbl_exp").SetText("0%");
+		this.FGetComp<UISlider>(result_path + "pgb_exp").sliderValue = 0f;
+		this.FGetComp<UISprite>(result_path + "dspr_ap_after").spriteName = "text_image_ap_b";
+		this.FGetComp<UISprite>(result_path + "dspr_dp_after").spriteName = "text_image_dp_b";
+		this.FGetComp<UISprite>(result_path + "dspr_hp_after").spriteName = "text_image_hp_b";
+		this.FGetComp<UISprite>(result_path + "spr_ap_down").gameObject.SetActiveR(false);
+		this.FGetComp<UISprite>(result_path + "spr_dp_down").gameObject.SetActiveR(false);
+		this.FGetComp<UISprite>(result_path + "spr_hp_down").gameObject.SetActiveR(false);
+		this.FGetComp<UISprite>(result_path + "spr_ap_no_change").gameObject.SetActiveR(false);
+		this.FGetComp<UISprite>(result_path + "spr_dp_up").gameObject.SetActiveR(false);
+		this.FGetComp<UISprite>(result_path + "spr_hp_no_change").gameObject.SetActiveR(false);
 	}
 
 	/// <summary>

@@ -17,9 +17,9 @@ public class GuiTutoResult : MonoBehaviour
 		this.FGetComp<GoCard>("pnl_mid/grp_card/dlg_card_front_before").SetCard(before, Def.SPRITE_SUBSET._card, 0);
 		this.FGetComp<GoCard>("pnl_mid/grp_card/dlg_card_front").SetCard(after, Def.SPRITE_SUBSET._card, 0);
 
-		BoxCollider component = base.gameObject.FGetComp<BoxCollider>();
-		component.center = new Vector3(0f, 0f, -50f);
-		component.size = new Vector3(2000f, 2000f, 1f);
+		BoxCollider tap_collider = base.gameObject.FGetComp<BoxCollider>();
+		tap_collider.center = new Vector3(0f, 0f, -50f);
+		tap_collider.size = new Vector3(2000f, 2000f, 1f);
 	}
 
 	protected virtual bool CanClose()
