@@ -52,7 +52,7 @@ public class Fomula
     {
         // Merge price is the base merge coin plus half the card's exp, truncated toward zero.
         // Example: base 100 and exp 35 gives 117.
-        return (int)(App.ci.GetCoinDevilMerge() + (float)c.exp * 0.5f);
+        return (int)(App.ci.GetCoinDevilMerge() + c.exp * 0.5f);
     }
 
     public int GetCardSellPrice(Card c)
@@ -91,44 +91,44 @@ public class Fomula
     /// </summary>
     private int GetCardSellPrice(int rank, int rarity)
     {
-        float num = Fomula.rank_table[rank];
-        float num2 = Fomula.devil_grow_exp_rarity_table[rarity];
-        float num3 = 50f * num * num;
-        return (int)(num3 + num3 * (num2 * 1.5f - 1f));
+        float rank_rate = Fomula.rank_table[rank];
+        float rarity_rate = Fomula.devil_grow_exp_rarity_table[rarity];
+        float base_price = 50f * rank_rate * rank_rate;
+        return (int)(base_price + base_price * (rarity_rate * 1.5f - 1f));
     }
 
     public int GetCardMergeResultExp(Card c)
     {
         // An active card exp event supplies a percentage id, otherwise 100 percent is used. The
         // event multiplier also applies to the exception cards.
-        int num = (!App.em.Is_CardExp_Event()) ? 100 : App.em.Get_CardExpEvent_id();
-        float num2 = (float)num / 100f;
+        int exp_event_perc = (!App.em.Is_CardExp_Event()) ? 100 : App.em.Get_CardExpEvent_id();
+        float exp_event_rate = exp_event_perc / 100f;
         int result;
         if (c.id == 10000)
         {
-            result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10000) * num2);
+            result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10000) * exp_event_rate);
         }
         else
         {
             if (c.id == 10001)
             {
-                result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10001) * num2);
+                result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10001) * exp_event_rate);
             }
             else
             {
                 if (c.id == 10002)
                 {
-                    result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10002) * num2);
+                    result = (int)(App.db.Get<int>(DATA_DB.DT.EXCEPTION_EXP, DATA_DB.EXCEPTION_EXP.reward_exp, 10002) * exp_event_rate);
                 }
                 else
                 {
                     // Merge exp is 100 * r^2 * (1.5 * m) plus 0.6 of the card's own exp, then
                     // scaled by the event rate. Example: rank 1 (0.6), rarity 0 (1.0), exp 0 gives
                     // 36 * 1.5 = 54.
-                    float num3 = Fomula.merge_rank_table[c.rank];
-                    float num4 = Fomula.devil_grow_exp_rarity_table[(int)c.rarity];
+                    float rank_rate = Fomula.merge_rank_table[c.rank];
+                    float rarity_rate = Fomula.devil_grow_exp_rarity_table[(int)c.rarity];
                     int exp = c.exp;
-                    result = (int)((100f * (num3 * num3) + 100f * (num3 * num3) * (num4 * 1.5 - 1.0) + exp * 0.6) * (double)num2);
+                    result = (int)((100f * (rank_rate * rank_rate) + 100f * (rank_rate * rank_rate) * (rarity_rate * 1.5 - 1.0) + exp * 0.6) * exp_event_rate);
                 }
             }
         }
@@ -139,31 +139,31 @@ public class Fomula
     {
         // A daily value of -1 means no bonus, so the multiplier is 1.0. Any other value is read as
         // a percentage.
-        float num = (App.em.Get_Daily_Devilpoint() == -1) ? 1f : ((float)App.em.Get_Daily_Devilpoint() / 100f);
+        float devilpoint_rate = (App.em.Get_Daily_Devilpoint() == -1) ? 1f : (App.em.Get_Daily_Devilpoint() / 100f);
         int result;
         if (c.id == 10021)
         {
-            result = (int)Math.Truncate((double)((float)App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10021) * num));
+            result = (int)Math.Truncate(App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10021) * devilpoint_rate);
         }
         else
         {
             if (c.id == 10022)
             {
-                result = (int)Math.Truncate((double)((float)App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10022) * num));
+                result = (int)Math.Truncate(App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10022) * devilpoint_rate);
             }
             else
             {
                 if (c.id == 10023)
                 {
-                    result = (int)Math.Truncate((double)((float)App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10023) * num));
+                    result = (int)Math.Truncate(App.db.Get<int>(DATA_DB.DT.EXCEPTION_POINT, DATA_DB.EXCEPTION_POINT.reward_point, 10023) * devilpoint_rate);
                 }
                 else
                 {
                     int cardUpgradeExchangeId = this.GetCardUpgradeExchangeId(c);
-                    int key = App.db.Get<int>(DATA_DB.DT.UPGRADE_EXCHANGE_POINT, DATA_DB.UPGRADE_EXCHANGE_POINT.get_point, cardUpgradeExchangeId);
+                    int base_point = App.db.Get<int>(DATA_DB.DT.UPGRADE_EXCHANGE_POINT, DATA_DB.UPGRADE_EXCHANGE_POINT.get_point, cardUpgradeExchangeId);
                     // Truncation drops any fraction from the bonus. Example: 15 points at 150
                     // percent gives 22.5, which becomes 22.
-                    result = (int)Math.Truncate((double)((float)key * num));
+                    result = (int)Math.Truncate(base_point * devilpoint_rate);
                 }
             }
         }
@@ -211,13 +211,12 @@ public class Fomula
     /// </summary>
     public List<Card> GetAutoSelectCards(List<Card> cards, int max_pp)
     {
-        List<Card> list = new List<Card>(cards);
-        list = list.FindAll(c => c.status != Def.CARD_STATE.IN_TARDE);
+        List<Card> candidates = new List<Card>(cards);
+        candidates = candidates.FindAll(c => c.status != Def.CARD_STATE.IN_TARDE);
         // The comparer is negated, so the sort runs in descending order and the strongest
         // candidates come first.
-        list.Sort((x, y) => -this.CmpAutoSelectDelta(x, y));
-        List<Card> result = this.TakePPCards(list, max_pp);
-        return result;
+        candidates.Sort((x, y) => -this.CmpAutoSelectDelta(x, y));
+        return this.TakePPCards(candidates, max_pp);
     }
 
     /// <summary>
@@ -226,45 +225,45 @@ public class Fomula
     /// </summary>
     private int CmpAutoSelectDelta(Card x, Card y)
     {
-        int num = this.AutoSortSub(x.classfiy, y.classfiy) * 1;
+        int diff = this.AutoSortSub(x.classfiy, y.classfiy);
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * 1;
-            if (num != 0)
+            diff = x.rank - y.rank;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = (x.level - y.level) * 1;
-                if (num != 0)
+                diff = x.level - y.level;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
                     // Strength is divided by the party rank factor so that the comparison is fair
                     // across ranks.
-                    num = (App.math.FloorToInt((float)this.GetPartyStrength(x) / Fomula.party_rank_table[x.rank]) - App.math.FloorToInt((float)this.GetPartyStrength(y) / Fomula.party_rank_table[y.rank])) * 1;
-                    if (num != 0)
+                    diff = App.math.FloorToInt(this.GetPartyStrength(x) / Fomula.party_rank_table[x.rank]) - App.math.FloorToInt(this.GetPartyStrength(y) / Fomula.party_rank_table[y.rank]);
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.id - y.id) * 1;
-                        if (num != 0)
+                        diff = x.id - y.id;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            result = (x.carduid - y.carduid) * 1;
+                            result = x.carduid - y.carduid;
                         }
                     }
                 }
@@ -284,7 +283,7 @@ public class Fomula
 
     public int GetPartyStrength(Card c)
     {
-        return App.math.FloorToInt(2f * c.ap + 5f * c.dp + (float)c.hp);
+        return App.math.FloorToInt(2f * c.ap + 5f * c.dp + c.hp);
     }
 
     /// <summary>
@@ -293,7 +292,7 @@ public class Fomula
     /// </summary>
     private List<Card> TakePPCards(List<Card> cs, int max_pp)
     {
-        List<Card> list = new List<Card>();
+        List<Card> party = new List<Card>();
         foreach (Card card in cs)
         {
             // Stops early once the budget is exactly used up.
@@ -307,36 +306,36 @@ public class Fomula
                 continue;
             }
             // Only one copy of each card id may join the party.
-            if (list.Any(t => t.id == card.id))
+            if (party.Any(t => t.id == card.id))
             {
                 continue;
             }
             max_pp -= cost;
-            list.Add(card);
+            party.Add(card);
         }
         // The party is capped at 6 cards after picking. Cards beyond the sixth still took budget
         // during the pass but are dropped here.
-        return list.Take(6).ToList<Card>();
+        return party.Take(6).ToList<Card>();
     }
 
     private int CmpAutoPartySort(Card x, Card y)
     {
-        int num = (x.rank - y.rank) * 1;
+        int diff = x.rank - y.rank;
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.id - y.id) * 1;
-            if (num != 0)
+            diff = x.id - y.id;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                result = (x.carduid - y.carduid) * 1;
+                result = x.carduid - y.carduid;
             }
         }
         return result;
@@ -349,14 +348,14 @@ public class Fomula
     public int GetCardLevel(int rank, int exp)
     {
         List<Pair<int,int>> cardExpList = this.GetCardExpList(rank);
-        using (List<Pair<int,int>>.Enumerator enumerator = cardExpList.GetEnumerator())
+        using (List<Pair<int,int>>.Enumerator threshold_iter = cardExpList.GetEnumerator())
         {
-            while (enumerator.MoveNext())
+            while (threshold_iter.MoveNext())
             {
-                Pair<int,int> current = enumerator.Current;
-                if (exp >= current.v)
+                Pair<int,int> threshold = threshold_iter.Current;
+                if (exp >= threshold.v)
                 {
-                    return current.k;
+                    return threshold.k;
                 }
             }
         }
@@ -366,37 +365,37 @@ public class Fomula
     private List<Pair<int,int>> GetCardExpList(int rank)
     {
         Dictionary<string, object> table = App.db.GetTable(DATA_DB.DT.CARD_EXP);
-        List<Pair<int,int>> list = new List<Pair<int, int>>();
-        foreach (KeyValuePair<string, object> current in table)
+        List<Pair<int,int>> exp_list = new List<Pair<int, int>>();
+        foreach (KeyValuePair<string, object> row in table)
         {
             // The column for a rank is rank - 1, so rank must be 1 or higher.
-            list.Add(new Pair<int,int>(System.Convert.ToInt32(current.Key), (current.Value as List<object>).Get<int>((DATA_DB.CARD_EXP)(rank - 1))));
+            exp_list.Add(new Pair<int,int>(System.Convert.ToInt32(row.Key), (row.Value as List<object>).Get<int>((DATA_DB.CARD_EXP)(rank - 1))));
         }
         // The level-descending order is required by the first-match lookup in GetCardLevel.
-        list.Sort(Fomula.CmpCardExpKeyDesc);
-        return list;
+        exp_list.Sort(Fomula.CmpCardExpKeyDesc);
+        return exp_list;
     }
 
     public float GetExpPerc(int lvl, int rank, int exp)
     {
-        int key = App.db.Get<int>(DATA_DB.DT.CARD_EXP, (DATA_DB.CARD_EXP)(rank - 1), lvl);
-        int key2 = App.db.Get<int>(DATA_DB.DT.CARD_EXP, (DATA_DB.CARD_EXP)(rank - 1), lvl + 1);
+        int lvl_exp = App.db.Get<int>(DATA_DB.DT.CARD_EXP, (DATA_DB.CARD_EXP)(rank - 1), lvl);
+        int next_lvl_exp = App.db.Get<int>(DATA_DB.DT.CARD_EXP, (DATA_DB.CARD_EXP)(rank - 1), lvl + 1);
         // The result is the fraction of progress from lvl toward lvl + 1. If both thresholds are
         // equal, the division yields infinity or NaN.
-        return (float)(exp - key) / (float)(key2 - key);
+        return (float)(exp - lvl_exp) / (float)(next_lvl_exp - lvl_exp);
     }
 
     public int GetUserLevel(int exp)
     {
         List<Pair<int,int>> userExpList = this.GetUserExpList();
-        using (List<Pair<int,int>>.Enumerator enumerator = userExpList.GetEnumerator())
+        using (List<Pair<int,int>>.Enumerator threshold_iter = userExpList.GetEnumerator())
         {
-            while (enumerator.MoveNext())
+            while (threshold_iter.MoveNext())
             {
-                Pair<int,int> current = enumerator.Current;
-                if (exp >= current.v)
+                Pair<int,int> threshold = threshold_iter.Current;
+                if (exp >= threshold.v)
                 {
-                    return current.k;
+                    return threshold.k;
                 }
             }
         }
@@ -406,97 +405,97 @@ public class Fomula
     private List<Pair<int,int>> GetUserExpList()
     {
         Dictionary<string, object> table = App.db.GetTable(DATA_DB.DT.USER_EXP);
-        List<Pair<int,int>> list = new List<Pair<int, int>>();
-        foreach (KeyValuePair<string, object> current in table)
+        List<Pair<int,int>> exp_list = new List<Pair<int, int>>();
+        foreach (KeyValuePair<string, object> row in table)
         {
-            list.Add(new Pair<int,int>(System.Convert.ToInt32(current.Key), (current.Value as List<object>).Get<int>(DATA_DB.USER_EXP.user_exp)));
+            exp_list.Add(new Pair<int,int>(System.Convert.ToInt32(row.Key), (row.Value as List<object>).Get<int>(DATA_DB.USER_EXP.user_exp)));
         }
-        list.Sort(Fomula.CmpUserExpKeyDesc);
-        return list;
+        exp_list.Sort(Fomula.CmpUserExpKeyDesc);
+        return exp_list;
     }
 
     public int GetMercenaryCost(int rank, Def.RARITY rarity)
     {
         // Cost is rank * 10 * (1 + 0.5 * rarity), rounded. Example: rank 3 with rarity 2 gives 60.
-        return (int)Math.Round((double)(rank * 10 * (1f + (int)rarity * 0.5f)));
+        return (int)Math.Round(rank * 10 * (1f + (int)rarity * 0.5f));
     }
 
     public int GetArenaMatchPoint(List<Card> cards)
     {
-        int num = 0;
-        long num2 = 0L;
-        float num3 = 0f;
-        int num4 = 0;
-        float num5 = 0f;
-        int count = cards.Count;
+        int total_ap = 0;
+        long total_hp = 0L;
+        float rarity_rate_sum = 0f;
+        int total_level = 0;
+        float rank_rate_sum = 0f;
+        int card_count = cards.Count;
         BattleLogic.BATTLE_USER_INFO user_info;
         // Titles and cards are bundled so that party bonuses count toward the score. Each valid
         // bonus adds 500.
         user_info.cards = cards.ConvertAll<BattleCard>(c => new BattleCard(c));
         user_info.title_id = App.my.user_info.Get_Title();
-        int count2 = App.fm.party_bonus_cond.GetValidBattleBonus(user_info, true, false).Count;
-        foreach (Card current in cards)
+        int bonus_count = App.fm.party_bonus_cond.GetValidBattleBonus(user_info, true, false).Count;
+        foreach (Card card in cards)
         {
-            num += current.ap;
-            num2 += (long)current.hp;
-            num3 += Fomula.devil_grow_exp_rarity_table[(int)current.rarity];
-            num4 += current.level;
-            num5 += Fomula.rank_table[current.rank];
+            total_ap += card.ap;
+            total_hp += card.hp;
+            rarity_rate_sum += Fomula.devil_grow_exp_rarity_table[(int)card.rarity];
+            total_level += card.level;
+            rank_rate_sum += Fomula.rank_table[card.rank];
         }
         // Score is 2 * ap + hp + 1000 * sum of rarity factors + 2 * sum of levels + 5000 * average
         // rank factor + 500 * bonuses. An empty list divides by a zero count.
-        float value = num * 2 + num2 + num3 * 1000f + num4 * 2 + num5 / (float)count * 5000f + count2 * 500;
-        return Mathf.RoundToInt(value);
+        float score = total_ap * 2 + total_hp + rarity_rate_sum * 1000f + total_level * 2 + rank_rate_sum / card_count * 5000f + bonus_count * 500;
+        return Mathf.RoundToInt(score);
     }
 
     public int CmpTimeSort(Card x, Card y)
     {
         // The time difference is cast to int before comparison, so very large gaps can overflow
         // and reverse the order.
-        int num = (int)(x.utime - y.utime) * 1;
+        int diff = (int)(x.utime - y.utime);
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * 1;
-            if (num != 0)
+            diff = x.rank - y.rank;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * 1;
-                if (num != 0)
+                diff = x.rarity - y.rarity;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * 1;
-                    if (num != 0)
+                    diff = x.id - y.id;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.level - y.level) * 1;
-                        if (num != 0)
+                        diff = x.level - y.level;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            num = ((int)x.power - (int)y.power) * 1;
-                            if (num != 0)
+                            diff = (int)x.power - (int)y.power;
+                            if (diff != 0)
                             {
-                                result = num;
+                                result = diff;
                             }
                             else
                             {
-                                result = (x.carduid - y.carduid) * 1;
+                                result = x.carduid - y.carduid;
                             }
                         }
                     }
@@ -508,43 +507,43 @@ public class Fomula
 
     public int CmpRankSort(Card x, Card y)
     {
-        int num = (x.rank - y.rank) * 1;
+        int diff = x.rank - y.rank;
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = ((int)(x.rarity - y.rarity)) * 1;
-            if (num != 0)
+            diff = x.rarity - y.rarity;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = (x.id - y.id) * 1;
-                if (num != 0)
+                diff = x.id - y.id;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.level - y.level) * 1;
-                    if (num != 0)
+                    diff = x.level - y.level;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = ((int)x.power - (int)y.power) * 1;
-                        if (num != 0)
+                        diff = (int)x.power - (int)y.power;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            result = (x.carduid - y.carduid) * 1;
+                            result = x.carduid - y.carduid;
                         }
                     }
                 }
@@ -555,43 +554,43 @@ public class Fomula
 
     public int CmpLevelSort(Card x, Card y)
     {
-        int num = (x.level - y.level) * 1;
+        int diff = x.level - y.level;
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * 1;
-            if (num != 0)
+            diff = x.rank - y.rank;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * 1;
-                if (num != 0)
+                diff = x.rarity - y.rarity;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * 1;
-                    if (num != 0)
+                    diff = x.id - y.id;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = ((int)x.power - (int)y.power) * 1;
-                        if (num != 0)
+                        diff = (int)x.power - (int)y.power;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            result = (x.carduid - y.carduid) * 1;
+                            result = x.carduid - y.carduid;
                         }
                     }
                 }
@@ -602,50 +601,50 @@ public class Fomula
 
     public int CmpCostSort(Card x, Card y)
     {
-        int num = (x.cost - y.cost) * 1;
+        int diff = x.cost - y.cost;
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * 1;
-            if (num != 0)
+            diff = x.rank - y.rank;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * 1;
-                if (num != 0)
+                diff = x.rarity - y.rarity;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * 1;
-                    if (num != 0)
+                    diff = x.id - y.id;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.level - y.level) * 1;
-                        if (num != 0)
+                        diff = x.level - y.level;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            num = ((int)x.power - (int)y.power) * 1;
-                            if (num != 0)
+                            diff = (int)x.power - (int)y.power;
+                            if (diff != 0)
                             {
-                                result = num;
+                                result = diff;
                             }
                             else
                             {
-                                result = (x.carduid - y.carduid) * 1;
+                                result = x.carduid - y.carduid;
                             }
                         }
                     }
@@ -657,48 +656,48 @@ public class Fomula
 
     public int CmpOuterSort(Card x, Card y)
     {
-        int num = ((int)(x.kind - y.kind)) * 1;
+        int diff = x.kind - y.kind;
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
             // After kind, every key is negated, so higher rank, rarity, id, level and power come
             // first.
-            num = (x.rank - y.rank) * -1;
-            if (num != 0)
+            diff = (x.rank - y.rank) * -1;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * -1;
-                if (num != 0)
+                diff = (x.rarity - y.rarity) * -1;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * -1;
-                    if (num != 0)
+                    diff = (x.id - y.id) * -1;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.level - y.level) * -1;
-                        if (num != 0)
+                        diff = (x.level - y.level) * -1;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            num = ((int)x.power - (int)y.power) * -1;
-                            if (num != 0)
+                            diff = ((int)x.power - (int)y.power) * -1;
+                            if (diff != 0)
                             {
-                                result = num;
+                                result = diff;
                             }
                             else
                             {
@@ -714,46 +713,46 @@ public class Fomula
 
     public int CmpHeavenSort(Card x, Card y)
     {
-        int num = this.HevenSortSub((int)x.kind, (int)y.kind) * 1;
+        int diff = this.HevenSortSub((int)x.kind, (int)y.kind);
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * -1;
-            if (num != 0)
+            diff = (x.rank - y.rank) * -1;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * -1;
-                if (num != 0)
+                diff = (x.rarity - y.rarity) * -1;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * -1;
-                    if (num != 0)
+                    diff = (x.id - y.id) * -1;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.level - y.level) * -1;
-                        if (num != 0)
+                        diff = (x.level - y.level) * -1;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            num = ((int)x.power - (int)y.power) * -1;
-                            if (num != 0)
+                            diff = ((int)x.power - (int)y.power) * -1;
+                            if (diff != 0)
                             {
-                                result = num;
+                                result = diff;
                             }
                             else
                             {
@@ -794,46 +793,46 @@ public class Fomula
 
     public int CmpDevildomSort(Card x, Card y)
     {
-        int num = this.DevildomSortSub((int)x.kind, (int)y.kind) * 1;
+        int diff = this.DevildomSortSub((int)x.kind, (int)y.kind);
         int result;
-        if (num != 0)
+        if (diff != 0)
         {
-            result = num;
+            result = diff;
         }
         else
         {
-            num = (x.rank - y.rank) * -1;
-            if (num != 0)
+            diff = (x.rank - y.rank) * -1;
+            if (diff != 0)
             {
-                result = num;
+                result = diff;
             }
             else
             {
-                num = ((int)(x.rarity - y.rarity)) * -1;
-                if (num != 0)
+                diff = (x.rarity - y.rarity) * -1;
+                if (diff != 0)
                 {
-                    result = num;
+                    result = diff;
                 }
                 else
                 {
-                    num = (x.id - y.id) * -1;
-                    if (num != 0)
+                    diff = (x.id - y.id) * -1;
+                    if (diff != 0)
                     {
-                        result = num;
+                        result = diff;
                     }
                     else
                     {
-                        num = (x.level - y.level) * -1;
-                        if (num != 0)
+                        diff = (x.level - y.level) * -1;
+                        if (diff != 0)
                         {
-                            result = num;
+                            result = diff;
                         }
                         else
                         {
-                            num = ((int)x.power - (int)y.power) * -1;
-                            if (num != 0)
+                            diff = ((int)x.power - (int)y.power) * -1;
+                            if (diff != 0)
                             {
-                                result = num;
+                                result = diff;
                             }
                             else
                             {
@@ -922,60 +921,60 @@ public class Fomula
         }
         else
         {
-            int num = 0;
+            int filter_rank = 0;
             switch (opt)
             {
                 case Def.OWN_TITLE_LIST_SORT_OPT.COMMON:
                 {
-                    num = 0;
+                    filter_rank = 0;
                     break;
                 }
                 case Def.OWN_TITLE_LIST_SORT_OPT.UNCOMMON:
                 {
-                    num = 1;
+                    filter_rank = 1;
                     break;
                 }
                 case Def.OWN_TITLE_LIST_SORT_OPT.RARE:
                 {
-                    num = 2;
+                    filter_rank = 2;
                     break;
                 }
                 case Def.OWN_TITLE_LIST_SORT_OPT.EPIC:
                 {
-                    num = 3;
+                    filter_rank = 3;
                     break;
                 }
             }
-            if (x.m_rank == num && y.m_rank != num)
+            if (x.m_rank == filter_rank && y.m_rank != filter_rank)
             {
                 result = 1;
                 return result;
             }
-            if (y.m_rank == num && x.m_rank != num)
+            if (y.m_rank == filter_rank && x.m_rank != filter_rank)
             {
                 result = -1;
                 return result;
             }
         }
-        int num2 = (x.m_rank - y.m_rank) * 1;
-        if (num2 != 0)
+        int rank_diff = x.m_rank - y.m_rank;
+        if (rank_diff != 0)
         {
-            result = num2;
+            result = rank_diff;
         }
         else
         {
-            result = (y.m_id - x.m_id) * 1;
+            result = y.m_id - x.m_id;
         }
         return result;
     }
 
     private static int CmpCardExpKeyDesc(Pair<int, int> x, Pair<int, int> y)
     {
-        return (y.k - x.k) * 1;
+        return y.k - x.k;
     }
 
     private static int CmpUserExpKeyDesc(Pair<int, int> x, Pair<int, int> y)
     {
-        return (y.k - x.k) * 1;
+        return y.k - x.k;
     }
 }
