@@ -876,13 +876,13 @@ public class Fomula
     public int GetCardSkillCnt(int lvl)
     {
         int result;
-        if (lvl >= 40)
+        if (lvl >= Def.SKILL_3_LEVEL_LIMIT)
         {
             result = 3;
         }
         else
         {
-            if (lvl >= 20)
+            if (lvl >= Def.SKILL_2_LEVEL_LIMIT)
             {
                 result = 2;
             }
