@@ -203,9 +203,9 @@ public class BattleCard : Card
 		{
 			return;
 		}
-		foreach (int item in this.remove_options)
+		foreach (int option in this.remove_options)
 		{
-			this.all_options.Remove(item);
+			this.all_options.Remove(option);
 		}
 		this.remove_options.Clear();
 	}
@@ -232,13 +232,13 @@ public class BattleCard : Card
 		{
 			return;
 		}
-		float num = (float)this.hp * (float)perc * 0.01f;
-		if (num + this.HP > (float)this.hp)
+		float heal_amount = (float)this.hp * perc * 0.01f;
+		if (heal_amount + this.HP > this.hp)
 		{
-			this.HP = (float)this.hp;
+			this.HP = this.hp;
 			return;
 		}
-		this.HP += num;
+		this.HP += heal_amount;
 	}
 
 	public bool IsNormalAttack()
@@ -253,14 +253,14 @@ public class BattleCard : Card
 
 	public void SetItemAmount()
 	{
-		foreach (Card.CardItem current in base.equiped_item)
+		foreach (Card.CardItem card_item in base.equiped_item)
 		{
-			if (current.id != 0)
+			if (card_item.id != 0)
 			{
-				int item_opt_id = App.db.Get<int>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_opt_id, current.id);
+				int item_opt_id = App.db.Get<int>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_opt_id, card_item.id);
 				// The level column is reached by offset from the level 1 column, so an upgrade of
 				// 1 reads level 1. An upgrade of 0 or below reads a different column.
-				List<float> value_list = App.db.Get<List<object>>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.amount_1 + (current.upgrade - 1), current.id).ConvertAll<float>((object o) => Convert.ToSingle(o));
+				List<float> value_list = App.db.Get<List<object>>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.amount_1 + (card_item.upgrade - 1), card_item.id).ConvertAll<float>((object o) => Convert.ToSingle(o));
 				this.itmamounts.Add(new Card.ItemAmount(item_opt_id, value_list));
 			}
 		}
@@ -289,77 +289,77 @@ public class BattleCard : Card
 		this.all_options = new List<int>();
 		// Amounts are appended and never cleared, so each call adds another set of entries.
 		this.SetItemAmount();
-		foreach (int current in base.options)
+		foreach (int option in base.options)
 		{
-			this.all_options.Add(current);
+			this.all_options.Add(option);
 		}
-		foreach (Card.CardItem current2 in base.equiped_item)
+		foreach (Card.CardItem card_item in base.equiped_item)
 		{
-			if (current2.id != 0)
+			if (card_item.id != 0)
 			{
-				int item = App.db.Get<int>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_opt_id, current2.id);
-				this.all_options.Add(item);
+				int item_option = App.db.Get<int>(DT.CARD_ITEM_LIST, CARD_ITEM_LIST.itm_opt_id, card_item.id);
+				this.all_options.Add(item_option);
 			}
 		}
-		foreach (int current3 in base.couple_effect)
+		foreach (int couple_option in base.couple_effect)
 		{
-			if (current3 != 0)
+			if (couple_option != 0)
 			{
-				this.all_options.Add(current3);
+				this.all_options.Add(couple_option);
 			}
 		}
 		if (base.set_item_effect != 0)
 		{
 			this.all_options.Add(base.set_item_effect);
 		}
-		foreach (int current4 in this.all_options)
+		foreach (int option in this.all_options)
 		{
-			if (this.IsPassiveOption(current4))
+			if (this.IsPassiveOption(option))
 			{
-				this.ApplyPassive4Client(current4);
+				this.ApplyPassive4Client(option);
 			}
 		}
 	}
 
 	private void ApplyPassive4Client(int opt_id)
 	{
-		List<Def._BENEFIT_TYPE> list = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.target_status, opt_id).ConvertAll<Def._BENEFIT_TYPE>((object o) => (Def._BENEFIT_TYPE)((int)o));
-		if (list != null)
+		List<Def._BENEFIT_TYPE> benefit_types = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.target_status, opt_id).ConvertAll<Def._BENEFIT_TYPE>((object o) => (Def._BENEFIT_TYPE)((int)o));
+		if (benefit_types != null)
 		{
-			List<float> list2 = new List<float>();
+			List<float> value_list = new List<float>();
 			if (this.IsItem(opt_id))
 			{
-				list2 = this.GetItemAmount(opt_id);
+				value_list = this.GetItemAmount(opt_id);
 			}
 			else
 			{
-				list2 = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_work, opt_id).ConvertAll<float>((object o) => Convert.ToSingle(o));
+				value_list = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_work, opt_id).ConvertAll<float>((object o) => Convert.ToSingle(o));
 			}
 			// Target slots with no matching value are skipped, so the shorter list decides how
 			// many apply.
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < benefit_types.Count; i++)
 			{
-				if (list2.Count > i)
+				if (value_list.Count > i)
 				{
-					float num = list2[i];
-					Def._BENEFIT_TYPE benefit_type = list[i];
+					float value = value_list[i];
+					Def._BENEFIT_TYPE benefit_type = benefit_types[i];
 					if (benefit_type != Def._BENEFIT_TYPE.CRITICAL_RATE)
 					{
 						if (benefit_type != Def._BENEFIT_TYPE.CRITICAL_DMG)
 						{
 							if (benefit_type == Def._BENEFIT_TYPE.SKILL_OPERATING_RATE)
 							{
-								this.skill_operating_rate += num;
+								this.skill_operating_rate += value;
 							}
 						}
 						else
 						{
-							this.critical_amount_damage += num;
+							this.critical_amount_damage += value;
 						}
 					}
 					else
 					{
-						this.critical_rate += num;
+						this.critical_rate += value;
 					}
 				}
 			}
@@ -372,35 +372,35 @@ public class BattleCard : Card
 	/// </summary>
 	private void ApplyPassive(int opt_id)
 	{
-		List<Def._BENEFIT_TYPE> list = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.target_status, opt_id).ConvertAll<Def._BENEFIT_TYPE>((object o) => (Def._BENEFIT_TYPE)((int)o));
-		if (list != null)
+		List<Def._BENEFIT_TYPE> benefit_types = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.target_status, opt_id).ConvertAll<Def._BENEFIT_TYPE>((object o) => (Def._BENEFIT_TYPE)((int)o));
+		if (benefit_types != null)
 		{
-			List<float> list2 = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_work, opt_id).ConvertAll<float>((object o) => Convert.ToSingle(o));
-			for (int i = 0; i < list.Count; i++)
+			List<float> value_list = App.db.Get<List<object>>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_work, opt_id).ConvertAll<float>((object o) => Convert.ToSingle(o));
+			for (int i = 0; i < benefit_types.Count; i++)
 			{
-				if (list2.Count > i)
+				if (value_list.Count > i)
 				{
-					float num = list2[i];
-					Def._BENEFIT_TYPE benefit_type = list[i];
+					float value = value_list[i];
+					Def._BENEFIT_TYPE benefit_type = benefit_types[i];
 					switch (benefit_type)
 					{
 					case Def._BENEFIT_TYPE.AP:
-						this.AP += num;
+						this.AP += value;
 						break;
 					case Def._BENEFIT_TYPE.DP:
-						this.DP += num;
+						this.DP += value;
 						break;
 					case Def._BENEFIT_TYPE.HP:
-						this.HP += num;
+						this.HP += value;
 						break;
 					case Def._BENEFIT_TYPE.AP_PER:
-						this.AP *= num;
+						this.AP *= value;
 						break;
 					case Def._BENEFIT_TYPE.DP_PER:
-						this.DP *= num;
+						this.DP *= value;
 						break;
 					case Def._BENEFIT_TYPE.HP_PER:
-						this.HP *= num;
+						this.HP *= value;
 						break;
 					default:
 						if (benefit_type != Def._BENEFIT_TYPE.CRITICAL_RATE)
@@ -409,17 +409,17 @@ public class BattleCard : Card
 							{
 								if (benefit_type == Def._BENEFIT_TYPE.SKILL_OPERATING_RATE)
 								{
-									this.skill_operating_rate += num;
+									this.skill_operating_rate += value;
 								}
 							}
 							else
 							{
-								this.critical_amount_damage += num;
+								this.critical_amount_damage += value;
 							}
 						}
 						else
 						{
-							this.critical_rate += num;
+							this.critical_rate += value;
 						}
 						break;
 					}
@@ -433,17 +433,17 @@ public class BattleCard : Card
 
 	private bool IsPassiveOption(int op_num)
 	{
-		Def.OPT_TRIGGER_TYPE oPT_TRIGGER_TYPE = (Def.OPT_TRIGGER_TYPE)App.db.Get<int>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_trigger_type, op_num);
-		return oPT_TRIGGER_TYPE == Def.OPT_TRIGGER_TYPE.PASSIVE || oPT_TRIGGER_TYPE == Def.OPT_TRIGGER_TYPE.ITM_PASSIVE || oPT_TRIGGER_TYPE == Def.OPT_TRIGGER_TYPE.COP_PASSIVE || oPT_TRIGGER_TYPE == Def.OPT_TRIGGER_TYPE.SET_PASSIVE;
+		Def.OPT_TRIGGER_TYPE trigger_type = (Def.OPT_TRIGGER_TYPE)App.db.Get<int>(DT.CARD_OPTION, DATA_DB.CARD_OPTION.opt_trigger_type, op_num);
+		return trigger_type == Def.OPT_TRIGGER_TYPE.PASSIVE || trigger_type == Def.OPT_TRIGGER_TYPE.ITM_PASSIVE || trigger_type == Def.OPT_TRIGGER_TYPE.COP_PASSIVE || trigger_type == Def.OPT_TRIGGER_TYPE.SET_PASSIVE;
 	}
 
 	public void ApplyPassive()
 	{
-		foreach (int current in base.options)
+		foreach (int option in base.options)
 		{
-			if (this.IsPassiveOption(current))
+			if (this.IsPassiveOption(option))
 			{
-				this.ApplyPassive(current);
+				this.ApplyPassive(option);
 			}
 		}
 	}
@@ -457,7 +457,7 @@ public class BattleCard : Card
 
 	public List<int> GetPassiveItmOptions()
 	{
-		return this.all_options.FindAll((int bc) => this.IsPassiveOption(bc));
+		return this.all_options.FindAll((int op_num) => this.IsPassiveOption(op_num));
 	}
 
 	/// <summary>
@@ -467,114 +467,114 @@ public class BattleCard : Card
 	/// </summary>
 	public void UpdatePartyBonus(object ap, object dp, object hp, object skill_rate, object cricital_rate, bool is_raid_boss_target)
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float skill_rate2 = 0f;
-		float critical_rate = 0f;
+		float ap_bonus = 0f;
+		float dp_bonus = 0f;
+		float hp_bonus = 0f;
+		float skill_rate_bonus = 0f;
+		float critical_rate_bonus = 0f;
 		if (ap != null)
 		{
 			if (ap is int)
 			{
-				num = (float)((int)ap);
+				ap_bonus = (int)ap;
 			}
 			else if (ap is float)
 			{
-				num = this.AP * (float)ap;
+				ap_bonus = this.AP * (float)ap;
 			}
 		}
 		if (dp != null)
 		{
 			if (dp is int)
 			{
-				num2 = (float)((int)dp);
+				dp_bonus = (int)dp;
 			}
 			else if (dp is float)
 			{
-				num2 = this.DP * (float)dp;
+				dp_bonus = this.DP * (float)dp;
 			}
 		}
 		if (hp != null)
 		{
 			if (hp is int)
 			{
-				num3 = (float)((int)hp);
+				hp_bonus = (int)hp;
 			}
 			else if (hp is float)
 			{
-				num3 = this.HP * (float)hp;
+				hp_bonus = this.HP * (float)hp;
 			}
 		}
 		if (skill_rate != null)
 		{
-			skill_rate2 = (float)skill_rate;
+			skill_rate_bonus = (float)skill_rate;
 		}
 		if (cricital_rate != null)
 		{
-			critical_rate = (float)cricital_rate;
+			critical_rate_bonus = (float)cricital_rate;
 		}
-		this.party_bonus.UpdatePartyBonus(this.HP, num, num2, num3, skill_rate2, critical_rate, is_raid_boss_target);
+		this.party_bonus.UpdatePartyBonus(this.HP, ap_bonus, dp_bonus, hp_bonus, skill_rate_bonus, critical_rate_bonus, is_raid_boss_target);
 	}
 
 	public void UpdatePartyBonusWithDeathCnt(object ap, object dp, object hp, object skill_rate, object cricital_rate, int death_cnt, bool is_raid_boss_target)
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 0f;
+		float ap_bonus = 0f;
+		float dp_bonus = 0f;
+		float hp_bonus = 0f;
+		float skill_rate_bonus = 0f;
+		float critical_rate_bonus = 0f;
 		if (ap != null)
 		{
 			if (ap is int)
 			{
-				num = (float)((int)ap);
+				ap_bonus = (int)ap;
 			}
 			else if (ap is float)
 			{
-				num = this.AP * (float)ap;
+				ap_bonus = this.AP * (float)ap;
 			}
 		}
 		if (dp != null)
 		{
 			if (dp is int)
 			{
-				num2 = (float)((int)dp);
+				dp_bonus = (int)dp;
 			}
 			else if (dp is float)
 			{
-				num2 = this.DP * (float)dp;
+				dp_bonus = this.DP * (float)dp;
 			}
 		}
 		if (hp != null)
 		{
 			if (hp is int)
 			{
-				num3 = (float)((int)hp);
+				hp_bonus = (int)hp;
 			}
 			else if (hp is float)
 			{
-				num3 = this.HP * (float)hp;
+				hp_bonus = this.HP * (float)hp;
 			}
 		}
 		if (skill_rate != null)
 		{
-			num4 = (float)skill_rate;
+			skill_rate_bonus = (float)skill_rate;
 		}
 		if (cricital_rate != null)
 		{
-			num5 = (float)cricital_rate;
+			critical_rate_bonus = (float)cricital_rate;
 		}
 		// All five amounts scale by the death count. A count of 0 cancels the bonus, and a
 		// negative count leaves it unscaled.
 		if (death_cnt >= 0)
 		{
-			num *= (float)death_cnt;
-			num2 *= (float)death_cnt;
-			num3 *= (float)death_cnt;
-			num4 *= (float)death_cnt;
-			num5 *= (float)death_cnt;
+			ap_bonus *= death_cnt;
+			dp_bonus *= death_cnt;
+			hp_bonus *= death_cnt;
+			skill_rate_bonus *= death_cnt;
+			critical_rate_bonus *= death_cnt;
 		}
-		this.party_bonus.UpdatePartyBonus(this.HP, num, num2, num3, num4, num5, is_raid_boss_target);
+		this.party_bonus.UpdatePartyBonus(this.HP, ap_bonus, dp_bonus, hp_bonus, skill_rate_bonus, critical_rate_bonus, is_raid_boss_target);
 	}
 
 	/// <summary>
@@ -595,7 +595,7 @@ public class BattleCard : Card
 		this.AP = Math.Max(this.AP, base.ap * 0.7f);
 		this.DP = Math.Min(dp, base.dp * 2f);
 		this.DP = Math.Max(this.DP, base.dp * 0f);
-		this.HP = ((hp >= (float)base.hp) ? ((float)base.hp) : hp);
+		this.HP = ((hp >= base.hp) ? base.hp : hp);
 	}
 
 	/// <summary>
@@ -608,8 +608,8 @@ public class BattleCard : Card
 		{
 			return;
 		}
-		float hP = this.HP;
-		this.party_bonus.RevertPartyBonus(ref hP, ref this.skill_operating_rate, ref this.critical_rate);
-		this.HP = hP;
+		float hp = this.HP;
+		this.party_bonus.RevertPartyBonus(ref hp, ref this.skill_operating_rate, ref this.critical_rate);
+		this.HP = hp;
 	}
 }
