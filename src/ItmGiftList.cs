@@ -74,10 +74,10 @@ public class ItmGiftList : NScrollItem
         if (msg != null && msg.Count == 2)
         {
             int code = System.Convert.ToInt32(msg.Get<string>(0));
-            List<object> array = msg.Get<List<object>>(1);
+            List<object> format_args = msg.Get<List<object>>(1);
 
             content = string.Format(
-                App.db.GetLocale(LOCALE_DB.LT.MESSAGE_LOCALE, code), array.ToArray());
+                App.db.GetLocale(LOCALE_DB.LT.MESSAGE_LOCALE, code), format_args.ToArray());
         }
 
         lbl_msg.SetText(content);

@@ -654,7 +654,7 @@ public class ScExplore : MonoBehaviour
 	void InitCompWanted()
 	{
 		int card_id = App.my.daily_event.daily_wanted_devil_id;
-		int num = App.my.daily_event.daily_wanted_devil_cnt;
+		int wanted_cnt = App.my.daily_event.daily_wanted_devil_cnt;
 
 		GameObject go_wanted = Extensions.GetGobj (this, "pnl_mid/pnl_wanted");
 		UILabel lbl_int = Extensions.FGetComp<UILabel> (this, "pnl_mid/pnl_wanted/lbl_int");
@@ -662,9 +662,9 @@ public class ScExplore : MonoBehaviour
 		UISprite spr_icon = Extensions.FGetComp<UISprite> (this, "pnl_mid/pnl_wanted/dspr_card_thumbnail");
 
 		// The wanted mark panel shows only when the remaining count is 0.
-		pnl_wanted_mark.enabled = (num == 0);
+		pnl_wanted_mark.enabled = (wanted_cnt == 0);
 		go_wanted.FGetComp<UIButtonMessage> ().AddEvent (this.gameObject, "OnClickWanted");
-		lbl_int.SetText ("X" + num);
+		lbl_int.SetText ("X" + wanted_cnt);
 		AppTools.ChangeCardSpriteAtlas (spr_icon, card_id, Def.SPRITE_SUBSET._thumbnail_image, true);
 	}
 
