@@ -63,15 +63,8 @@ public class ItmFriend : NScrollItem
         
         lbl_last_login_day.SetText(syncmsg);
 
-        {
-            var heart = this.GetGobj("spr_heart_user");
-            heart.SetActiveR(heart_send == 1);
-        }
-
-        {
-            var heart = this.GetGobj("spr_heart_me");
-            heart.SetActiveR(heart_receive == 1);
-        }
+        this.GetGobj("spr_heart_user").SetActiveR(heart_send == 1);
+        this.GetGobj("spr_heart_me").SetActiveR(heart_receive == 1);
 
         dspr_party_rank.spriteName = App.fn.GetPowerSpriteName(pr);
     }
